@@ -100,7 +100,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     // numeric bounds.
                     if( (EnumGuiPropertyType)Dr["GuiPropertyType"]==EnumGuiPropertyType.Qulitative)
                     {
-                        IXVOTEC.MSRP.MetadataLib.QulGuiInfo dependQulGui = new QulGuiInfo(Convert.ToInt32(Dr["DependGuiID"]) );
+                        QulGuiInfo dependQulGui = new QulGuiInfo(Convert.ToInt32(Dr["DependGuiID"]) );
                         // The display name is looked up separately so that ToRemark can print it
                         // for a qualitative rule.
                         dependQulGui.GuiChName = GetQulGuiChName(Convert.ToInt32(Dr["DependGuiID"]) );

@@ -1,0 +1,7 @@
+namespace IXVOTEC.MSRP.WFPCommon
+{
+    /// <summary>
+    /// Delivers a SimpleNotifyEventArgs notification to a client.
+    /// </summary>
+    public delegate void SimpleNotifyEventHandler(object sender, SimpleNotifyEventArgs args);
+}
