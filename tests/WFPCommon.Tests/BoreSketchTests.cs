@@ -1,8 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using ESRI.ArcGIS.Carto;
 using IXVOTEC.MSRP.MetadataLib;
 using Xunit;
 
@@ -94,11 +94,16 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
                 BoreSketchUIControl control = new BoreSketchUIControl { Dock = DockStyle.Fill };
                 host.Controls.Add(control);
                 host.Show();
-                control.InitBoreSketchUIControl(face, TunnelLayer(4, 4, enumCroshape.Rectangle));
+                control.InitBoreSketchUIControl(face, null);
                 Image sketch = Picture(control, "picCrossMap");
                 Assert.Equal(control.Controls.Find("picCrossMap", true)[0].Size, sketch.Size);
                 AssertInk(sketch, true, CoalBore(sketch, 10, 1), CoalBore(sketch, 30, 2), CoalBore(sketch, 50, 3));
                 AssertInk(sketch, false, CoalBore(sketch, 90, 1), CoalBore(sketch, 70, 2));
+                DateTime lastDate;
+                control.ReDrawMap(WorkFaceBoreInfo.GetExistsBoreInfoList(face, 1, 1, out lastDate));
+                sketch = Picture(control, "picCrossMap");
+                AssertInk(sketch, true, CoalBore(sketch, 90, 1));
+                AssertInk(sketch, false, CoalBore(sketch, 10, 1));
 
                 Assert.True(control.SaveCoalFaceMapToFile(face, 800, 200, file));
                 using (Image saved = Image.FromFile(file))
@@ -125,7 +130,7 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
         public void ControlDrawsTheSectionAndPlanOfADugFace()
         {
             WorkFaceBaseInfo face = SeedDugBores();
-            ESRI.ArcGIS.Carto.IFeatureLayer tunnels = TunnelLayer(4, 4, enumCroshape.Rectangle);
+            IFeatureLayer tunnels = TunnelLayer(4, 4, enumCroshape.Rectangle);
             Directory.CreateDirectory(s_Folder);
             string crossFile = Path.Combine(s_Folder, "cross.png"), planFile = Path.Combine(s_Folder, "plan.png");
             using (Form host = new Form())
@@ -182,9 +187,13 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
         public void WindowShowsTheLatestBoresOfADugFace()
         {
             WorkFaceBaseInfo face = SeedDugBores();
-            ESRI.ArcGIS.Carto.IFeatureLayer tunnels = TunnelLayer(4, 4, enumCroshape.Rectangle);
+            SeedBore(6, "J0000001", 5, EnumBoreUseType.EnmuBoreTypeRepair, 1, 1, -1, 3);
+            Sql("INSERT INTO BOREPARAMETER (FaceID, OperationLogID, GroupID, BoreUseType, Measures) VALUES ('J0000001', 5, 1, 1, @p0)", "排放钻孔");
+            IFeatureLayer tunnels = TunnelLayer(4, 4, enumCroshape.Rectangle);
             // Front view: the 4 m width over 200 px from (25, 225) up; bore circles hang from their point.
             Func<double, double, PointF> front = (wz1, wz3) => new PointF((float)(125 + 50 * wz1), (float)(223 - 50 * wz3));
+            // Top view: every 5 m bore at 30° ends 86.6 px ahead of the face (x 170) and 43.75 px off the centre (y 125).
+            PointF boreEnd = new PointF(256.6f, 81.25f);
             using (Form owner = new Form())
             {
                 owner.Show();
@@ -192,24 +201,24 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
                 Form window = owner.OwnedForms[0];
                 Assert.True(window.Visible);
                 Assert.Equal("钻孔草图", window.Text);
+                Assert.Equal("排放钻孔", window.Controls.Find("richTxtboxMeasure", true)[0].Text);
                 Image sketch = Picture(window, "picBoreSketch");
                 Assert.Equal(new Size(250, 250), sketch.Size);
-                AssertInk(sketch, true, front(-1, 1), front(1, 3));
-                AssertInk(sketch, false, front(1, 1));
-                // Top view: every 5 m bore at 30° ends 86.6 px ahead of the face (x 170) and 43.75 px off the centre (y 125).
-                AssertInk(Picture(window, "picAngle"), true, new PointF(256.6f, 81.25f));
+                AssertInk(sketch, true, front(-1, 3));
+                AssertInk(sketch, false, front(-1, 1), front(1, 3));
+                AssertInk(Picture(window, "picAngle"), true, boreEnd);
                 window.Close();
             }
 
-            Bitmap older = frmBoreSketch.ReCreateBoreSketch(face, tunnels, 1, EnumBoreUseType.enumFaceApplied, 4);
-            Assert.Equal(new Size(250, 250), older.Size);
-            AssertInk(older, true, front(1, 1));
-            AssertInk(older, false, front(-1, 1), front(1, 3));
+            Bitmap start = frmBoreSketch.ReCreateBoreSketch(face, tunnels, 1, EnumBoreUseType.enumFaceApplied, 5);
+            Assert.Equal(new Size(250, 250), start.Size);
+            AssertInk(start, true, front(-1, 1), front(1, 3));
+            AssertInk(start, false, front(-1, 3), front(1, 1));
             Bitmap top = frmBoreSketch.ReCreateBoreAngleSketch(face, tunnels, 1, EnumBoreUseType.enumFaceApplied, 4);
             Assert.Equal(new Size(500, 250), top.Size);
-            AssertInk(top, true, new PointF(256.6f, 81.25f));
+            AssertInk(top, true, boreEnd);
+            AssertInk(frmBoreSketch.ReCreateBoreAngleSketch(face, tunnels, 2, EnumBoreUseType.enumBored, 5), false, boreEnd);
             Assert.Null(frmBoreSketch.ReCreateBoreAngleSketch(face, TunnelLayer(4, 4, enumCroshape.Error), 1, EnumBoreUseType.enumFaceApplied, 4));
-            AssertInk(frmBoreSketch.ReCreateBoreAngleSketch(face, tunnels, 2, EnumBoreUseType.enumBored, 5), false, new PointF(256.6f, 81.25f));
         }
 
         [Fact]
