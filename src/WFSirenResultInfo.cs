@@ -124,12 +124,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                         //GuiGatherTime
                         m_GuiGatherTime = SirenMasterReader.GetDateTime(6);
                         //SynGrade
-                        EnumValue = SirenMasterReader.GetInt16(7);
+                        EnumValue = SirenMasterReader.GetInt16(8);
                         // The integer is cast straight to the enum with no range check, so an
                         // unknown stored value becomes an undefined enum member.
                         m_SynGrade = (EnumSirenSynGrade)EnumValue;
                         //ResultDescription
-                        m_ResultDescription = SirenMasterReader.IsDBNull(8) ? string.Empty : SirenMasterReader.GetString(8);                       
+                        m_ResultDescription = SirenMasterReader.IsDBNull(7) ? string.Empty : SirenMasterReader.GetString(7);                       
                     }
                     else//不存在该对应记录
                     {
