@@ -221,6 +221,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         // of the short constructors.
                         if (!reader.IsDBNull(10))
                             isDetermine = reader.GetBoolean(10);
+                        m_IsActPrewarning = isDetermine;
                         // A result that is not an actual warning reports Normal under both grade
                         // types, whatever PreDetailGrade holds.
                         if (!isDetermine)
