@@ -266,11 +266,12 @@ namespace IXVOTEC.MSRP.WFPCommon
         /// <param name="NotifyTag"></param>
         public void NotifyOtherClient(WFPListenerBase DestClientInfo, EnumNotifyType NotifyType, string NotifyMessage, object NotifyTag)
         {
-            // Unlike the other overloads, this one has no self check, so a client can be notified
-            // about its own message.
             SimpleNotifyEventArgs args;
             try
             {
+                //如果目标客户就是自己，则不通知
+                if (!(DestClientInfo.ClientName != this.ClientName && DestClientInfo.ClientIP != this.ClientIP))
+                    return;
                 args = new SimpleNotifyEventArgs(NotifyType, NotifyMessage, NotifyTag);
                 if (NotifyType != EnumNotifyType.OtherWillLogout)
                 {
