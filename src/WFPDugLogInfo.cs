@@ -102,11 +102,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                     }
                     if (bIsOnEnd)
                     {
-                        dResiualLength = m_TotalLength + dOldDugLogTotalLength;
+                        dResiualLength = m_TotalLength;
                         IPoint pPointAtDist = new PointClass();
-                        // dResiualLength is measured from the start of the new line, which begins
-                        // at the old face position. Adding dOldDugLogTotalLength to it is not the
-                        // remaining length.
                         pDugTun.QueryPoint(esriSegmentExtension.esriExtendTangentAtTo, dResiualLength, false, pPointAtDist);
                         pDugTunPoints.AddPoint(pPointAtDist, ref m, ref n);
                     }

@@ -69,7 +69,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 using (SqlConnection Conn = new SqlConnection(MSRPBaseConfig.Instance.MSRPSdeDBConnString))
                 {
                     //一个工作面所有填报项。
-                    string strSQL = "SELECT GuiEnName FROM " + strMainTableName + " WHERE GuiID IN ( SELECT GuiID FROM " +
+                    string strSQL = "SELECT EnName FROM " + strMainTableName + " WHERE GuiID IN ( SELECT GuiID FROM " +
                                     strOneFaceTableName + " WHERE FaceID=@FaceID" +
                                     ")  ORDER BY ProcessPRI";
                     SqlCommand Cmd = new SqlCommand(strSQL, Conn);
@@ -85,9 +85,10 @@ namespace IXVOTEC.MSRP.WFPCommon
                         if (GuiInfo.GuiEnName != "")
                             retVal.Add(GuiInfo);
                     }
+                    DataRdr.Close();
 
                     //QunYa
-                    strSQL = "SELECT GuiEnName FROM " + strMainTableName + " WHERE GuiID IN ( SELECT DISTINCT(GuiID) FROM " +
+                    strSQL = "SELECT EnName FROM " + strMainTableName + " WHERE GuiID IN ( SELECT DISTINCT(GuiID) FROM " +
                              strQunyaTableName + " WHERE FaceID=@FaceID)  ORDER BY ProcessPRI";
                     Cmd.CommandText = strSQL;
                     DataRdr = Cmd.ExecuteReader();
