@@ -1118,7 +1118,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 string tempBmpFileName = currentDir + "Temp.bmp";
                 if (System.IO.File.Exists(tempBmpFileName))
                     System.IO.File.Delete(tempBmpFileName);
-                frmBoreSketch.ReCreateBoreSketch(m_pWorkFaceBaseInfo, m_pTunnFeatureLayer, m_GroupID, m_BoreUseType ,m_OperationLogID);
+                frmBoreSketch.ReCreateBoreSketch(m_pWorkFaceBaseInfo, m_pTunnFeatureLayer, m_GroupID, m_BoreUseType ,m_OperationLogID).Save(tempBmpFileName, ImageFormat.Bmp);
             }
             catch
             {
