@@ -68,10 +68,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         m_WorkFaceCode = SirenDataReader.GetString(0);
                         m_BuildDatetime = SirenDataReader.GetDateTime(1);
                         m_UpLoadDatetime = SirenDataReader.GetDateTime(2);
-                        // GetSqlValue returns SqlBinary for a binary column, and the cast to
-                        // byte[] relies on that type's explicit conversion. A null ReportFile is a
-                        // SqlBinary null, so the conversion throws and ends the load early.
-                        m_ReportFileContent = (byte[])SirenDataReader.GetSqlValue(3);
+                        m_ReportFileContent = SirenDataReader.GetSqlBinary(3).Value;
                         // GetString throws on a null value, so every person column must be filled
                         // for the load to complete.
                         m_ReportMakerID = SirenDataReader.GetString(4);

@@ -135,6 +135,11 @@ namespace IXVOTEC.MSRP.WFPCommon
             HistoryGuiValueTable.Columns.Add("预测时间", Type.GetType("System.DateTime"));
             wfpReportDataSet.Tables.Add(HistoryGuiValueTable);
 
+            //监控动态指标值
+            DataTable DynamicGuiValueTable = m_CurReportData.ExportDynamicGuiValueDataTable();
+            DynamicGuiValueTable.TableName = CDynamicGuiValueTableName;
+            wfpReportDataSet.Tables.Add(DynamicGuiValueTable);
+
             return wfpReportDataSet;
         }
 
@@ -157,6 +162,11 @@ namespace IXVOTEC.MSRP.WFPCommon
                 TempTable = m_CurReportData.ExportBoreDepthGuiInfoToDataTable(out GuiInfoTable, out GuiMaxDataTable);
             }
             catch (Exception) { }
+            if (TempTable != null)
+            {
+                TempTable.TableName = CBoreDepthValueTableName;
+                BoreDepthInfoReport.SetDataSource(TempTable);
+            }
             //导入预测最大值指标表格
             if (GuiMaxDataTable != null && GuiMaxDataTable.Rows.Count > 0)
             {
@@ -333,9 +343,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 if (DataTimeField != null) DataTimeField.Text = "{RoundData." + HistoryGuiValueDataSet.Columns[0].ColumnName + "}";
                 ///////////////////////////根据记录列数调整文本框显示高度//////////////////////////
                 TextObject HistoryText = ((ReportDocument)CurMainReport).ReportDefinition.ReportObjects["TextHistory"] as TextObject;
-                // Counts rows of the frame data set's history table, not of the rebuilt table that
-                // was bound to the subreport, so it reflects whatever rows that table holds.
-                int HistoryTopCount = CurReportFrameDataSet.Tables[CHistoryGuiValueTableName].Rows.Count - 2;
+                int HistoryTopCount = HistoryGuiValueDataSet.Rows.Count - 2;
                 if (HistoryTopCount > 0)
                 {
                     // Vertical position of the history caption: (extra rows beyond two × date
@@ -589,6 +597,7 @@ namespace IXVOTEC.MSRP.WFPCommon
             //隐藏不需要的数值标签控件
             SetHistoryGuiValueDataInfo(HistoryGuiValueReport, WFPReportBaseInfoDataSet, CurMainReport);
             SetReportCaptionInfo(CurMainReport, WFPReportBaseInfoDataSet);
+            SetDynamicGuiValueInfo(CurMainReport, WFPReportBaseInfoDataSet, CurMainReport.OpenSubreport(CDynamicGuiValueReportName));
             // The export methods use m_MainReport; it stays null when the constructor failed, and
             // the export methods then fall into their catch paths.
             this.m_MainReport = CurMainReport;
@@ -604,8 +613,6 @@ namespace IXVOTEC.MSRP.WFPCommon
             //设置动态字段的显示内容 最多显示6个
             try
             { 
-                // Throws when the data set has no table by this name; the catch then leaves the
-                // report unchanged.
                 DataTable DynamicGuiValueTable = WFPReportBaseInfoDataSet.Tables[CDynamicGuiValueTableName];
 
                 // At most CMaxDynamicGuiCount entries; the report defines exactly that many
