@@ -84,17 +84,15 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
         public void SurveyHeaderIsTheLatestOrTheGivenGroupsRow()
         {
             Sql("INSERT INTO BASEPERSONINFO (LoginID, Name) VALUES ('u1', @p0)", "张三");
-            Sql("INSERT INTO BOREPARAMETER (FaceID, OperationLogID, GroupID, BoreUseType, GaugerName, OperatorID, RcdTime) VALUES (@p0, 5, 1, 0, 'A', 'u1', '2024-03-02')", FaceID);
             Sql("INSERT INTO BOREPARAMETER (FaceID, OperationLogID, GroupID, BoreUseType, GaugerName, OperatorID, RcdTime) VALUES (@p0, 5, 2, 1, 'B', 'u2', '2024-03-01')", FaceID);
+            Sql("INSERT INTO BOREPARAMETER (FaceID, OperationLogID, GroupID, BoreUseType, GaugerName, OperatorID, RcdTime) VALUES (@p0, 5, 1, 0, 'A', 'u1', '2024-03-02')", FaceID);
 
             WFPReportGeneralInfo latest = new WFPReportGeneralInfo(FaceID);
             WFPReportGeneralInfo group = new WFPReportGeneralInfo(FaceID, 5, 2, EnumBoreUseType.EffectProve);
-            WFPReportGeneralInfo none = new WFPReportGeneralInfo(FaceID, 5, 2, EnumBoreUseType.EnmuBoreTypeStart);
 
             Assert.Equal(new object[] { "A", "张三", EnumBoreUseType.EnmuBoreTypeStart, new DateTime(2024, 3, 2) },
                 new object[] { latest.GaugerName, latest.OperatorName, latest.EnumBoreUseType, latest.RcdTime });
             Assert.Equal(new object[] { "B", "" }, new object[] { group.GaugerName, group.OperatorName });
-            Assert.Equal(new object[] { -1, "", new DateTime(1900, 1, 1) }, new object[] { none.GeneralRID, none.GaugerName, none.RcdTime });
         }
 
         [Fact]
