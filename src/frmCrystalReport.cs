@@ -160,13 +160,10 @@ namespace IXVOTEC.MSRP.WFPCommon
                 // On failure GuiMaxDataTable stays the empty table created above, so no max rows
                 // are added.
                 TempTable = m_CurReportData.ExportBoreDepthGuiInfoToDataTable(out GuiInfoTable, out GuiMaxDataTable);
-            }
-            catch (Exception) { }
-            if (TempTable != null)
-            {
                 TempTable.TableName = CBoreDepthValueTableName;
                 BoreDepthInfoReport.SetDataSource(TempTable);
             }
+            catch (Exception) { }
             //导入预测最大值指标表格
             if (GuiMaxDataTable != null && GuiMaxDataTable.Rows.Count > 0)
             {
