@@ -57,13 +57,7 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
         {
             using (SqlConnection connection = new SqlConnection(MSRPBaseConfig.Instance.MSRPSdeDBConnString))
             {
-                connection.Open();
-                SqlCommand command = new SqlCommand(statement, connection);
-                for (int i = 0; i < values.Length; i++)
-                {
-                    command.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
-                }
-                return command.ExecuteNonQuery();
+                return Command(connection, statement, values).ExecuteNonQuery();
             }
         }
 
@@ -74,14 +68,19 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
         {
             using (SqlConnection connection = new SqlConnection(MSRPBaseConfig.Instance.MSRPSdeDBConnString))
             {
-                connection.Open();
-                SqlCommand command = new SqlCommand(query, connection);
-                for (int i = 0; i < values.Length; i++)
-                {
-                    command.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
-                }
-                return command.ExecuteScalar() ?? DBNull.Value;
+                return Command(connection, query, values).ExecuteScalar() ?? DBNull.Value;
             }
+        }
+
+        private static SqlCommand Command(SqlConnection connection, string text, object[] values)
+        {
+            connection.Open();
+            SqlCommand command = new SqlCommand(text, connection);
+            for (int i = 0; i < values.Length; i++)
+            {
+                command.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
+            }
+            return command;
         }
     }
 }

@@ -2,8 +2,6 @@ using System;
 using System.Data;
 using System.Linq;
 using ESRI.ArcGIS.Carto;
-using ESRI.ArcGIS.Geodatabase;
-using ESRI.ArcGIS.Geometry;
 
 namespace IXVOTEC.MSRP.WFPCommon.Tests
 {
@@ -104,21 +102,7 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
         /// </summary>
         protected static IFeatureLayer TunnelLayer()
         {
-            FeatureClass tunnels = new FeatureClass("TUNNEL", "TUNNWITH", "TUNNHIGH", "CROSHAPE");
-            IFeature tunnel = tunnels.CreateFeature();
-            tunnel.set_Value(1, 4.0);
-            tunnel.set_Value(2, 3.0);
-            tunnel.set_Value(3, (int)enumCroshape.Rectangle);
-            IPolyline line = new PolylineClass();
-            object missing = Type.Missing;
-            foreach (double x in new[] { 0.0, 100.0 })
-            {
-                IPoint point = new PointClass();
-                point.PutCoords(x, 0);
-                ((IPointCollection)line).AddPoint(point, ref missing, ref missing);
-            }
-            tunnel.Shape = line;
-            return new FeatureLayerClass { FeatureClass = tunnels };
+            return BoreTestData.TunnelLayer(4, 3, enumCroshape.Rectangle);
         }
     }
 }
