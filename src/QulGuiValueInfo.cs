@@ -63,10 +63,10 @@ namespace IXVOTEC.MSRP.WFPCommon
             EnumQulGuiScore QulValue, 
             string DefPerson, string DefTime, bool IsNew)
         {
-            // This overload takes QulName but never stores it, and it leaves the expression empty.
-            // It is for discrete-value indicators.
+            // This overload leaves the expression empty. It is for discrete-value indicators.
             m_ToQulGuiInfo = ToQulGuiInfo;
             m_QulID = QulID;
+            m_QulName = QulName;
             m_IsNew = IsNew;
             m_QulValue = QulValue;
             m_DefPerson = DefPerson;
@@ -114,13 +114,10 @@ namespace IXVOTEC.MSRP.WFPCommon
                 //DefTime      datetime             定义时间    
                 #endregion
                 int nGuiID = m_ToQulGuiInfo.GuiID;
-                // The positional VALUES list must match the table's column order: QulID, GuiID,
-                // QulName, QulValue, QulExpression, IsUsed, DefPerson, DefTime. Any further
-                // columns, such as Remark, must accept a default. DefTime always comes from the
-                // server clock.
+                // Remark is left NULL. DefTime always comes from the server clock.
                 string strInsertSQL = "INSERT INTO " +
                     ZipClassName.GetLayerFullName(EnumLayerName.T_SaftyEva_QulGuiValueInfo)
-                    + " VALUES(@QulID,@GuiID,@QulName,@QulValue,@QulExpression,@IsUsed,@DefPerson, GETDATE() )";
+                    + "(QulID,GuiID,QulName,QulValue,QulExpression,IsUsed,DefPerson,DefTime) VALUES(@QulID,@GuiID,@QulName,@QulValue,@QulExpression,@IsUsed,@DefPerson, GETDATE() )";
                 using (SqlConnection pSqlConn = new SqlConnection(MSRPBaseConfig.Instance.MSRPSdeDBConnString))
                 {
                     pSqlConn.Open();
@@ -166,11 +163,10 @@ namespace IXVOTEC.MSRP.WFPCommon
                 //DefTime      datetime             定义时间    
                 #endregion
                 int nGuiID = m_ToQulGuiInfo.GuiID;
-                // This is the same positional insert as AddNewToDB, so it keeps the same
-                // column-order rule.
+                // This is the same insert as AddNewToDB.
                 string strInsertSQL = "INSERT INTO " +
                     ZipClassName.GetLayerFullName(EnumLayerName.T_SaftyEva_QulGuiValueInfo)
-                    + " VALUES(@QulID,@GuiID,@QulName,@QulValue,@QulExpression,@IsUsed,@DefPerson, GETDATE() )";
+                    + "(QulID,GuiID,QulName,QulValue,QulExpression,IsUsed,DefPerson,DefTime) VALUES(@QulID,@GuiID,@QulName,@QulValue,@QulExpression,@IsUsed,@DefPerson, GETDATE() )";
                 // The update also resets DefTime to the server time, so DefTime records the last
                 // edit rather than the first definition.
                 string strUpDateSQL = "UPDATE  " + ZipClassName.GetLayerFullName(EnumLayerName.T_SaftyEva_QulGuiValueInfo) +

@@ -68,6 +68,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         m_GuiPhysicsType = (EnumGuiPhysicsType)reader.GetInt32(8);
                         m_IsDirectPrewarning = reader.GetBoolean(9);
                         m_GuiProcessType = (EnumGuiProcessType)reader.GetInt32(10);
+                        m_GuiInputType = (EnumGuiInputType)reader.GetInt32(11);
                         // Only the columns that belong to the process type are read. The others
                         // keep their field defaults.
                         if (m_GuiProcessType == EnumGuiProcessType.emDirectGet)
@@ -159,6 +160,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         m_GuiPhysicsType = (EnumGuiPhysicsType)reader.GetInt32(8);
                         m_IsDirectPrewarning = reader.GetBoolean(9);
                         m_GuiProcessType = (EnumGuiProcessType)reader.GetInt32(10);
+                        m_GuiInputType = (EnumGuiInputType)reader.GetInt32(11);
                         if (m_GuiProcessType == EnumGuiProcessType.emDirectGet)
                         {
                             m_IsInputVisible = reader.GetBoolean(12);
@@ -443,9 +445,9 @@ namespace IXVOTEC.MSRP.WFPCommon
             }
             set
             {
-                // For an existing indicator, any change, including enabling it, is refused while a
-                // work face uses it with IsUsed=1. WorkFaceUsingCurrentGui also returns null when
-                // its query fails, and that lets the change through.
+                // For an existing indicator, switching it off is refused while a work face uses it
+                // with IsUsed=1. WorkFaceUsingCurrentGui also returns null when its query fails,
+                // and that lets the change through.
                 if (m_IsNewGui == true)
                 {
                     m_IsUsing = value;
@@ -454,7 +456,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 else
                 {
                     ArrayList FaceArray = WorkFaceUsingCurrentGui();
-                    if (FaceArray != null)
+                    if (!value && FaceArray != null)
                     {
                         throw (new Exception("已经有工作面使用了当前指标,当前指标不能停用。如果要停用当前指标,请先在工作面指标中进行停用"));
                     }
@@ -602,9 +604,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                             throw (new Exception("英文名为'" + GuiEnName + "'的指标已经存在"));
                         }
 
-                        // This replaces the ID assigned in the constructor. On an empty table MAX
-                        // returns NULL, ExecuteScalar gives DBNull, and Convert.ToInt32 throws.
-                        strSQL = "SELECT MAX(GuiID)+1 FROM " + strTableName;
+                        // This replaces the ID assigned in the constructor. An empty table gives 1.
+                        strSQL = "SELECT ISNULL(MAX(GuiID),0)+1 FROM " + strTableName;
                         cmd.CommandText = strSQL;
                         m_GuiID = Convert.ToInt32(cmd.ExecuteScalar());
 
@@ -1514,7 +1515,7 @@ namespace IXVOTEC.MSRP.WFPCommon
 
                 //以下是凑齐统计函数出现格式检验时所用的正则表达式
                 //包含在函数中的且全部为数字的指标检验,如MAX(1234567890)是不合法的
-                string strOnlyDigital = "[a-zA-Z]{3,4,5}\\(" + strDigital + "\\)";
+                string strOnlyDigital = "[a-zA-Z]{3,5}\\(" + strDigital + "\\)";
 
                 //统计函数检验
                 ArrayList ConvergeArray = new ArrayList();
@@ -1546,7 +1547,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 foreach (string strConverge in ConvergeFunc)
                 {
                     string strCustom = strConverge;
-                    string strSearchReg = strCustom + "\\(^" + WFPDataType.CASBFunc + "\\(";   //检验函数中是否包含了ABS函数,因为ABS函数不用凑齐
+                    string strSearchReg = strCustom + "\\((?!" + WFPDataType.CASBFunc + "\\()";   //检验函数中是否包含了ABS函数,因为ABS函数不用凑齐
                     if (Regex.IsMatch(strSrcExpress, strSearchReg, RegexOptions.IgnoreCase))
                     {
                         strTestFormula = Regex.Replace(strTestFormula, strCustom, "", RegexOptions.IgnoreCase);
@@ -1664,7 +1665,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 // Whenever the end is reached, InvalidFuncArray comes back null, not as an empty
                 // list.
                 InvalidFuncArray = null;
-                if (dValue == 3)
+                if (dValue == Double.MaxValue)
                 {
                     return false;
                 }
@@ -1788,12 +1789,11 @@ namespace IXVOTEC.MSRP.WFPCommon
                         //截取范围-->中括号前后2位
                         string strFuncName = "";
                         // The scan starts two characters before the name, skipping its opening
-                        // bracket, and runs backwards to the previous "(" or the start. Example:
-                        // "MAX(X1)" gives "MAX", and "(MAX(X1))" also gives "MAX". "1+MAX(X1)"
-                        // collects "1+MAX", which is no allowed function, so the value is "".
+                        // bracket, and runs backwards over the letters before it. Example:
+                        // "MAX(X1)" gives "MAX", and "(MAX(X1))" and "1+MAX(X1)" also give "MAX".
                         for (int k = intStartIdx - 2; k >= 0; k--)
                         {
-                            if (strCalclateExpression[k] == '(')
+                            if (!char.IsLetter(strCalclateExpression[k]))
                             {
                                 break;
                             }

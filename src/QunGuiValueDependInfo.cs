@@ -268,9 +268,9 @@ namespace IXVOTEC.MSRP.WFPCommon
             this.m_IsUpdated = IsNewRef;
 
             m_DependRefID = DependRefID;
-            // Neither constructor sets m_GuiPropertyType, so it stays at the enum default until it
-            // is assigned. That value decides which branch ToRemark, ValidateInputData and
-            // SaveToDB take.
+            // The property type decides which branch ToRemark, ValidateInputData and SaveToDB
+            // take; the quantitative constructor keeps the default, Qunitative.
+            m_GuiPropertyType = EnumGuiPropertyType.Qulitative;
             m_DependGuiInfo = DependGuiInfo;
             m_QulGuiComp = QulGuiComp;
             m_QulGuiValue = QulGuiValue;
@@ -573,6 +573,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 }
 
                 m_DependGuiInfo = DependGuiInfo;
+                m_GuiPropertyType = EnumGuiPropertyType.Qulitative;
                 m_QulGuiComp = QulGuiComp;
                 m_QulGuiValue = QulGuiValue;
                 m_DefTime = DateTime.Now;
