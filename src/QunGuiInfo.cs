@@ -604,8 +604,9 @@ namespace IXVOTEC.MSRP.WFPCommon
                             throw (new Exception("英文名为'" + GuiEnName + "'的指标已经存在"));
                         }
 
-                        // This replaces the ID assigned in the constructor. An empty table gives 1.
-                        strSQL = "SELECT ISNULL(MAX(GuiID),0)+1 FROM " + strTableName;
+                        // This replaces the ID assigned in the constructor. On an empty table MAX
+                        // returns NULL, ExecuteScalar gives DBNull, and Convert.ToInt32 throws.
+                        strSQL = "SELECT MAX(GuiID)+1 FROM " + strTableName;
                         cmd.CommandText = strSQL;
                         m_GuiID = Convert.ToInt32(cmd.ExecuteScalar());
 

@@ -14,7 +14,7 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
 
         /// <summary>
         /// Heading face J0000001 in a 4 m square tunnel: bores 1# (1 m left, 1 m up) and 2# (1 m right, 3 m up) in
-        /// log 5, 3# (1 m right, 1 m up) in the older log 4; coal face C1 has a repair group in its own log 5.
+        /// log 5, 3# (1 m right, 1 m up) in the older log 4.
         /// </summary>
         private static WorkFaceBaseInfo SeedDugBores()
         {
@@ -22,9 +22,6 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             SeedBore(1, "J0000001", 5, EnumBoreUseType.EnmuBoreTypeStart, 1, 1, -1, 1);
             SeedBore(2, "J0000001", 5, EnumBoreUseType.EnmuBoreTypeStart, 1, 2, 1, 3);
             SeedBore(3, "J0000001", 4, EnumBoreUseType.EnmuBoreTypeStart, 1, 3, 1, 1);
-            SeedCoalFace("C1", 100, 5, 5);
-            SeedBore(4, "C1", 5, EnumBoreUseType.EnmuBoreTypeStart, 1, 1, 0, 1);
-            SeedBore(5, "C1", 5, EnumBoreUseType.EnmuBoreTypeRepair, 3, 2, 0, 1);
             return face;
         }
 

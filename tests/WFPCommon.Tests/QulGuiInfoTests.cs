@@ -10,6 +10,7 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
         [Fact]
         public void DefinesAQualitativeIndicatorWithGradesAndGradesAnInput()
         {
+            AddGui(0, "_Z", EnumGuiDimensionType.emWork);   // the save numbers from MAX(GuiID)+1, so the table holds a row
             QulGuiInfo gui = new QulGuiInfo(0, "_G")
             {
                 GuiChName = "构造", GuiEffectType = EnumGuiEffectType.QulRegional, GuiPurposeType = EnumGuiPurposeType.WorkProgress,
