@@ -1,11 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SqlClient;
-
-using IXVOTEC.MSRP.SubSystemManager;
-using IXVOTEC.MSRP.SystemConfig;
-using IXVOTEC.MSRP.ZipName;
 
 namespace IXVOTEC.MSRP.MetadataLib
 {
@@ -41,21 +36,9 @@ namespace IXVOTEC.MSRP.MetadataLib
         /// <param name="CurWorkFaceInfo">回采工作面</param>
         public CoalFaceSensorBaseInfo(WorkFaceBaseInfo CurWorkFaceInfo)
         {
-            DataTable sensorTable = new DataTable();
-            string strSQL = "SELECT SensorType,SensorCode,SensorName FROM " +
-                ZipClassName.GetLayerFullName(EnumLayerName.WFP_WorkFaceSensor) + " WHERE FaceID=@FaceID";
-            try
+            DataTable sensorTable = CurWorkFaceInfo.GetSensorBindings();
+            if (sensorTable == null)
             {
-                using (SqlConnection myConnection = new SqlConnection(MSRPBaseConfig.Instance.MSRPSdeDBConnString))
-                {
-                    SqlCommand myCommand = new SqlCommand(strSQL, myConnection);
-                    myCommand.Parameters.AddWithValue("@FaceID", CurWorkFaceInfo.WorkFaceCode);
-                    new SqlDataAdapter(myCommand).Fill(sensorTable);
-                }
-            }
-            catch (Exception ex)
-            {
-                EventLoggerFactory.GetLoggerFactory().FirstEventLogger.LogEvent(ex);
                 return;
             }
 

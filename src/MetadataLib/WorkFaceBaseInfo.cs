@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Data.SqlClient;
 
 using IXVOTEC.MSRP.SubSystemManager;
@@ -169,14 +170,33 @@ namespace IXVOTEC.MSRP.MetadataLib
         /// </summary>
         public int GetLatestWorkLogID()
         {
+            return ReadLatestWorkLog("CoalLogID", "DugLogID");
+        }
+
+        /// <summary>
+        /// 得到最新工作日志的班次ID (CoalClassID / DugClassID); -1 when there is no log or on error.
+        /// </summary>
+        public int GetLatestWorkClassID()
+        {
+            return ReadLatestWorkLog("CoalClassID", "DugClassID");
+        }
+
+        /// <summary>
+        /// One int column of the latest work log (the EnumCoalLog row of MAX(CoalLogID) for a coal
+        /// face, else the WFPDugFaceLog row of MAX(DugLogID)); -1 when there is none or on error.
+        /// </summary>
+        private int ReadLatestWorkLog(string CoalLogColumn, string DugLogColumn)
+        {
             string strSQL;
             if (m_WorkFaceType == EnumWorkFaceType.CoalFace)
             {
-                strSQL = "SELECT MAX(CoalLogID) FROM " + ZipClassName.GetLayerFullName(EnumLayerName.EnumCoalLog) + " WHERE CoalFaceID=@FaceID";
+                string strTable = ZipClassName.GetLayerFullName(EnumLayerName.EnumCoalLog);
+                strSQL = "SELECT " + CoalLogColumn + " FROM " + strTable + " WHERE CoalLogID=(SELECT MAX(CoalLogID) FROM " + strTable + " WHERE CoalFaceID=@FaceID)";
             }
             else
             {
-                strSQL = "SELECT MAX(DugLogID) FROM " + ZipClassName.GetLayerFullName(EnumLayerName.WFPDugFaceLog) + " WHERE DugFaceID=@FaceID";
+                string strTable = ZipClassName.GetLayerFullName(EnumLayerName.WFPDugFaceLog);
+                strSQL = "SELECT " + DugLogColumn + " FROM " + strTable + " WHERE DugLogID=(SELECT MAX(DugLogID) FROM " + strTable + " WHERE DugFaceID=@FaceID)";
             }
             try
             {
@@ -185,12 +205,12 @@ namespace IXVOTEC.MSRP.MetadataLib
                     myConnection.Open();
                     SqlCommand myCommand = new SqlCommand(strSQL, myConnection);
                     myCommand.Parameters.AddWithValue("@FaceID", m_WorkFaceCode);
-                    object maxLogID = myCommand.ExecuteScalar();
-                    if (maxLogID == null || maxLogID == DBNull.Value)
+                    object value = myCommand.ExecuteScalar();
+                    if (value == null || value == DBNull.Value)
                     {
                         return -1;
                     }
-                    return Convert.ToInt32(maxLogID);
+                    return Convert.ToInt32(value);
                 }
             }
             catch (Exception ex)
@@ -201,43 +221,28 @@ namespace IXVOTEC.MSRP.MetadataLib
         }
 
         /// <summary>
-        /// 得到最新工作日志的班次ID (CoalClassID / DugClassID); -1 when there is no log or on error.
+        /// 工作面的传感器配置: the WFP_WorkFaceSensor rows (SensorType, SensorCode, SensorName) of
+        /// this face; null on error.
         /// </summary>
-        public int GetLatestWorkClassID()
+        internal DataTable GetSensorBindings()
         {
-            int latestLogID = GetLatestWorkLogID();
-            if (latestLogID == -1)
-            {
-                return -1;
-            }
-            string strSQL;
-            if (m_WorkFaceType == EnumWorkFaceType.CoalFace)
-            {
-                strSQL = "SELECT CoalClassID FROM " + ZipClassName.GetLayerFullName(EnumLayerName.EnumCoalLog) + " WHERE CoalLogID=@LogID";
-            }
-            else
-            {
-                strSQL = "SELECT DugClassID FROM " + ZipClassName.GetLayerFullName(EnumLayerName.WFPDugFaceLog) + " WHERE DugLogID=@LogID";
-            }
+            DataTable sensorTable = new DataTable();
+            string strSQL = "SELECT SensorType,SensorCode,SensorName FROM " +
+                ZipClassName.GetLayerFullName(EnumLayerName.WFP_WorkFaceSensor) + " WHERE FaceID=@FaceID";
             try
             {
                 using (SqlConnection myConnection = new SqlConnection(MSRPBaseConfig.Instance.MSRPSdeDBConnString))
                 {
-                    myConnection.Open();
                     SqlCommand myCommand = new SqlCommand(strSQL, myConnection);
-                    myCommand.Parameters.Add("@LogID", System.Data.SqlDbType.Int).Value = latestLogID;
-                    object classID = myCommand.ExecuteScalar();
-                    if (classID == null || classID == DBNull.Value)
-                    {
-                        return -1;
-                    }
-                    return Convert.ToInt32(classID);
+                    myCommand.Parameters.AddWithValue("@FaceID", m_WorkFaceCode);
+                    new SqlDataAdapter(myCommand).Fill(sensorTable);
                 }
+                return sensorTable;
             }
             catch (Exception ex)
             {
                 EventLoggerFactory.GetLoggerFactory().FirstEventLogger.LogEvent(ex);
-                return -1;
+                return null;
             }
         }
 
