@@ -592,8 +592,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                             throw new Exception("英文名为'" + this.GuiEnName + "'的指标已经存在");
                         // The new id is one more than the table's highest id. For example, with a
                         // maximum of 41 the indicator is saved as 42, whatever id the constructor
-                        // was given.
-                        szSQL = "SELECT MAX(GuiID)+1 FROM " + strQulGuiLayerName;
+                        // was given; an empty table gives 1.
+                        szSQL = "SELECT ISNULL(MAX(GuiID),0)+1 FROM " + strQulGuiLayerName;
                         cmd.CommandText = szSQL;
                         v = cmd.ExecuteScalar();
                         m_GuiID = Convert.ToInt32(v);

@@ -80,14 +80,15 @@ namespace IXVOTEC.MSRP.WFPCommon
             EnumQulGuiScore QulValue,
             string DefPerson, string DefTime, bool IsNew)
         {
-            // This overload is for continuous-value indicators. It leaves DefPerson and DefTime
-            // unset, so DefPerson is saved as an empty string.
+            // This overload is for continuous-value indicators.
             m_ToQulGuiInfo = ToQulGuiInfo;
             m_QulID = QulID;
             m_QulExpression = QulExpression;
             m_IsNew = IsNew;
             m_QulName = QulName;
             m_QulValue = QulValue;
+            m_DefPerson = DefPerson;
+            m_DefTime = Convert.ToDateTime(DefTime);
            
         }
         #endregion

@@ -604,9 +604,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                             throw (new Exception("英文名为'" + GuiEnName + "'的指标已经存在"));
                         }
 
-                        // This replaces the ID assigned in the constructor. On an empty table MAX
-                        // returns NULL, ExecuteScalar gives DBNull, and Convert.ToInt32 throws.
-                        strSQL = "SELECT MAX(GuiID)+1 FROM " + strTableName;
+                        // This replaces the ID assigned in the constructor; an empty table gives 1.
+                        strSQL = "SELECT ISNULL(MAX(GuiID),0)+1 FROM " + strTableName;
                         cmd.CommandText = strSQL;
                         m_GuiID = Convert.ToInt32(cmd.ExecuteScalar());
 
@@ -1532,7 +1531,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 {
                     string strMatch = myCollectionErrorConverge[i].Value.ToUpper();
                     strMatch = strMatch.Split('(')[0];
-                    if (!ConvergeArray.Contains(strMatch))
+                    if (!ConvergeArray.Contains(strMatch) && strMatch != WFPDataType.CASBFunc)
                     {
                         InvalidFuncArray.Add(strMatch);
                     }

@@ -263,9 +263,9 @@ namespace IXVOTEC.MSRP.WFPCommon
             }
 
             this.m_IsNewRef = IsNewRef;
-            // IsUpdated follows IsNewRef here, so an existing rule built by this constructor is
-            // not marked as changed and SaveToDB skips its UPDATE.
-            this.m_IsUpdated = IsNewRef;
+            // An existing rule built this way is marked as changed, so SaveToDB writes it with an
+            // UPDATE.
+            this.m_IsUpdated = !IsNewRef;
 
             m_DependRefID = DependRefID;
             // The property type decides which branch ToRemark, ValidateInputData and SaveToDB
@@ -510,7 +510,7 @@ namespace IXVOTEC.MSRP.WFPCommon
         {
             if (m_GuiPropertyType == EnumGuiPropertyType.Qulitative)
             {
-                return "当" + m_DependGuiInfo.GuiChName + "等于'" + m_QulGuiValueChName + "'";
+                return "当" + m_DependGuiInfo.GuiChName + (m_QulGuiComp == "<>" ? "不等于'" : "等于'") + m_QulGuiValueChName + "'";
             }
             else
             {

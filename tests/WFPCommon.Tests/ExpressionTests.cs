@@ -64,6 +64,8 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             Assert.Contains("不是定量指标:_Q", error);
             Assert.Contains("同一空间维度上:_X1", error);
             Assert.Contains("低一级:_B", error);
+            Assert.True(QunGuiInfo.ValidateCustomFuncExpression(gui, "ABS(_B)*2", out error));
+            Assert.False(QunGuiInfo.ValidateCustomFuncExpression(gui, "TOP(_B)*2", out error));
             Assert.False(QunGuiInfo.ValidateCustomFuncExpression(gui, "_B+", out error));
             Assert.Equal("函数表达式不能求值", error);
         }
@@ -84,6 +86,13 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             Assert.Equal("", functions["_B"]);
             Assert.Equal("MAX", functions["_X1"]);
             Assert.Equal(2, functions.Count);
+            QunGuiInfo abs = new QunGuiInfo
+            {
+                GuiChName = "绝对值", GuiEnName = "_D", GuiPurposeType = EnumGuiPurposeType.WorkProgress, GuiDimensionType = EnumGuiDimensionType.emWork, DefPerson = "u1"
+            };
+            abs.SetGuiProcessProperty("ABS(_B)*2", true);
+            Assert.True(abs.SaveToDB());
+            Assert.Equal("_B", new QunGuiInfo("_D").CalcExpressionPararmGuis);
             Assert.Null(QunGuiInfo.GetParamConvertFuncSet(new QunGuiInfo("_B")));
         }
     }

@@ -10,7 +10,6 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
         [Fact]
         public void DefinesAQualitativeIndicatorWithGradesAndGradesAnInput()
         {
-            AddGui(0, "_Z", EnumGuiDimensionType.emWork);   // the save numbers from MAX(GuiID)+1, so the table holds a row
             QulGuiInfo gui = new QulGuiInfo(0, "_G")
             {
                 GuiChName = "构造", GuiEffectType = EnumGuiEffectType.QulRegional, GuiPurposeType = EnumGuiPurposeType.WorkProgress,
@@ -32,13 +31,14 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             Assert.Equal("地质构造", new QulGuiInfo(1).GuiChName);
             Assert.Equal("", new QunGuiInfo(1).GuiEnName);
 
-            Assert.True(new QulGuiValueInfo(loaded, 1, "简单", "x<0.5", EnumQulGuiScore.Grade0, "u1", "", true).AddNewToDB());
-            Assert.True(new QulGuiValueInfo(loaded, 2, "中等", "0.8>=x>=0.5", EnumQulGuiScore.Grade1, "u1", "", true).AddNewToDB());
-            Assert.True(new QulGuiValueInfo(loaded, 3, "复杂", "x>0.8", EnumQulGuiScore.Grade2, "u1", "", true).SaveToDB());
-            Assert.False(new QulGuiValueInfo(loaded, 3, "重复", "x>0.9", EnumQulGuiScore.Grade2, "u1", "", true).AddNewToDB());
+            Assert.True(new QulGuiValueInfo(loaded, 1, "简单", "x<0.5", EnumQulGuiScore.Grade0, "u1", "2024-05-06", true).AddNewToDB());
+            Assert.True(new QulGuiValueInfo(loaded, 2, "中等", "0.8>=x>=0.5", EnumQulGuiScore.Grade1, "u1", "2024-05-06", true).AddNewToDB());
+            Assert.True(new QulGuiValueInfo(loaded, 3, "复杂", "x>0.8", EnumQulGuiScore.Grade2, "u1", "2024-05-06", true).SaveToDB());
+            Assert.False(new QulGuiValueInfo(loaded, 3, "重复", "x>0.9", EnumQulGuiScore.Grade2, "u1", "2024-05-06", true).AddNewToDB());
             Assert.Equal(new[] { 0, 1, 1, 2 }, new[] { 0.3, 0.5, 0.8, 0.9 }.Select(loaded.GetProportionBaseOnInputNum));
+            Assert.Equal("u1", Scalar("SELECT DefPerson FROM T_SaftyEva_QulGuiValueInfo WHERE QulID=1"));
 
-            QulGuiValueInfo change = new QulGuiValueInfo(loaded, 2, "一般", "0.9>=x>=0.5", EnumQulGuiScore.Grade0, "u1", "", false);
+            QulGuiValueInfo change = new QulGuiValueInfo(loaded, 2, "一般", "0.9>=x>=0.5", EnumQulGuiScore.Grade0, "u1", "2024-05-06", false);
             change.QulValue = EnumQulGuiScore.Grade1;
             Assert.True(change.SaveToDB());
             Assert.Equal(1, loaded.GetProportionBaseOnInputNum(0.85));

@@ -35,7 +35,6 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
         [Fact]
         public void DefinesIndicatorsOfEveryProcessTypeLoadsThemAndUpdates()
         {
-            AddGui(0, "_Z", EnumGuiDimensionType.emWork);   // the save numbers from MAX(GuiID)+1, so the table holds a row
             Sql("INSERT INTO emDestineFuncManageTable (FuncID, FuncEnName, IsUsing) VALUES (1, 'GetWaveCrestValue', 1)");
             QunGuiInfo direct = NewGui("_A");
             direct.GuiInputType = EnumGuiInputType.下拉框;

@@ -73,6 +73,11 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             Assert.Equal(new object[] { EnumGuiPropertyType.Qulitative, 2, "=", 2 },
                 new object[] { loaded.GuiPropertyType, loaded.DependGuiInfo.GuiID, loaded.QulGuiComp, loaded.QulGuiValue });
             Assert.Equal("当指标_Q等于'复杂'", loaded.ToRemark());
+
+            Assert.True(new QunGuiValueDependInfo(false, grade.DependRefID, new QulGuiInfo(2), "<>", 2, "u1", DateTime.Now).SaveToDB());
+            loaded = new QunGuiValueDependInfo(grade.DependRefID);
+            Assert.Equal("<>", loaded.QulGuiComp);
+            Assert.Equal("当指标_Q不等于'复杂'", loaded.ToRemark());
         }
     }
 }
