@@ -129,8 +129,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     }
                 case EnumCoalFaceSensorType.Other_Sensor:
                     {
-                        // This returns the ToString of the Keys collection, not a sensor code.
-                        return m_OtherSensor.Keys.ToString();
+                        return string.Join(",", m_OtherSensor.Keys);
                     }
                 default:
                     {

@@ -98,9 +98,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 case EnumDugFaceSensorType.PrimaryFanStart:
                     return m_PrimaryFanSensor.Key;
                 case EnumDugFaceSensorType.Other:
-                    // This returns the ToString of the key collection itself, not a list of the
-                    // sensor codes.
-                    return m_OtherSensorList.Keys.ToString();
+                    return string.Join(",", m_OtherSensorList.Keys);
                 default:
                     return string.Empty;
             }

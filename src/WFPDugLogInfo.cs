@@ -73,9 +73,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 bool bIsOnEnd = false;
                 bIsHitAtGivenPart = false;
                 double dResiualLength = 0;
-                // A negative distance also passes this check; only going past the far end is
-                // handled as an overrun.
-                if (dCurDugeLogDistance <= pDesignTun.Length)
+                if (dCurDugeLogDistance >= 0 && dCurDugeLogDistance <= pDesignTun.Length)
                     pDesignTun.SplitAtDistance(dCurDugeLogDistance, false, false, out bIsHitAtGivenPart, out nSplitPartAfterDistance, out nSplitCurDugeLogCurAfterPart);
                 else
                 {
@@ -120,12 +118,9 @@ namespace IXVOTEC.MSRP.WFPCommon
                     }
                     if (bIsOnEnd)
                     {
-                        dResiualLength = m_TotalLength - dOldDugLogTotalLength;
+                        dResiualLength = m_TotalLength;
                         IPoint pPointAtDist = new PointClass();
-                        pDugTun.QueryPoint(esriSegmentExtension.esriExtendTangentAtFrom, dResiualLength, false, pPointAtDist);
-                        // Setting the before-index to 0 puts the extended point at the start of
-                        // the point list, which is where backward digging ends.
-                        m = 0;
+                        pDugTun.QueryPoint(esriSegmentExtension.esriExtendTangentAtTo, dResiualLength, false, pPointAtDist);
                         pDugTunPoints.AddPoint(pPointAtDist, ref m, ref n);
                     }
 

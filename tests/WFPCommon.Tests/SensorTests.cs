@@ -18,15 +18,18 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
         public void EachRoleGivesTheSensorBoundToTheFace()
         {
             Sql("INSERT INTO WFP_WorkFaceSensor (FaceID, SensorType, SensorCode, SensorName) VALUES ('C1', 0, '001A01', '上隅角'), ('C1', 10, '001A09', NULL), " +
-                "('J1', 0, '002A01', NULL), ('J1', 5, '002F01', '局扇'), ('C2', 1, '009A01', NULL)");
+                "('J1', 0, '002A01', NULL), ('J1', 5, '002F01', '局扇'), ('C2', 1, '009A01', NULL), " +
+                "('C1', 11, '001A21', NULL), ('C1', 11, '001A22', NULL), ('J1', 6, '002A31', NULL)");
 
             WFPCoalFaceSensorInfo coal = new WFPCoalFaceSensorInfo(Face("C1"));
             Assert.Equal(new[] { "001A01", "001A09", "" }, new[] { coal.GetSensorCodeByType(EnumCoalFaceSensorType.CH4_T0),
                 coal.GetSensorCodeByType(EnumCoalFaceSensorType.CH4_Sensor2), coal.GetSensorCodeByType(EnumCoalFaceSensorType.CH4_T1) });
+            Assert.Equal("001A21,001A22", coal.GetSensorCodeByType(EnumCoalFaceSensorType.Other_Sensor));
             WFPDugFaceSensorInfo dug = new WFPDugFaceSensorInfo(Face("J1"));
             Assert.Equal(new[] { "002A01", "002F01", "002F01", "" }, new[] { dug.GetSensorCodeByType(EnumDugFaceSensorType.T1CH4),
                 dug.GetSensorCodeByType(EnumDugFaceSensorType.PrimaryFanStop), dug.GetSensorCodeByType(EnumDugFaceSensorType.PrimaryFanStart),
                 dug.GetSensorCodeByType(EnumDugFaceSensorType.T2CH4) });
+            Assert.Equal("002A31", dug.GetSensorCodeByType(EnumDugFaceSensorType.Other));
         }
 
         [Fact]

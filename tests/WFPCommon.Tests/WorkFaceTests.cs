@@ -30,11 +30,11 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             Sql("INSERT INTO E_T_QUNYAJOINTABLE (FaceID, GuiID, IsUsed, IsSheetInput) VALUES (@p0, @p1, @p2, 1)", faceID, guiID, isUsed);
         }
 
-        private static void AddDugFace(string dugFaceID, int designTunID, double startX, double startY)
+        private static void AddDugFace(string dugFaceID, int designTunID, double startX, double startY, bool againstDesign = false)
         {
             Sql("INSERT INTO WFPToPlanDugWorkFace (DugFaceID, DugFaceName, MineCode, ToCoalCode, DugFaceType, DesignTunID, DesignTunName, BasePointX, BasePointY, BasePointZ, DirectionX, DirectionY, DirectionZ, DugDirection, IsFinish, OperatorID, Remark) " +
-                "VALUES (@p0, '1201掘进', 'M01', '3#', @p1, @p2, '1201运输巷', @p3, @p4, -300, 100, 0, -300, 0, 0, 'admin', '备注')",
-                dugFaceID, (short)(dugFaceID[0] == 'J' ? EnumWorkFaceType.DiggingFace : EnumWorkFaceType.TunnelFace), designTunID, startX, startY);
+                "VALUES (@p0, '1201掘进', 'M01', '3#', @p1, @p2, '1201运输巷', @p3, @p4, -300, 100, 0, -300, @p5, 0, 'admin', '备注')",
+                dugFaceID, (short)(dugFaceID[0] == 'J' ? EnumWorkFaceType.DiggingFace : EnumWorkFaceType.TunnelFace), designTunID, startX, startY, againstDesign);
         }
 
         private static void AddDugLog(int dugLogID, string dugFaceID, double totalLength)
@@ -140,21 +140,25 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
         }
 
         [Fact]
-        public void DugLineRunsFromTheFaceStartAlongTheDesignTunnelAndOnPastItsEnd()
+        public void DugLineRunsFromTheFaceStartAlongTheDesignTunnelAndOnPastEitherEnd()
         {
             // Design tunnel (0,0)-(50,0)-(50,50), 100 long; the face starts 20 along it.
             FeatureClass tunnels = new FeatureClass("DesignTunnel");
             tunnels.CreateFeature();
             IFeature tunnel = tunnels.CreateFeature();
-            IPolyline design = new PolylineClass();
+            IFeature reverseTunnel = tunnels.CreateFeature();
             object missing = Type.Missing;
-            foreach (double[] xy in new[] { new[] { 0.0, 0 }, new[] { 50.0, 0 }, new[] { 50.0, 50 } })
+            foreach (var line in new[] { Tuple.Create(tunnel, new[] { 0.0, 0, 50, 0, 50, 50 }), Tuple.Create(reverseTunnel, new[] { 0.0, 0, 30, 40, 90, 40 }) })
             {
-                IPoint vertex = new PointClass();
-                vertex.PutCoords(xy[0], xy[1]);
-                ((IPointCollection)design).AddPoint(vertex, ref missing, ref missing);
+                IPolyline design = new PolylineClass();
+                for (int i = 0; i < line.Item2.Length; i += 2)
+                {
+                    IPoint vertex = new PointClass();
+                    vertex.PutCoords(line.Item2[i], line.Item2[i + 1]);
+                    ((IPointCollection)design).AddPoint(vertex, ref missing, ref missing);
+                }
+                line.Item1.Shape = design;
             }
-            tunnel.Shape = design;
             IFeatureLayer layer = new FeatureLayerClass { FeatureClass = tunnels };
             AddDugFace("J0000041", tunnel.OID, 20, 0);
             AddDugLog(3, "J0000041", 40);
@@ -165,6 +169,15 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
                 .Select(i => ((IPointCollection)dug).get_Point(i)).Select(p => p.X + "," + p.Y));
             IPoint pastEnd = WFPDugLogInfo.GetNearDugLogInfo("J0000041").GetDugFaceCurPos(layer);
             Assert.Equal(new[] { 50.0, 70.0 }, new[] { pastEnd.X, pastEnd.Y });
+
+            // Against the design direction (0,0)-(30,40)-(90,40), from 80 along it, 100 back: past its start.
+            AddDugFace("J0000043", reverseTunnel.OID, 60, 40, true);
+            AddDugLog(6, "J0000043", 100);
+            dug = new WFPDugLogInfo(6).GetDugedTunnelLine(layer);
+            Assert.Equal(new[] { "60,40", "30,40", "0,0", "-12,-16" }, Enumerable.Range(0, ((IPointCollection)dug).PointCount)
+                .Select(i => ((IPointCollection)dug).get_Point(i)).Select(p => Math.Round(p.X, 6) + "," + Math.Round(p.Y, 6)));
+            IPoint pastStart = new WFPDugLogInfo(6).GetDugFaceCurPos(layer);
+            Assert.Equal(new[] { -12.0, -16.0 }, new[] { Math.Round(pastStart.X, 6), Math.Round(pastStart.Y, 6) });
             Assert.Null(WFPDugLogInfo.GetNearDugLogInfo("J0000001"));
             Assert.Null(new WFPDugLogInfo(5).GetDugFaceCurPos(layer));
         }
