@@ -404,23 +404,23 @@ namespace IXVOTEC.MSRP.WFPCommon
                     + ZipClassName.GetLayerFullName(EnumLayerName.EnumBoreComputeInfo)
                     + " Where OperationLogID=(Select Max(CoalLogID) From "
                     + ZipClassName.GetLayerFullName(EnumLayerName.EnumCoalLog)
-                    + " Where CoalFaceID=@FaceCode) "
+                    + " Where CoalFaceID=@FaceCode) And FaceID=@FaceCode "
                     + "Group By BoreUseType";
                 strSql2 = "Select Max(GroupNum) as GroupNum From " + ZipClassName.GetLayerFullName(EnumLayerName.EnumBoreComputeInfo)
                     + " Where OperationLogID=(Select Max(CoalLogID) From "
                     + ZipClassName.GetLayerFullName(EnumLayerName.EnumCoalLog)
-                    + " Where CoalFaceID=@FaceCode) and BoreUseType=1";
+                    + " Where CoalFaceID=@FaceCode) and BoreUseType=1 And FaceID=@FaceCode";
             }
             else
             {
                 strSql1 = "Select BoreUseType, count(BoreID) as Count From " + ZipClassName.GetLayerFullName(EnumLayerName.EnumBoreComputeInfo)
                     + " Where OperationLogID=(Select Max(DugLogID) From "
                     + ZipClassName.GetLayerFullName(EnumLayerName.EnumDugLog)
-                    + " Where DugFaceID=@FaceCode) Group By BoreUseType";
+                    + " Where DugFaceID=@FaceCode) And FaceID=@FaceCode Group By BoreUseType";
                 strSql2 = "Select Max(GroupNum) From " + ZipClassName.GetLayerFullName(EnumLayerName.EnumBoreComputeInfo)
                     + " Where OperationLogID=(Select Max(DugLogID) From "
                     + ZipClassName.GetLayerFullName(EnumLayerName.EnumDugLog)
-                    + " Where DugFaceID=@FaceCode) and BoreUseType=1";
+                    + " Where DugFaceID=@FaceCode) and BoreUseType=1 And FaceID=@FaceCode";
             }
 
             using (SqlConnection myConn = new SqlConnection(MSRPBaseConfig.Instance.MSRPSdeDBConnString))

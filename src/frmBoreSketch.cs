@@ -1106,20 +1106,20 @@ namespace IXVOTEC.MSRP.WFPCommon
             {
                 strSql1 = "Select BoreUseType, count(BoreID) as Count From " + ZipClassName.GetLayerFullName(EnumLayerName.enumBoreInfo)
                     + " Where OperationLogID=(Select Max(CoalLogID) From " + ZipClassName.GetLayerFullName(EnumLayerName.enumCoalLog)
-                    + " Where CoalFaceID=@FaceID) Group By BoreUseType";
+                    + " Where CoalFaceID=@FaceID) And FaceID=@FaceID Group By BoreUseType";
                 strSql2 = "Select Max(GroupNum) as GroupNum From " + ZipClassName.GetLayerFullName(EnumLayerName.enumBoreInfo)
                     + " Where OperationLogID=(Select Max(CoalLogID) From " + ZipClassName.GetLayerFullName(EnumLayerName.enumCoalLog)
-                    + " Where CoalFaceID=@FaceID) and BoreUseType=1";
+                    + " Where CoalFaceID=@FaceID) and BoreUseType=1 And FaceID=@FaceID";
 
             }
             else
             {
                 strSql1 = "Select BoreUseType, count(BoreID) as Count From " + ZipClassName.GetLayerFullName(EnumLayerName.enumBoreInfo)
                     + " Where OperationLogID=(Select Max(DugLogID) From " + ZipClassName.GetLayerFullName(EnumLayerName.enumDugLog)
-                    + " Where DugFaceID=@FaceID) Group By BoreUseType";
+                    + " Where DugFaceID=@FaceID) And FaceID=@FaceID Group By BoreUseType";
                 strSql2 = "Select Max(GroupNum) From " + ZipClassName.GetLayerFullName(EnumLayerName.enumBoreInfo)
                     + " Where OperationLogID=(Select Max(DugLogID) From " + ZipClassName.GetLayerFullName(EnumLayerName.enumDugLog)
-                    + " Where DugFaceID=@FaceID) and BoreUseType=1";
+                    + " Where DugFaceID=@FaceID) and BoreUseType=1 And FaceID=@FaceID";
 
             }
 

@@ -27,7 +27,7 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
 
         /// <summary>
         /// Coal face C1, 100 m wide and 5 m high: bores 1#, 2#, 3# at 10, 30, 50 m and 1, 2, 3 m up in log 2, and one at
-        /// 90 m in the older log 1.
+        /// 90 m in the older log 1; heading face J0000009 has a repair group in its own log 2.
         /// </summary>
         private static WorkFaceBaseInfo SeedCoalBores()
         {
@@ -36,6 +36,8 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
                 SeedBore(boreNum, "C1", 2, EnumBoreUseType.EnmuBoreTypeStart, 1, boreNum, 0, boreNum);
             SeedBore(4, "C1", 1, EnumBoreUseType.EnmuBoreTypeStart, 1, 1, 0, 1);
             Sql("UPDATE WFP_BoreUseMagement SET BoreWZ4 = 90 WHERE BoreID = 4");
+            SeedDugFace("J0000009", 2);
+            SeedBore(5, "J0000009", 2, EnumBoreUseType.EnmuBoreTypeRepair, 1, 1, 0, 1);
             return face;
         }
 
