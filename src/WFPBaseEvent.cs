@@ -412,9 +412,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     Cmd.Parameters.AddWithValue("@KJMaster", (object)m_KJMasterID ?? string.Empty);
                     Cmd.Parameters.AddWithValue("@PreMPersonID", (object)m_PreMPersonID ?? string.Empty);
                     Cmd.Parameters.AddWithValue("@PRemark", (object)m_PRemark ?? string.Empty);
-                    // The image parameter is declared with size 1000000, so the declared length of
-                    // the parameter is capped at that many bytes.
-                    Cmd.Parameters.Add("@ReportFile", SqlDbType.Image, 1000000);
+                    Cmd.Parameters.Add("@ReportFile", SqlDbType.Image);
                     Cmd.Parameters["@ReportFile"].Value = m_ReportFile;
 
                     Cmd.ExecuteNonQuery();

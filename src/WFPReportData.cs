@@ -996,7 +996,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     strSql = "Select Distinct A.GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_PreMasterGuicalcValueSet) +
                              " As A ," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                              " As B Where A.PreMasterID In (Select Top 3 PreMasterID From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_WorkFaceMasterPrewarningResult) + " Where PreUseType=1 And PreStepType=0  And PreBurstType=" + Convert.ToInt32(EnumWorkFaceAdvanceType.本工作面封孔前) + " AND PreMasterID<" +
-                             m_PreMasterID + " ORDER  BY GuiGatherTime Desc) And (A.DimensionType=1 Or A.DimensionType=2) And A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
+                             m_PreMasterID + " AND FaceID=@FaceID ORDER  BY GuiGatherTime Desc) And (A.DimensionType=1 Or A.DimensionType=2) And A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                              " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ")";
                 }
                 else if (m_pWorkFaceBaseInfo.WorkFaceType == EnumWorkFaceType.回采工作面)
@@ -1004,7 +1004,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     strSql = "Select Distinct A.GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_PreMasterGuicalcValueSet) +
                              " As A ," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                              " As B Where A.PreMasterID In (Select Top 3 PreMasterID From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_WorkFaceMasterPrewarningResult) + " Where PreUseType=1 And PreStepType=0 And PreBurstType=" + Convert.ToInt32(EnumWorkFaceAdvanceType.本工作面封孔前) + " And PreMasterID<" +
-                             m_PreMasterID + " ORDER  BY GuiGatherTime Desc) And (A.DimensionType=1 Or A.DimensionType=2) And A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
+                             m_PreMasterID + " And FaceID=@FaceID ORDER  BY GuiGatherTime Desc) And (A.DimensionType=1 Or A.DimensionType=2) And A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                              " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ")";
                 }
                 else if (m_pWorkFaceBaseInfo.WorkFaceType == EnumWorkFaceType.采掘过煤门)
@@ -1012,7 +1012,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     strSql = "Select Distinct A.GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_PreMasterGuicalcValueSet) +
                              " As A ," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                              " As B Where A.PreMasterID In (Select Top 3 PreMasterID From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_WorkFaceMasterPrewarningResult) +
-                             " Where PreUseType=1 And PreStepType=0 And PreBurstType=" + Convert.ToInt32(EnumWorkFaceAdvanceType.本工作面封孔前) + " And PreMasterID<" + m_PreMasterID + " ORDER  BY GuiGatherTime Desc) And (A.DimensionType=1 Or A.DimensionType=2) And A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
+                             " Where PreUseType=1 And PreStepType=0 And PreBurstType=" + Convert.ToInt32(EnumWorkFaceAdvanceType.本工作面封孔前) + " And PreMasterID<" + m_PreMasterID + " And FaceID=@FaceID ORDER  BY GuiGatherTime Desc) And (A.DimensionType=1 Or A.DimensionType=2) And A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
                              " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ")";
                 }
                 else
@@ -1112,10 +1112,10 @@ namespace IXVOTEC.MSRP.WFPCommon
         {
             try
             {
-                string currentDir = AppDomain.CurrentDomain.BaseDirectory + @"Temp\";
+                string currentDir = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Temp");
                 if (!System.IO.Directory.Exists(currentDir))
                     System.IO.Directory.CreateDirectory(currentDir);
-                string tempBmpFileName = currentDir + "Temp.bmp";
+                string tempBmpFileName = System.IO.Path.Combine(currentDir, "Temp.bmp");
                 if (System.IO.File.Exists(tempBmpFileName))
                     System.IO.File.Delete(tempBmpFileName);
                 frmBoreSketch.ReCreateBoreSketch(m_pWorkFaceBaseInfo, m_pTunnFeatureLayer, m_GroupID, m_BoreUseType ,m_OperationLogID).Save(tempBmpFileName, ImageFormat.Bmp);

@@ -140,6 +140,15 @@ namespace IXVOTEC.MSRP.WFPCommon
             DynamicGuiValueTable.TableName = CDynamicGuiValueTableName;
             wfpReportDataSet.Tables.Add(DynamicGuiValueTable);
 
+            //钻孔布置图
+            DataTable boreStrechMapTable = new DataTable(CBoreStrechMapTableName);
+            boreStrechMapTable.Columns.Add(CBoreStrechMapTableName, Type.GetType("System.Byte[]"));
+            m_CurReportData.LoadBoreSketchToLocal();
+            string boreStrechMapFile = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Temp", "Temp.bmp");
+            if (System.IO.File.Exists(boreStrechMapFile))
+                boreStrechMapTable.Rows.Add(System.IO.File.ReadAllBytes(boreStrechMapFile));
+            wfpReportDataSet.Tables.Add(boreStrechMapTable);
+
             return wfpReportDataSet;
         }
 
@@ -164,6 +173,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                 BoreDepthInfoReport.SetDataSource(TempTable);
             }
             catch (Exception) { }
+            //导入钻孔文本内容
+            if (GuiInfoTable != null)
+            {
+                foreach (DataRow GuiInfoRow in GuiInfoTable.Rows)
+                    boreContentTable.Rows.Add(GuiInfoRow["钻孔孔号"], GuiInfoRow["指标名称"] + ":" + GuiInfoRow["指标值"]);
+            }
             //导入预测最大值指标表格
             if (GuiMaxDataTable != null && GuiMaxDataTable.Rows.Count > 0)
             {
@@ -177,6 +192,26 @@ namespace IXVOTEC.MSRP.WFPCommon
                     boreMaxValueTable.Rows.Add(CurNewRow);
                 }
             }    
+        }
+
+        /// <summary>
+        /// 工作面基本信息子报表:单指标(ZhM)、静态指标(ZhD)和区域指标(ZhW)
+        /// </summary>
+        private void FunSetBaseInfo(ReportDocument ReportBaseInfoReport, DataSet pDataSet)
+        {
+            DataTable WFPReportBaseInfoTable = pDataSet.Tables[CReportBaseInfoTableName];
+            try
+            {
+                DataTable[] GroupTables = { m_CurReportData.ExportWorkFaceZhMGuiInfoToDataTable(), m_CurReportData.ExportWorkFaceZhDGuiInfoToDataTable(), m_CurReportData.ExportWorkFaceZhWGuiInfoToDataTable() };
+                string[] GroupNames = { "ZhM", "ZhD", "ZhW" };
+                for (int i = 0; i < GroupTables.Length; i++)
+                {
+                    foreach (DataRow GuiRow in GroupTables[i].Rows)
+                        WFPReportBaseInfoTable.Rows.Add(GuiRow["指标名称"], GuiRow["指标值"], GroupNames[i]);
+                }
+            }
+            catch (Exception) { }
+            ReportBaseInfoReport.SetDataSource(WFPReportBaseInfoTable);
         }
 
         /// <summary>
@@ -579,6 +614,7 @@ namespace IXVOTEC.MSRP.WFPCommon
             // Subreport names must match the embedded .rpt names in WFPReoportMain exactly;
             // OpenSubreport fails on a wrong name.
             ReportDocument ReportBaseInfoReport = CurMainReport.OpenSubreport(CReportBaseInfoSubReportName);
+            FunSetBaseInfo(ReportBaseInfoReport, WFPReportBaseInfoDataSet);
 
             ReportDocument BoreDepthInfoReport = CurMainReport.OpenSubreport(CBoreDepthSubReportName);
             // Fills the BoreMaxValue table in place; it must run before that table is bound to the
@@ -595,6 +631,7 @@ namespace IXVOTEC.MSRP.WFPCommon
             SetHistoryGuiValueDataInfo(HistoryGuiValueReport, WFPReportBaseInfoDataSet, CurMainReport);
             SetReportCaptionInfo(CurMainReport, WFPReportBaseInfoDataSet);
             SetDynamicGuiValueInfo(CurMainReport, WFPReportBaseInfoDataSet, CurMainReport.OpenSubreport(CDynamicGuiValueReportName));
+            CurMainReport.SetDataSource(WFPReportBaseInfoDataSet);
             // The export methods use m_MainReport; it stays null when the constructor failed, and
             // the export methods then fall into their catch paths.
             this.m_MainReport = CurMainReport;

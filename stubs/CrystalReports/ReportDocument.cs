@@ -22,7 +22,7 @@ namespace CrystalDecisions.CrystalReports.Engine
         private readonly ReportDefinition m_ReportDefinition = new ReportDefinition();
         private readonly DataDefinition m_DataDefinition = new DataDefinition();
         private readonly ReportItems<ReportDocument> m_Subreports = new ReportItems<ReportDocument>("子报表");
-        private DataTable m_DataSource;
+        private DataTable[] m_DataSource = new DataTable[0];
 
         public ReportDefinition ReportDefinition
         {
@@ -47,7 +47,16 @@ namespace CrystalDecisions.CrystalReports.Engine
         /// </summary>
         public void SetDataSource(DataTable dataTable)
         {
-            m_DataSource = dataTable;
+            m_DataSource = new DataTable[] { dataTable };
+        }
+
+        /// <summary>
+        /// 绑定报表的数据集：其中每张表（取代之前绑定的表）。
+        /// </summary>
+        public void SetDataSource(DataSet dataSet)
+        {
+            m_DataSource = new DataTable[dataSet.Tables.Count];
+            dataSet.Tables.CopyTo(m_DataSource, 0);
         }
 
         /// <summary>
@@ -150,15 +159,17 @@ namespace CrystalDecisions.CrystalReports.Engine
             ReportItems<FormulaFieldDefinition> formulas = m_DataDefinition.FormulaFields;
             for (int i = 0; i < formulas.Items.Count; i++)
                 text.AppendLine("formula: " + formulas.Names[i] + " = " + formulas.Items[i].Text);
-            if (m_DataSource != null)
+            foreach (DataTable table in m_DataSource)
             {
-                text.AppendLine("table: " + m_DataSource.TableName);
-                string[] cells = new string[m_DataSource.Columns.Count];
-                for (int c = 0; c < cells.Length; c++) cells[c] = m_DataSource.Columns[c].ColumnName;
+                if (table == null) continue;
+                text.AppendLine("table: " + table.TableName);
+                string[] cells = new string[table.Columns.Count];
+                for (int c = 0; c < cells.Length; c++) cells[c] = table.Columns[c].ColumnName;
                 text.AppendLine(string.Join("\t", cells));
-                foreach (DataRow row in m_DataSource.Rows)
+                foreach (DataRow row in table.Rows)
                 {
-                    for (int c = 0; c < cells.Length; c++) cells[c] = Convert.ToString(row[c]);
+                    // 图片等二进制单元格写作其字节数。
+                    for (int c = 0; c < cells.Length; c++) cells[c] = row[c] is byte[] ? ((byte[])row[c]).Length + " bytes" : Convert.ToString(row[c]);
                     text.AppendLine(string.Join("\t", cells));
                 }
             }

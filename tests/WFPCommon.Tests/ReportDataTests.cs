@@ -54,8 +54,9 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
         {
             int siren = SeedReport();
             WFPReportData data = new WFPReportData(new WFPDugFaceInfo(FaceID), TunnelLayer(), siren, WorkLogID, SerialNum);
-            string file = AppDomain.CurrentDomain.BaseDirectory + @"Temp\Temp.bmp";
+            string file = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Temp", "Temp.bmp");
             // Written and read through System.Drawing, as the library writes it.
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
             new Bitmap(1, 1).Save(file);
             data.LoadBoreSketchToLocal();
             using (Bitmap sketch = new Bitmap(file))

@@ -34,13 +34,15 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
         public void UploadedReportFileIsStoredInReportTable()
         {
             string file = Path.GetTempFileName();
-            File.WriteAllBytes(file, new byte[] { 1, 2, 3 });
+            byte[] content = new byte[1200000];
+            new Random(1).NextBytes(content);
+            File.WriteAllBytes(file, content);
             WFPReportTableToDB upload = new WFPReportTableToDB { FaceID = FaceID, BuildDateTime = new DateTime(2024, 3, 10), InDateTime = new DateTime(2024, 3, 11), DepMasterID = "u3", ReMark = "周报" };
             upload.ReportFile = file;
             upload.SaveToDB();
             File.Delete(file);
 
-            Assert.Equal(new byte[] { 1, 2, 3 }, (byte[])Scalar("SELECT ReportFile FROM ReportTable WHERE FaceID=@p0 AND DepMaster='u3' AND PRemark=@p1", FaceID, "周报"));
+            Assert.Equal(content, (byte[])Scalar("SELECT ReportFile FROM ReportTable WHERE FaceID=@p0 AND DepMaster='u3' AND PRemark=@p1", FaceID, "周报"));
             Assert.Equal(new DateTime(2024, 3, 10), Convert.ToDateTime(Scalar("SELECT BuildDateTime FROM ReportTable")));
         }
     }

@@ -7,8 +7,8 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
 {
     /// <summary>
     /// Base of the report tests: a dug face with its log, two bores of group 1, a survey header,
-    /// six indicators, three earlier predictions and the siren + forecast result to report, and
-    /// the design tunnel layer of the face.
+    /// six indicators, three earlier predictions (and three later ones of another face) and the
+    /// siren + forecast result to report, and the design tunnel layer of the face.
     /// </summary>
     public abstract class ReportTestData : DatabaseTest
     {
@@ -61,6 +61,7 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
                 int history = Master(day, 1, 0, new DateTime(2024, 3, day), null);
                 Detail(history, 4, 1, null, 1, day);
                 Detail(history, 5, 1, 2, 2, 4 + day);
+                Master(day, 1, 0, new DateTime(2024, 3, 3 + day), null, "J0000002");
             }
             int siren = Master(SerialNum, 1, 2, new DateTime(2024, 3, 10, 8, 30, 0), null);
             Master(SerialNum, 2, 1, new DateTime(2024, 3, 10, 8, 30, 0), "预测突出危险");
@@ -76,10 +77,10 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             return siren;
         }
 
-        private static int Master(int serial, int useType, int grade, DateTime time, string descript)
+        private static int Master(int serial, int useType, int grade, DateTime time, string descript, string faceID = FaceID)
         {
             Sql("INSERT INTO WFP_WorkFaceMasterPrewarningResult (SerialNum, FaceID, WorkLogID, PreDate, WorkClassID, PreStepType, PreUseType, GuiGatherTime, PreSynGrade," +
-                " RcdTime, PreBurstType, PreDescript) VALUES (@p0, @p1, @p2, @p3, 1, 0, @p4, @p3, @p5, @p3, 1, @p6)", serial, FaceID, WorkLogID, time, useType, grade, descript);
+                " RcdTime, PreBurstType, PreDescript) VALUES (@p0, @p1, @p2, @p3, 1, 0, @p4, @p3, @p5, @p3, 1, @p6)", serial, faceID, WorkLogID, time, useType, grade, descript);
             return Convert.ToInt32(Scalar("SELECT MAX(PreMasterID) FROM WFP_WorkFaceMasterPrewarningResult"));
         }
 
