@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Globalization;
 
 namespace IXVOTEC.MSRP.WFPCommon
 {
@@ -212,13 +213,13 @@ namespace IXVOTEC.MSRP.WFPCommon
                     // The statement shape follows ParamCount. Any count other than 1 or 2,
                     // including 0, falls into the three-parameter form.
                     if (m_ParamCount == 1)
-                        sSql = "UPDATE " + sLayerName + " SET Param1Value=" + m_Param1Value.ToString() + ",RegisterID=@RegisterID,RegistDate=GETDATE(),Remark=@Remark"
+                        sSql = "UPDATE " + sLayerName + " SET Param1Value=" + m_Param1Value.ToString(CultureInfo.InvariantCulture) + ",RegisterID=@RegisterID,RegistDate=GETDATE(),Remark=@Remark"
                             + "  WHERE RuleID=" + m_RuleID.ToString();
                     else if (m_ParamCount == 2)
-                        sSql = "UPDATE " + sLayerName + " SET Param1Value=" + m_Param1Value.ToString() + ",Param2Value=" + m_Param2Value.ToString() + ",RegisterID=@RegisterID,RegistDate=GETDATE(),Remark=@Remark"
+                        sSql = "UPDATE " + sLayerName + " SET Param1Value=" + m_Param1Value.ToString(CultureInfo.InvariantCulture) + ",Param2Value=" + m_Param2Value.ToString(CultureInfo.InvariantCulture) + ",RegisterID=@RegisterID,RegistDate=GETDATE(),Remark=@Remark"
                             + "  WHERE RuleID=" + m_RuleID.ToString();
                     else
-                        sSql = "UPDATE " + sLayerName + " SET Param1Value=" + m_Param1Value.ToString() + ",Param2Value=" + m_Param2Value.ToString() + ",Param3Value=" + m_Param3Value.ToString() + ",RegisterID=@RegisterID,RegistDate=GETDATE(),Remark=@Remark"
+                        sSql = "UPDATE " + sLayerName + " SET Param1Value=" + m_Param1Value.ToString(CultureInfo.InvariantCulture) + ",Param2Value=" + m_Param2Value.ToString(CultureInfo.InvariantCulture) + ",Param3Value=" + m_Param3Value.ToString(CultureInfo.InvariantCulture) + ",RegisterID=@RegisterID,RegistDate=GETDATE(),Remark=@Remark"
                             + "  WHERE RuleID=" + m_RuleID.ToString();
                     System.Data.SqlClient.SqlCommand pSqlCmd = new System.Data.SqlClient.SqlCommand(sSql, pConn);
                     pSqlCmd.Parameters.AddWithValue("@RegisterID", UserLoginID ?? "");

@@ -1,3 +1,6 @@
+using System.Globalization;
+using System.Reflection;
+using System.Threading;
 using IXVOTEC.MSRP.MetadataLib;
 using Xunit;
 
@@ -19,6 +22,19 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             Assert.Equal("压力超过5.5MPa持续3天%P3%", rule.RuleDescription);
             Assert.Equal(-1, new ForecastRuleInfo(2).RuleID);
             Assert.Equal(-1, new ForecastRuleInfo(3).RuleID);
+
+            rule.Param1Value = 2.5;
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.True((bool)typeof(ForecastRuleInfo).GetMethod("SaveToDB", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(rule, new object[] { "u2" }));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Equal(2.5, Scalar("SELECT Param1Value FROM T_FORECAST_RULE WHERE RuleID=1"));
         }
     }
 }
