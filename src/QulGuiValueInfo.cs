@@ -53,9 +53,10 @@ namespace IXVOTEC.MSRP.WFPCommon
         /// </summary>
         public QulGuiValueInfo()
         {
-            // Takes its ID from DatabaseUtil.GetMaxRecordID, but leaves m_IsNew false and
+            // Takes its ID from DatabaseUtil.GetMaxRecordID and counts as new, but leaves
             // m_ToQulGuiInfo null. SaveToDB and AddNewToDB read m_ToQulGuiInfo.GuiID, so the tree
             // must be set through ToQulGuiInfo before saving.
+            m_IsNew = true;
             m_QulID = DatabaseUtil.GetMaxRecordID(EnumLayerName.T_SaftyEva_QulGuiValueInfo, "QulID");
         }
         //给到离散值评级指标赋值的方法
@@ -137,6 +138,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     pSqlCommand.Parameters.AddWithValue("@IsUsed", Convert.ToInt32(m_IsUsed));
                     pSqlCommand.Parameters.AddWithValue("@DefPerson", m_DefPerson ?? "");
                     pSqlCommand.ExecuteNonQuery();
+                    m_IsNew = false;
                 }
                 return true;
             }
@@ -188,13 +190,13 @@ namespace IXVOTEC.MSRP.WFPCommon
                     pSqlCommand.Parameters.AddWithValue("@DefPerson", m_DefPerson ?? "");
                     pSqlCommand.Parameters.AddWithValue("@Remark", m_Remark ?? "");
 
-                    // A new object is inserted every time SaveToDB runs, because m_IsNew is never
-                    // cleared. A second call tries the same QulID again, which can hit a duplicate
-                    // key and return false.
+                    // A new object is inserted once and then counts as existing, so a later call
+                    // updates the same QulID.
                     if (m_IsNew)
                     {
                         pSqlCommand.CommandText = strInsertSQL;
                         pSqlCommand.ExecuteNonQuery();
+                        m_IsNew = false;
                     }
                     else
                     {

@@ -45,8 +45,18 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             Assert.Equal(new[] { "简单", "一般", "复杂" }, QulGuiInfo.GetQulGuiValueList(loaded).Values);
             Assert.Equal(EnumQulGuiScore.Grade2, QulGuiInfo.GetQulGuiValueList(1).Keys[2]);
 
-            Assert.True(new QulGuiValueInfo(loaded, 4, "有", EnumQulGuiScore.Grade1, "u1", "2024-05-06", true).AddNewToDB());
+            QulGuiValueInfo discrete = new QulGuiValueInfo(loaded, 4, "有", EnumQulGuiScore.Grade1, "u1", "2024-05-06", true);
+            Assert.True(discrete.AddNewToDB());
             Assert.Equal("有", Scalar("SELECT QulName FROM T_SaftyEva_QulGuiValueInfo WHERE QulID=4"));
+            discrete.QulName = "无";
+            Assert.True(discrete.SaveToDB());
+            Assert.Equal("无", Scalar("SELECT QulName FROM T_SaftyEva_QulGuiValueInfo WHERE QulID=4"));
+
+            QulGuiValueInfo added = new QulGuiValueInfo { ToQulGuiInfo = loaded, QulName = "极复杂", DefPerson = "u1" };
+            Assert.True(added.SaveToDB());
+            added.QulName = "很复杂";
+            Assert.True(added.SaveToDB());
+            Assert.Equal("很复杂", Scalar("SELECT QulName FROM T_SaftyEva_QulGuiValueInfo WHERE QulID=@p0", added.QulID));
         }
     }
 }
