@@ -136,6 +136,8 @@ namespace IXVOTEC.MSRP.WFPCommon
             m_ParamCount = 1;
             m_Param1Value = Param1Value;
             m_RuleDescription = RuleDescription;
+            m_RegisterID = RegisterID;
+            m_RegistDate = RegistDate;
             // RuleDescription must not be null, or Replace throws.
             m_RuleDescription = RuleDescription.Replace("%P1%", m_Param1Value.ToString());
         }
@@ -161,6 +163,8 @@ namespace IXVOTEC.MSRP.WFPCommon
             m_Param1Value = Param1Value;
             m_Param2Value = Param2Value;
             m_RuleDescription = RuleDescription;
+            m_RegisterID = RegisterID;
+            m_RegistDate = RegistDate;
             m_RuleDescription = RuleDescription.Replace("%P1%", m_Param1Value.ToString());
             m_RuleDescription = m_RuleDescription.Replace("%P2%", m_Param2Value.ToString());
         }
@@ -188,6 +192,8 @@ namespace IXVOTEC.MSRP.WFPCommon
             m_Param2Value = Param2Value;
             m_Param3Value = Param3Value;
             m_RuleDescription = RuleDescription;
+            m_RegisterID = RegisterID;
+            m_RegistDate = RegistDate;
             m_RuleDescription = RuleDescription.Replace("%P1%", m_Param1Value.ToString());
             m_RuleDescription = m_RuleDescription.Replace("%P2%", m_Param2Value.ToString());
             m_RuleDescription = m_RuleDescription.Replace("%P3%", m_Param3Value.ToString());
@@ -228,9 +234,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                     // Success means exactly one row was updated. An ID that does not exist gives 0
                     // rows and returns false.
                     bool bRet = pSqlCmd.ExecuteNonQuery() == 1;
-                    // The flag is set to true, not cleared, after the save. A later call will
-                    // therefore run the UPDATE again.
-                    m_IsUpdated = true;
+                    // The flag is cleared once the row is written; a failed save stays pending.
+                    m_IsUpdated = !bRet;
                     return bRet;
                 }
             }
