@@ -380,16 +380,16 @@ namespace IXVOTEC.MSRP.WFPCommon
 
         #region 方法
 
-        public void SaveToDB()
+        public bool SaveToDB()
         {
 
             if (m_ReportFile == null)
             {
                 MessageBox.Show("当前选取文件为空不能保存!");
+                return false;
             }
 
-            // Any database error is swallowed. The caller gets no sign of whether the row was
-            // inserted.
+            // A database error is logged and the caller gets false.
             try
             {
 
@@ -415,12 +415,14 @@ namespace IXVOTEC.MSRP.WFPCommon
                     Cmd.Parameters.Add("@ReportFile", SqlDbType.Image);
                     Cmd.Parameters["@ReportFile"].Value = m_ReportFile;
 
-                    Cmd.ExecuteNonQuery();
+                    return Cmd.ExecuteNonQuery() > 0;
 
                 }
             }
-            catch (Exception)
+            catch (Exception error)
             {
+                SubSystemManager.EventLoggerFactory.GetLoggerFactory().FirstEventLogger.LogEvent(error);
+                return false;
             }
         }
 

@@ -39,7 +39,9 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             File.WriteAllBytes(file, content);
             WFPReportTableToDB upload = new WFPReportTableToDB { FaceID = FaceID, BuildDateTime = new DateTime(2024, 3, 10), InDateTime = new DateTime(2024, 3, 11), DepMasterID = "u3", ReMark = "周报" };
             upload.ReportFile = file;
-            upload.SaveToDB();
+            Assert.True(upload.SaveToDB());
+            // Without its dates the row cannot be stored, and the caller is told so.
+            Assert.False(new WFPReportTableToDB { FaceID = FaceID, ReportFile = file }.SaveToDB());
             File.Delete(file);
 
             Assert.Equal(content, (byte[])Scalar("SELECT ReportFile FROM ReportTable WHERE FaceID=@p0 AND DepMaster='u3' AND PRemark=@p1", FaceID, "周报"));
