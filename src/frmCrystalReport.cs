@@ -271,11 +271,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                     zhiBiaoNameBox.ObjectFormat.EnableSuppress = false;
 
                     FieldObject reportDateTime = (FieldObject)HistoryGuiValueReport.ReportDefinition.ReportObjects["DataTime1"];
-                    int topBase = 0;                    
+                    int topBase = (i - 1) / 3 * 720;
                     int widthValue = reportDateTime.Width;
 
                     // Layout units are report twips; a name box and a value box each 360 high,
-                    // stacked, with the text offset 60 down inside each.
+                    // stacked, with the text offset 60 down inside each; three slots to a row,
+                    // each row 720 below the one before.
                     int BoxHeight = 360;
                     int valueHeight = 60;    //相对BoxHeight向下偏移的距离
                     int valueWidth = 2045;
@@ -286,7 +287,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     {
                         zhiBiaoNameBox.Top = topBase;
                         zhiBiaoNameBox.Right = widthValue + valueBoxWidth;
-                        zhiBiaoNameBox.Bottom = BoxHeight;
+                        zhiBiaoNameBox.Bottom = topBase + BoxHeight;
                         zhiBiaoNameBox.Left = widthValue;
                         
                         boxObject.Top = zhiBiaoNameBox.Bottom;
@@ -294,12 +295,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                         boxObject.Bottom = boxObject.Top + BoxHeight;
                         boxObject.Right = zhiBiaoNameBox.Right;
 
-                        reportObject2.Top = valueHeight;
+                        reportObject2.Top = topBase + valueHeight;
                         reportObject2.Left = widthValue;
                         reportObject2.Width = valueWidth;
                         reportObject2.Height = valueStrHeight ;
 
-                        reportObject.Top = BoxHeight + valueHeight;
+                        reportObject.Top = topBase + BoxHeight + valueHeight;
                         reportObject.Left = reportObject2.Left;
                         reportObject.Width =reportObject2.Width;
                         reportObject.Height = reportObject2.Height ;
@@ -310,7 +311,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         FieldObject ZhiBiaoName1 = (FieldObject)HistoryGuiValueReport.ReportDefinition.ReportObjects["ZhiBiaoName" + (i - 1).ToString()];
                         zhiBiaoNameBox.Top = topBase;
                         zhiBiaoNameBox.Right = zhiBiaoNameBoxPre.Right + valueBoxWidth;
-                        zhiBiaoNameBox.Bottom = BoxHeight;
+                        zhiBiaoNameBox.Bottom = topBase + BoxHeight;
                         zhiBiaoNameBox.Left = zhiBiaoNameBoxPre.Right;
                       
                         boxObject.Top = zhiBiaoNameBox.Bottom;
@@ -318,12 +319,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                         boxObject.Bottom = boxObject.Top + BoxHeight;
                         boxObject.Right = zhiBiaoNameBox.Right;
 
-                        reportObject2.Top = valueHeight;
+                        reportObject2.Top = topBase + valueHeight;
                         reportObject2.Left = zhiBiaoNameBox.Left;
                         reportObject2.Width = valueWidth ;
                         reportObject2.Height = valueStrHeight ;
 
-                        reportObject.Top = BoxHeight + valueHeight;
+                        reportObject.Top = topBase + BoxHeight + valueHeight;
                         reportObject.Left = reportObject2.Left;
                         reportObject.Width = reportObject2.Width;
                         reportObject.Height = reportObject2.Height;
