@@ -52,8 +52,8 @@ namespace IXVOTEC.MSRP.WFPCommon
         /// <param name="WFPReportID">预警报表的主键值</param>
         public WFPReportBuilder(int WFPReportID)
         {
-            // Errors are swallowed, so an unknown RID or a null column leaves the defaults: empty
-            // strings, a null file and a zero date.
+            // Errors are logged and swallowed, so an unknown RID or a null column leaves the
+            // defaults: empty strings, a null file and a zero date.
             try
             {
                 string strWFPreMasterName = ZipClassName.GetLayerFullName(EnumLayerName.WFPREDREPORT);
@@ -81,8 +81,10 @@ namespace IXVOTEC.MSRP.WFPCommon
                     SdeDBConn.Close();
                 }//End Using
             }
-            catch (System.Exception)
-            { }
+            catch (System.Exception error)
+            {
+                EventLoggerFactory.GetLoggerFactory().FirstEventLogger.LogEvent(error);
+            }
         }
 
         /// <summary>

@@ -846,9 +846,11 @@ namespace IXVOTEC.MSRP.WFPCommon
                                 strGuiIDs = strGuiIDs + "," + pWFPGuiBaseInfo.GuiID.ToString();
                         }
                         // The loop always adds a leading comma, and this removes it. For example,
-                        // ",3,7" becomes "3,7".
+                        // ",3,7" becomes "3,7". With no quantitative indicator there is no maximum.
                         if (strGuiIDs.Length > 0)
                             strGuiIDs = strGuiIDs.Substring(1);
+                        else
+                            return ReportDataTable;
 
                         // MAX is taken per GuiID over all bores and depths of this prediction,
                         // giving one peak value per indicator.
@@ -1152,6 +1154,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                     else
                         strMaxKjGuiIDs = strMaxKjGuiIDs + "," + i.ToString();
                 }
+                if (string.IsNullOrEmpty(strMaxKjGuiIDs))
+                    return pDataTable;
 
 
 
@@ -1171,8 +1175,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                     while (pSqlDataReader.Read())
                     {
                         // GetDouble needs a float column. The value is shown with two decimals, so
-                        // 3.456 becomes "3.46".
-                        object[] pObjects = { pSqlDataReader.GetString(0), pSqlDataReader.GetDouble(1).ToString("0.00")};
+                        // 3.456 becomes "3.46"; a null value shows as empty.
+                        object[] pObjects = { pSqlDataReader.GetString(0), pSqlDataReader.IsDBNull(1) ? "" : pSqlDataReader.GetDouble(1).ToString("0.00")};
                         pDataTable.Rows.Add(pObjects);
                     }
                     Connection.Close();

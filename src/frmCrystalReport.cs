@@ -820,17 +820,22 @@ namespace IXVOTEC.MSRP.WFPCommon
                     string savepath = temPath + System.DateTime.Now.Ticks + ".pdf";
                     if (System.IO.File.Exists(savepath)) System.IO.File.Delete(savepath);
                     m_MainReport.ExportToDisk(ExportFormatType.PortableDocFormat, savepath);
-                    // The file is closed and deleted only when it has content; a zero-length
-                    // export leaves the stream open and the file on disk.
+                    // The file is closed and deleted however the read ends.
                     System.IO.FileStream fileStream = new System.IO.FileStream(savepath, System.IO.FileMode.OpenOrCreate);
-                    byte[] buffer = new byte[fileStream.Length];
-                    if (fileStream.Length > 0)
+                    try
                     {
-                        fileStream.Read(buffer, 0, (int)fileStream.Length);
+                        byte[] buffer = new byte[fileStream.Length];
+                        if (fileStream.Length > 0)
+                        {
+                            fileStream.Read(buffer, 0, (int)fileStream.Length);
+                        }
+                        return buffer;
+                    }
+                    finally
+                    {
                         fileStream.Close();
                         System.IO.File.Delete(savepath);
                     }
-                    return buffer;
                 }
                 // Any stream that is not a MemoryStream yields null.
                 return null;
