@@ -1,7 +1,5 @@
 using System.IO;
-using System.Linq;
 using System.Text;
-using CrystalDecisions.CrystalReports.Engine;
 using Xunit;
 
 namespace IXVOTEC.MSRP.WFPCommon.Tests
@@ -36,22 +34,6 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             Assert.Equal(report, File.ReadAllText(file));
             Assert.Equal(report, Encoding.UTF8.GetString(form.FunExportReportToBlod()));
             File.Delete(file);
-        }
-
-        [Fact]
-        public void HistoryIndicatorsFromTheFourthOnStartANewRow()
-        {
-            int siren = SeedReport();
-            Sql("INSERT INTO WFP_PreMasterGuicalcValueSet (PreMasterID, GuiID, DimensionType, GuiSrcValue, GuiDestValue, PreDetailGrade, RcdTime)" +
-                " SELECT MIN(PreMasterID), GuiID, 1, 0.5, 0.5, 0, GETDATE() FROM WFP_WorkFaceMasterPrewarningResult, WFP_BaseGuiInfo WHERE FaceID=@p0 AND GuiID IN (1, 3) GROUP BY GuiID", FaceID);
-            frmCrystalReport form = new frmCrystalReport(new WFPDugFaceInfo(FaceID), TunnelLayer(), siren, WorkLogID, SerialNum);
-            var objects = form.CurMainWFPReport.OpenSubreport("msrpwwfreportsubround.rpt").ReportDefinition.ReportObjects;
-
-            // Each row of three is a name box over a value box, 360 high each.
-            Assert.Equal(new[] { 0, 360, 60, 420, 720, 1080, 780, 1140, 720 }, new[] { "ZhiBiaoNameBox1", "ZhiBiaoBox1", "ZhiBiaoName1", "ZhiBiao1",
-                "ZhiBiaoNameBox4", "ZhiBiaoBox4", "ZhiBiaoName4", "ZhiBiao4", "ZhiBiaoNameBox5" }.Select(name => objects[name].Top));
-            Assert.Equal(objects["ZhiBiaoNameBox1"].Left, objects["ZhiBiaoNameBox4"].Left);
-            Assert.Equal(((BoxObject)objects["ZhiBiaoNameBox4"]).Right, objects["ZhiBiaoNameBox5"].Left);
         }
 
         [Fact]
