@@ -195,13 +195,13 @@ namespace IXVOTEC.MSRP.WFPCommon
         /// <param name="NotifyMessage"></param>
         public void NotifyOtherClient(WFPListenerBase DestClientInfo, string NotifyMessage)
         {
-            // Chat message: skipped when either the name or the IP matches the sender, so two
-            // clients on one IP or with one machine name can't message each other.
+            // Chat message: skipped only when both the name and the IP match the sender, so two
+            // clients on one IP or with one machine name can still message each other.
             SimpleNotifyEventArgs args;
             try
             {
                 //如果目标客户就是自己，则不通知
-                if (DestClientInfo.ClientName == this.ClientName || DestClientInfo.ClientIP == this.ClientIP)
+                if (DestClientInfo.ClientName == this.ClientName && DestClientInfo.ClientIP == this.ClientIP)
                     return;
                 args = new SimpleNotifyEventArgs(EnumNotifyType.ChatNotify, NotifyMessage);
                 SimpleNotifyEventHandler NotifyHandler2 = new SimpleNotifyEventHandler(DestClientInfo.ClientNotifyEventHandler);
@@ -226,12 +226,12 @@ namespace IXVOTEC.MSRP.WFPCommon
         public void NotifyOtherClient(WFPListenerBase DestClientInfo, EnumNotifyType NotifyType, string NotifyMessage)
         {
             // This overload does the same self check as the chat overload, written as its
-            // negation: it returns if the name or the IP matches.
+            // negation: it returns if both the name and the IP match.
             SimpleNotifyEventArgs args;
             try
             {
                 //如果目标客户就是自己，则不通知
-                if (!(DestClientInfo.ClientName != this.ClientName && DestClientInfo.ClientIP != this.ClientIP))
+                if (!(DestClientInfo.ClientName != this.ClientName || DestClientInfo.ClientIP != this.ClientIP))
                     return;
                 args = new SimpleNotifyEventArgs(NotifyType, NotifyMessage);
                 // A logout notice is sent synchronously so it is delivered before the sender goes
@@ -270,7 +270,7 @@ namespace IXVOTEC.MSRP.WFPCommon
             try
             {
                 //如果目标客户就是自己，则不通知
-                if (!(DestClientInfo.ClientName != this.ClientName && DestClientInfo.ClientIP != this.ClientIP))
+                if (!(DestClientInfo.ClientName != this.ClientName || DestClientInfo.ClientIP != this.ClientIP))
                     return;
                 args = new SimpleNotifyEventArgs(NotifyType, NotifyMessage, NotifyTag);
                 if (NotifyType != EnumNotifyType.OtherWillLogout)
@@ -307,7 +307,7 @@ namespace IXVOTEC.MSRP.WFPCommon
             try
             {
                 //如果目标客户就是自己，则不通知
-                if (!(DestClientInfo.ClientName != this.ClientName && DestClientInfo.ClientIP != this.ClientIP))
+                if (!(DestClientInfo.ClientName != this.ClientName || DestClientInfo.ClientIP != this.ClientIP))
                     return;
                 args = new SimpleNotifyEventArgs(NotifyType, NotifyMessage,AttachmentList);
                 if (NotifyType != EnumNotifyType.OtherWillLogout)
@@ -345,7 +345,7 @@ namespace IXVOTEC.MSRP.WFPCommon
             try
             {
                 //如果目标客户就是自己，则不通知
-                if (!(DestClientInfo.ClientName != this.ClientName && DestClientInfo.ClientIP != this.ClientIP))
+                if (!(DestClientInfo.ClientName != this.ClientName || DestClientInfo.ClientIP != this.ClientIP))
                     return;
                 args = new SimpleNotifyEventArgs(NotifyType, NotifyMessage, NotifyTag,AttachmentList);
                 if (NotifyType != EnumNotifyType.OtherWillLogout)

@@ -1,6 +1,8 @@
+using System;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
@@ -111,12 +113,23 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
                 Assert.Equal(new byte[] { 1, 2 }, attached.AttachmentInfoList[0].AttachmentContent);
                 Assert.Equal("tag", attached.NotifyTag);
 
-                ClientListener sameIP = new ClientListener("A2", "10.0.0.1");
                 a.NotifyOtherClient(toA, "自己");
-                a.NotifyOtherClient(sameIP, EnumNotifyType.ChatNotify, "自己");
+                a.NotifyOtherClient(toA, EnumNotifyType.ChatNotify, "自己");
                 a.NotifyOtherClient(toA, EnumNotifyType.ChatNotify, "自己", siren);
-                a.NotifyOtherClient(sameIP, EnumNotifyType.ChatNotify, "自己", new List<WFPNotifyAttachmentInfo>());
+                a.NotifyOtherClient(toA, EnumNotifyType.ChatNotify, "自己", new List<WFPNotifyAttachmentInfo>());
                 a.NotifyOtherClient(toA, EnumNotifyType.ChatNotify, "自己", null, null);
+
+                // Another client on the sender's IP or with its machine name is not the sender.
+                ClientListener sameIP = new ClientListener("A2", "10.0.0.1"), sameName = new ClientListener("A", "10.0.0.3");
+                a.NotifyOtherClient(sameIP, "同一地址");
+                a.NotifyOtherClient(sameName, EnumNotifyType.OtherWillLogout, "同名");
+                a.NotifyOtherClient(sameIP, EnumNotifyType.ChatNotify, "结果", siren);
+                a.NotifyOtherClient(sameName, EnumNotifyType.ChatNotify, "附件", new List<WFPNotifyAttachmentInfo>());
+                a.NotifyOtherClient(sameIP, EnumNotifyType.ChatNotify, "标签", null, "tag");
+                Assert.Equal("同名", ((SimpleNotifyEventArgs)sameName.Next(0)[1]).NotifyMessage);
+                Assert.Equal("附件", ((SimpleNotifyEventArgs)sameName.Next()[1]).NotifyMessage);
+                string[] messages = { ((SimpleNotifyEventArgs)sameIP.Next()[1]).NotifyMessage, ((SimpleNotifyEventArgs)sameIP.Next()[1]).NotifyMessage, ((SimpleNotifyEventArgs)sameIP.Next()[1]).NotifyMessage };
+                Assert.Equal(new[] { "同一地址", "标签", "结果" }.OrderBy(m => m, StringComparer.Ordinal), messages.OrderBy(m => m, StringComparer.Ordinal));
 
                 // A failed delivery is reported back to the sender, except a logout notice.
                 WFPListenerBase gone = (WFPListenerBase)RemotingServices.Connect(typeof(WFPListenerBase), url + "Gone");
@@ -125,7 +138,7 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
                 got = a.Next(0);
                 Assert.Equal("OperationReport 向其它客户机发送消息失败", ((SimpleNotifyEventArgs)got[1]).NotifyType + " " + ((SimpleNotifyEventArgs)got[1]).NotifyMessage);
                 object[] stray;
-                Assert.False(a.Received.TryTake(out stray, 500) || b.Received.Count > 0 || sameIP.Received.Count > 0);
+                Assert.False(a.Received.TryTake(out stray, 500) || b.Received.Count > 0 || sameIP.Received.Count + sameName.Received.Count > 0);
             }
             finally
             {
