@@ -50,10 +50,6 @@ namespace IXVOTEC.MSRP.WFPCommon
             m_GuiID = GuiID;
             m_GuiSrcValue = GuiSrcValue;
             m_GuiDestValue = GuiDestValue;
-            // This overload copies the forecast grade before the IsActPrewarning check. So unlike
-            // the bore and depth forms, a work-face forecast keeps its grade even when
-            // IsActPrewarning is false.
-            m_ForecastSynGrade = SynGrade;
             m_IsActPrewarning = IsActPrewarning;
             if (IsActPrewarning)
                 m_ForecastSynGrade = SynGrade;

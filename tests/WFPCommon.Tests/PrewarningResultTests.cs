@@ -130,6 +130,8 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             Assert.Equal(22, notActual.GuiID);
             Assert.Equal(EnumForecastSynGrade.SYN0_Normal, notActual.ForecastSynGrade);
             Assert.False(notActual.IsActPrewarning);
+            // A face result built as not actual holds the grade of one loaded as not actual.
+            Assert.Equal(notActual.ForecastSynGrade, new WFPResultDetailInfo(22, 0.5, 0, EnumForecastSynGrade.SYN3, false).ForecastSynGrade);
             Assert.Equal(-1, new WFPResultDetailInfo(firstID + 2).GuiID);
             Assert.Equal(-1, new WFPResultDetailInfo(firstID + 3).GuiID);
         }
