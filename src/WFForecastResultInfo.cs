@@ -159,14 +159,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                         "," + ((int)m_SynGrade).ToString() + ",@PreDescript" +
                         ",GETDATE()," + ((int)m_PrewarningBurstType).ToString() + ",'" + m_GuiGatherTime.ToString("yyyy-MM-dd HH:mm:ss") + "') ";
 
-                    // The INSERT and the SELECT MAX run as one batch, and ExecuteScalar returns
-                    // the first result set value, which is the MAX.
+                    // The INSERT and the SELECT of its identity run as one batch, and ExecuteScalar
+                    // returns the first result set value, which is that identity.
                     string strTempSQL = strHeadPrediSQL;
 
                     //得到新添加的数据主键
-                    strTempSQL += "SELECT MAX(PreMasterID) FROM " + strPrediLayerName;
-                    // The MAX(PreMasterID) read inside the transaction is taken as the new key. It
-                    // is the newest row only while no other insert lands in between.
+                    strTempSQL += "SELECT SCOPE_IDENTITY()";
                     sqlSDEConn.Open();
                     System.Data.SqlClient.SqlTransaction sdeTransaction = sqlSDEConn.BeginTransaction();
 

@@ -234,10 +234,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                                         ((int)m_SynGrade).ToString() +
                                         ",GETDATE()) ";//RcdTime字段是Now()                                   
 
-                    // The new ID is taken as the highest PreMasterID in the table rather than the
-                    // identity of this insert. This relies on no other row with a higher ID being
-                    // inserted between these two statements.
-                    InsertStr += "SELECT MAX(PreMasterID) FROM " + BurstPreMasterTableName;
+                    // The new ID is the identity of this insert, whatever other clients insert.
+                    InsertStr += "SELECT SCOPE_IDENTITY()";
                     //创建命令对象
                     oleCon.Open();
                     //开启事务
