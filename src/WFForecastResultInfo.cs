@@ -55,9 +55,8 @@ namespace IXVOTEC.MSRP.WFPCommon
         /// <param name="SirenMasterID">冲击地压预测主键值(冲击地压预测成果中,支护方案检查预测主键 分组调整预测主键和卸压增产效果预测值三个预测类型)</param>
         public WFForecastResultInfo(int SirenMasterID)
         {
-            // Any failure here is swallowed, so a bad ID, a lost connection or a type mismatch in
-            // a column leaves the object half-filled with ForecastMasterID -1 or with only some
-            // fields set.
+            // Any failure here, such as a lost connection or a type mismatch in a column, sets
+            // ForecastMasterID back to -1, so callers can tell a failed load.
             try
             {
                 //得到预测成果图层名
@@ -123,7 +122,9 @@ namespace IXVOTEC.MSRP.WFPCommon
                 }//End using
             }
             catch (System.Exception)
-            { }
+            {
+                m_ForecastMasterID = -1;
+            }
         }
 
         /// <summary>
