@@ -493,9 +493,11 @@ namespace IXVOTEC.MSRP.WFPCommon
                     }
                     else
                     {
-                        // If the first row is not single bores, the count of that row is used as
-                        // the group number.
-                        int nResult = Convert.ToInt32(myReader["Count"]);
+                        // If the first row is not single bores, the latest group number of the
+                        // grouped bores is used, as above.
+                        myReader.Close();
+                        myCmd.CommandText = strSql2;
+                        int nResult = Convert.ToInt32(myCmd.ExecuteScalar());
                         if (IsNewGroup)
                         {
                             BoreUseType = EnumBoreUseType.EnumBoreGroup;

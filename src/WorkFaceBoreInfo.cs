@@ -875,10 +875,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                         }
                         else
                         {
-                            // When the first row is not the start type, the group number comes
-                            // from that type's bore count, not from GroupNum. For example, 4 bores
-                            // gives 5 for a new group, otherwise 4.
-                            int LI_Num1 = Convert.ToInt32(sqlReader["Count"]);
+                            // When the first row is not the start type, the highest repair group
+                            // is used, as above. For example, a highest group of 3 gives 4 for a
+                            // new group, otherwise 3.
+                            sqlReader.Close();
+                            LO_objComd.CommandText = strSelectBoreNumSql;
+                            int LI_Num1 = Convert.ToInt32(LO_objComd.ExecuteScalar());
 
                             if (IsNewGroup)
                             {

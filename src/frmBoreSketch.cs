@@ -1195,9 +1195,11 @@ namespace IXVOTEC.MSRP.WFPCommon
                     }
                     else//施工钻孔
                     {
-                        // When the first row is not the face-applied type, the hole count for that
-                        // type is used as the group number.
-                        int intCount = Convert.ToInt32(pReader["Count"]);
+                        // When the first row is not the face-applied type, the highest GroupNum
+                        // stored for bored holes is used, as above.
+                        pReader.Close();
+                        pCmd.CommandText = strSql2;
+                        int intCount = Convert.ToInt32(pCmd.ExecuteScalar());
                         if (IsNewGroup)
                         {
                             BoreUseType = EnumBoreUseType.enumBored;

@@ -170,6 +170,12 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
                 section = Picture(control, "picCrossMap");
                 AssertInk(section, true, SectionBore(section, -1, 3));
                 AssertInk(section, false, SectionBore(section, -1, 1), SectionBore(section, 1, 1));
+                // A latest log of grouped bores alone, both in group 1.
+                Sql("DELETE FROM WFP_BoreUseMagement WHERE BoreUseType = 0");
+                Sql("UPDATE WFP_BoreUseMagement SET GroupNum = 1 WHERE BoreID = 7");
+                control.InitBoreSketchUIControl(face, tunnels);
+                section = Picture(control, "picCrossMap");
+                AssertInk(section, true, SectionBore(section, 1, 1), SectionBore(section, -1, 3));
 
                 control.ClearBoreSketchMap();
                 control.ReDrawMap();
@@ -218,6 +224,19 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             AssertInk(top, true, boreEnd);
             AssertInk(frmBoreSketch.ReCreateBoreAngleSketch(face, tunnels, 2, EnumBoreUseType.enumBored, 5), false, boreEnd);
             Assert.Null(frmBoreSketch.ReCreateBoreAngleSketch(face, TunnelLayer(4, 4, enumCroshape.Error), 1, EnumBoreUseType.enumFaceApplied, 4));
+
+            // A latest log of bored holes alone, both in group 1, shows that group and its measures.
+            Sql("DELETE FROM WFP_BoreUseMagement WHERE BoreUseType = 0");
+            SeedBore(7, "J0000001", 5, EnumBoreUseType.EnmuBoreTypeRepair, 1, 2, 1, 1);
+            using (Form owner = new Form())
+            {
+                owner.Show();
+                frmBoreSketch.CreateBoreSketch(face, owner, tunnels);
+                Form window = owner.OwnedForms[0];
+                Assert.Equal("排放钻孔", window.Controls.Find("richTxtboxMeasure", true)[0].Text);
+                AssertInk(Picture(window, "picBoreSketch"), true, front(-1, 3), front(1, 1));
+                window.Close();
+            }
         }
 
         [Fact]

@@ -105,6 +105,14 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             Assert.Equal(EnumBoreUseType.EnmuBoreTypeRepair, useType);
             Assert.Equal(3, WorkFaceBoreInfo.GetBoreGroupID(face, true, out useType));
             Assert.Equal(EnumBoreUseType.EnmuBoreTypeRepair, useType);
+
+            // A latest log of repair bores alone, both in group 1.
+            Sql("INSERT INTO EnumCoalLog (CoalLogID, CoalFaceID, CoalDate, CoalClassID) VALUES (3, 'C1', GETDATE(), 1)");
+            SeedBore(7, "C1", 3, EnumBoreUseType.EnmuBoreTypeRepair, 1, 1, 0, 1);
+            SeedBore(8, "C1", 3, EnumBoreUseType.EnmuBoreTypeRepair, 1, 2, 0, 1);
+            Assert.Equal(1, WorkFaceBoreInfo.GetBoreGroupID(face, false, out useType));
+            Assert.Equal(EnumBoreUseType.EnmuBoreTypeRepair, useType);
+            Assert.Equal(2, WorkFaceBoreInfo.GetBoreGroupID(face, true, out useType));
         }
     }
 }
