@@ -701,6 +701,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 //修改记录的SQL语句
                 string strSQL_U = "UPDATE " + ZipClassName.GetLayerFullName(EnumLayerName.enumWorkFaceBore)
                                   + " Set BoreName=@BoreName,BoreNum=" + this.m_BoreNum + ",BoreDate=@BoreDate,BoreAngleType=" + m_BoreAngleType + ","
+                                  + "OperationLogID=@OperationLogID,FaceID=@FaceID,GroupNum=@GroupNum,BoreUseType=@BoreUseType,"
                                   + "BoreFW=" + this.m_BoreFW + ",BoreQJ= " + this.m_BoreQJ + ",BoreJJ=" + m_BoreJJ + ",BoreJJDirection=" + m_Direction + ",MTunnDirection=" + m_MTunnDirection + ",CoalBoreDirection=" + m_CoalBoreDirection + ","
                                   + "BoreWZ1=" + this.m_BoreWZ1 + ",BoreWZ2=" + m_BoreWZ2 + ",BoreWZ3=" + m_BoreWZ3 + ",BoreWZ4=" + m_BoreWZ4 + ",BoreDepth=" + this.m_BoreDepth + ",BoreD=" + m_BoreR + ",BoreSpace=" + m_BoreSpace + ",ViewPoint=" + m_BoreViewPoint + ",Class=@Class,OperatorID=@OperatorID,RcdTime=GetDate(),ReMark=@Remark"
                                   + " Where BoreID=" + this.m_BoreID;
@@ -723,6 +724,9 @@ namespace IXVOTEC.MSRP.WFPCommon
                     objCommand.Parameters.AddWithValue("@OperatorID", this.m_OperatorID ?? "");
                     objCommand.Parameters.AddWithValue("@Remark", this.m_Remark ?? "");
                     objCommand.Parameters.AddWithValue("@Class", this.m_Class ?? "");
+                    objCommand.Parameters.AddWithValue("@OperationLogID", this.m_OperationLogID);
+                    objCommand.Parameters.AddWithValue("@GroupNum", this.m_GroupNum);
+                    objCommand.Parameters.AddWithValue("@BoreUseType", Convert.ToInt32(this.m_UseType));
                     int LI_iClearances = objCommand.ExecuteNonQuery();
                     objConn.Close();
                     // Both flags are cleared once the statement has run, even if it affected no

@@ -28,9 +28,14 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
                     loaded.BoreWZ1, loaded.BoreWZ3, loaded.BoreJJ, loaded.Direction, loaded.BoreDepth, loaded.ViewPoint, loaded.MTunnDirection });
             loaded.BoreWZ1 = 0.5;
             loaded.BoreName = "2#a";
+            loaded.OperationLogID = 6;
+            loaded.ToWorkFaceID = "J0000002";
+            loaded.GroupNum = 3;
+            loaded.UseType = EnumBoreUseType.EnmuBoreTypeStart;
             Assert.True(loaded.SaveToDB());
-            Assert.Equal(0.5, new WorkFaceBoreInfo(5).BoreWZ1);
-            Assert.Equal("2#a", new WorkFaceBoreInfo(5).BoreName);
+            loaded = new WorkFaceBoreInfo(5);
+            Assert.Equal(new object[] { 0.5, "2#a", 6, "J0000002", 3, EnumBoreUseType.EnmuBoreTypeStart },
+                new object[] { loaded.BoreWZ1, loaded.BoreName, loaded.OperationLogID, loaded.ToWorkFaceID, loaded.GroupNum, loaded.UseType });
             Assert.Equal(-1, new WorkFaceBoreInfo(6).BoreID);
         }
 
