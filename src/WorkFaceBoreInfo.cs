@@ -1109,9 +1109,10 @@ namespace IXVOTEC.MSRP.WFPCommon
                         LB_result = true;
                     }
 
-                    // These ID lists are matched as text, so any list whose text contains the ID's
-                    // digits counts. For example, bore 12 also matches a list holding 112.
-                    LS_Sql = "SELECT SheetRID FROM " + ZipClassName.GetLayerFullName(EnumLayerName.enumForecastSheetInfo) + " WHERE CurBoreIDList LIKE '%" + CurBoreInfo.BoreID.ToString() + "%'";
+                    // These ID lists are comma lists matched as text, so the ID must be a whole
+                    // item: alone, first, last or between two commas. Bore 12 does not match 112.
+                    string LS_ID = CurBoreInfo.BoreID.ToString();
+                    LS_Sql = "SELECT SheetRID FROM " + ZipClassName.GetLayerFullName(EnumLayerName.enumForecastSheetInfo) + " WHERE CurBoreIDList='" + LS_ID + "' OR CurBoreIDList LIKE '" + LS_ID + ",%' OR CurBoreIDList LIKE '%," + LS_ID + "' OR CurBoreIDList LIKE '%," + LS_ID + ",%'";
                     LO_Command.CommandText = LS_Sql;
                     LO_Rev = LO_Command.ExecuteScalar();
                     if ((LO_Rev != null) && (!string.IsNullOrEmpty(LO_Rev.ToString())))
@@ -1120,7 +1121,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         LB_result = true;
                     }
 
-                    LS_Sql = "SELECT RID FROM " + ZipClassName.GetLayerFullName(EnumLayerName.enumForecastSheetBackup) + " WHERE BoreIDList LIKE '%" + CurBoreInfo.BoreID.ToString() + "%'";
+                    LS_Sql = "SELECT RID FROM " + ZipClassName.GetLayerFullName(EnumLayerName.enumForecastSheetBackup) + " WHERE BoreIDList='" + LS_ID + "' OR BoreIDList LIKE '" + LS_ID + ",%' OR BoreIDList LIKE '%," + LS_ID + "' OR BoreIDList LIKE '%," + LS_ID + ",%'";
                     LO_Command.CommandText = LS_Sql;
                     LO_Rev = LO_Command.ExecuteScalar();
                     if ((LO_Rev != null) && (!string.IsNullOrEmpty(LO_Rev.ToString())))
