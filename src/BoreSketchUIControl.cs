@@ -805,7 +805,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 }
                 catch (System.Exception ex)
                 {
-                    return bm;
+                    EventLoggerFactory.GetLoggerFactory().FirstEventLogger.LogEvent(ex);
                 }
             }
             if (!bSaveToFile)
@@ -1403,7 +1403,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 }
                 catch (System.Exception ex)
                 {
-                    return bm;
+                    EventLoggerFactory.GetLoggerFactory().FirstEventLogger.LogEvent(ex);
                 }
             }
 
