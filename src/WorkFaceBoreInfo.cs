@@ -782,8 +782,9 @@ namespace IXVOTEC.MSRP.WFPCommon
                     int LI_iLatestWorkLogID = CurWorkFaceBaseInfo.GetLatestWorkLogID();
                     // This count uses the log ID the face object reports, not the Max subquery
                     // used by the other statements. The two can refer to different logs.
-                    string strSql = "SELECT COUNT(*) FROM " + ZipClassName.GetLayerFullName(EnumLayerName.enumWorkFaceBore) + " WHERE OperationLogID=" + LI_iLatestWorkLogID;
+                    string strSql = "SELECT COUNT(*) FROM " + ZipClassName.GetLayerFullName(EnumLayerName.enumWorkFaceBore) + " WHERE OperationLogID=" + LI_iLatestWorkLogID + " AND FaceID=@FaceID";
                     SqlCommand objCommand = new SqlCommand(strSql, objConn);
+                    objCommand.Parameters.AddWithValue("@FaceID", CurWorkFaceBaseInfo.WorkFaceCode ?? "");
                     object objValue = objCommand.ExecuteScalar();
                     if (objValue != null )
                     {
