@@ -25,8 +25,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                     IDataset pDataset = (IDataset)pFeatureLayer.FeatureClass;
                     // Matches on the feature class BrowseName without regard to case, not on the
                     // layer caption. The first match wins, and a layer with no feature class
-                    // throws.
-                    if (pDataset.BrowseName.ToUpper() == LayerEnName.ToUpper())
+                    // (a broken data source) is passed over.
+                    if (pDataset != null && pDataset.BrowseName.ToUpper() == LayerEnName.ToUpper())
                     {
                         return (IFeatureLayer)pMap.get_Layer(layerIndex);
                     }
@@ -93,7 +93,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 // ends); the side and along-line outputs are ignored.
                 pCurve.QueryPointAndDistance(
                     esriSegmentExtension.esriNoExtension,
-                    pPoint, false, null, ref pDistanceFromStart, ref pDistance, ref pLeft);
+                    pPoint, false, new PointClass(), ref pDistanceFromStart, ref pDistance, ref pLeft);
                 return pDistance;
             }
             catch
