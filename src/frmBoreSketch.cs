@@ -64,7 +64,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         WFPCoalFaceInfo pCoalFaceInfo = new WFPCoalFaceInfo(pWorkFaceBaseInfo.WorkFaceCode);
 
                         //绘制回采工作面钻孔草图
-                        if (pCoalFaceInfo.FaceWidth > 0 || pCoalFaceInfo.FaceHeight > 0)
+                        if (pCoalFaceInfo.FaceWidth > 0 && pCoalFaceInfo.FaceHeight > 0)
                         {
                             pfrmBoreSketch.DrawCoalFaceBoreSketch(pCoalFaceInfo);
                         }
@@ -822,8 +822,9 @@ namespace IXVOTEC.MSRP.WFPCommon
         /// <param name="pDugFaceInfo">掘进面信息</param>
         private void DrawBoreAngleSketch(WFPDugFaceInfo pDugFaceInfo)
         {
-            // Builds the angled top view in a 500 x 250 bitmap. The tunnel is a 300 x 70 band, and
-            // the holes run from the face at X 0 toward negative X.
+            // Builds the angled top view in a 500 x 250 bitmap. The 300 x 70 band is the tunnel's
+            // width carried 15 m ahead of the face at X 0, and the holes run into it toward positive
+            // X; the back-sight point lies behind the face, at negative X.
             Bitmap pSketchImg = new Bitmap(500, 250);
             Graphics pGraphic = Graphics.FromImage(pSketchImg);
             pGraphic.Clear(Color.White);
@@ -962,8 +963,9 @@ namespace IXVOTEC.MSRP.WFPCommon
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    EventLoggerFactory.GetLoggerFactory().FirstEventLogger.LogEvent(ex);
                 }
             }
             finally
