@@ -701,6 +701,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 //修改记录的SQL语句
                 string strSQL_U = "UPDATE " + ZipClassName.GetLayerFullName(EnumLayerName.enumWorkFaceBore)
                                   + " Set BoreName=@BoreName,BoreNum=" + this.m_BoreNum + ",BoreDate=@BoreDate,BoreAngleType=" + m_BoreAngleType + ","
+                                  + "OperationLogID=@OperationLogID,FaceID=@FaceID,GroupNum=@GroupNum,BoreUseType=@BoreUseType,"
                                   + "BoreFW=" + this.m_BoreFW + ",BoreQJ= " + this.m_BoreQJ + ",BoreJJ=" + m_BoreJJ + ",BoreJJDirection=" + m_Direction + ",MTunnDirection=" + m_MTunnDirection + ",CoalBoreDirection=" + m_CoalBoreDirection + ","
                                   + "BoreWZ1=" + this.m_BoreWZ1 + ",BoreWZ2=" + m_BoreWZ2 + ",BoreWZ3=" + m_BoreWZ3 + ",BoreWZ4=" + m_BoreWZ4 + ",BoreDepth=" + this.m_BoreDepth + ",BoreD=" + m_BoreR + ",BoreSpace=" + m_BoreSpace + ",ViewPoint=" + m_BoreViewPoint + ",Class=@Class,OperatorID=@OperatorID,RcdTime=GetDate(),ReMark=@Remark"
                                   + " Where BoreID=" + this.m_BoreID;
@@ -723,6 +724,9 @@ namespace IXVOTEC.MSRP.WFPCommon
                     objCommand.Parameters.AddWithValue("@OperatorID", this.m_OperatorID ?? "");
                     objCommand.Parameters.AddWithValue("@Remark", this.m_Remark ?? "");
                     objCommand.Parameters.AddWithValue("@Class", this.m_Class ?? "");
+                    objCommand.Parameters.AddWithValue("@OperationLogID", this.m_OperationLogID);
+                    objCommand.Parameters.AddWithValue("@GroupNum", this.m_GroupNum);
+                    objCommand.Parameters.AddWithValue("@BoreUseType", Convert.ToInt32(this.m_UseType));
                     int LI_iClearances = objCommand.ExecuteNonQuery();
                     objConn.Close();
                     // Both flags are cleared once the statement has run, even if it affected no
@@ -778,8 +782,9 @@ namespace IXVOTEC.MSRP.WFPCommon
                     int LI_iLatestWorkLogID = CurWorkFaceBaseInfo.GetLatestWorkLogID();
                     // This count uses the log ID the face object reports, not the Max subquery
                     // used by the other statements. The two can refer to different logs.
-                    string strSql = "SELECT COUNT(*) FROM " + ZipClassName.GetLayerFullName(EnumLayerName.enumWorkFaceBore) + " WHERE OperationLogID=" + LI_iLatestWorkLogID;
+                    string strSql = "SELECT COUNT(*) FROM " + ZipClassName.GetLayerFullName(EnumLayerName.enumWorkFaceBore) + " WHERE OperationLogID=" + LI_iLatestWorkLogID + " AND FaceID=@FaceID";
                     SqlCommand objCommand = new SqlCommand(strSql, objConn);
+                    objCommand.Parameters.AddWithValue("@FaceID", CurWorkFaceBaseInfo.WorkFaceCode ?? "");
                     object objValue = objCommand.ExecuteScalar();
                     if (objValue != null )
                     {
@@ -875,10 +880,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                         }
                         else
                         {
-                            // When the first row is not the start type, the group number comes
-                            // from that type's bore count, not from GroupNum. For example, 4 bores
-                            // gives 5 for a new group, otherwise 4.
-                            int LI_Num1 = Convert.ToInt32(sqlReader["Count"]);
+                            // When the first row is not the start type, the highest repair group
+                            // is used, as above. For example, a highest group of 3 gives 4 for a
+                            // new group, otherwise 3.
+                            sqlReader.Close();
+                            LO_objComd.CommandText = strSelectBoreNumSql;
+                            int LI_Num1 = Convert.ToInt32(LO_objComd.ExecuteScalar());
 
                             if (IsNewGroup)
                             {
@@ -1103,9 +1110,10 @@ namespace IXVOTEC.MSRP.WFPCommon
                         LB_result = true;
                     }
 
-                    // These ID lists are matched as text, so any list whose text contains the ID's
-                    // digits counts. For example, bore 12 also matches a list holding 112.
-                    LS_Sql = "SELECT SheetRID FROM " + ZipClassName.GetLayerFullName(EnumLayerName.enumForecastSheetInfo) + " WHERE CurBoreIDList LIKE '%" + CurBoreInfo.BoreID.ToString() + "%'";
+                    // These ID lists are comma lists matched as text, so the ID must be a whole
+                    // item: alone, first, last or between two commas. Bore 12 does not match 112.
+                    string LS_ID = CurBoreInfo.BoreID.ToString();
+                    LS_Sql = "SELECT SheetRID FROM " + ZipClassName.GetLayerFullName(EnumLayerName.enumForecastSheetInfo) + " WHERE CurBoreIDList='" + LS_ID + "' OR CurBoreIDList LIKE '" + LS_ID + ",%' OR CurBoreIDList LIKE '%," + LS_ID + "' OR CurBoreIDList LIKE '%," + LS_ID + ",%'";
                     LO_Command.CommandText = LS_Sql;
                     LO_Rev = LO_Command.ExecuteScalar();
                     if ((LO_Rev != null) && (!string.IsNullOrEmpty(LO_Rev.ToString())))
@@ -1114,7 +1122,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         LB_result = true;
                     }
 
-                    LS_Sql = "SELECT RID FROM " + ZipClassName.GetLayerFullName(EnumLayerName.enumForecastSheetBackup) + " WHERE BoreIDList LIKE '%" + CurBoreInfo.BoreID.ToString() + "%'";
+                    LS_Sql = "SELECT RID FROM " + ZipClassName.GetLayerFullName(EnumLayerName.enumForecastSheetBackup) + " WHERE BoreIDList='" + LS_ID + "' OR BoreIDList LIKE '" + LS_ID + ",%' OR BoreIDList LIKE '%," + LS_ID + "' OR BoreIDList LIKE '%," + LS_ID + ",%'";
                     LO_Command.CommandText = LS_Sql;
                     LO_Rev = LO_Command.ExecuteScalar();
                     if ((LO_Rev != null) && (!string.IsNullOrEmpty(LO_Rev.ToString())))
