@@ -1550,7 +1550,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                     string strSearchReg = strCustom + "\\((?!" + WFPDataType.CASBFunc + "\\()";   //检验函数中是否包含了ABS函数,因为ABS函数不用凑齐
                     if (Regex.IsMatch(strSrcExpress, strSearchReg, RegexOptions.IgnoreCase))
                     {
-                        strTestFormula = Regex.Replace(strTestFormula, strCustom, "", RegexOptions.IgnoreCase);
+                        // Only the function calls lose their name, not a parameter such as "_MAXV".
+                        strTestFormula = Regex.Replace(strTestFormula, "\\b" + strCustom + "(?=\\()", "", RegexOptions.IgnoreCase);
 
                         //在公式中搜索所有类似MAX(_T20101_STK)的参数信息,Max为函数名称,Tch2101_1_Stk为函数指标
                         //最后将找到的样式全部从strTestFormual中移除,如果最后strTestFormual还有其它它东西就说明strSrcExpress是错误的,不能进行实例化测试
@@ -1617,7 +1618,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                             }
                             double random1 = Math.Round(Rand.NextDouble() * 10, 2);
                             arrNumber.Add(random1);
-                            strTestFormula = Regex.Replace(strTestFormula, strparam, random1.ToString(), RegexOptions.IgnoreCase);
+                            // Whole names only, so "_A" is not replaced inside "_AB".
+                            strTestFormula = Regex.Replace(strTestFormula, "\\b" + strparam + "\\b", random1.ToString(), RegexOptions.IgnoreCase);
 
                         }
                         else
@@ -1774,9 +1776,10 @@ namespace IXVOTEC.MSRP.WFPCommon
                 NameValueCollection ParamConvertFuncTable = new NameValueCollection();
                 for (int i = 0; i < strParamArray.Length; i++)
                 {
-                    // Only the first occurrence of each name is checked, and IndexOf is
-                    // case-sensitive. A name not found gives -1 and so falls into the "" branch.
-                    int intStartIdx = strCalclateExpression.IndexOf(strParamArray[i]);  //获取找到的参数乡值指标在公式中的开始位置
+                    // Only the first whole-name occurrence of each name is checked, case-sensitively,
+                    // so "_A" is not found inside "_AB". A name not found gives 0 and so falls into
+                    // the "" branch.
+                    int intStartIdx = Regex.Match(strCalclateExpression, "\\b" + strParamArray[i] + "\\b").Index;  //获取找到的参数乡值指标在公式中的开始位置
 
                     // A name starting at index 0 to 2 is recorded with no function.
                     if (intStartIdx <= 2)

@@ -27,6 +27,10 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             Assert.Equal(2, parameters.Count);
             Assert.True(Check("100+ABS(_A-_B)", out parameters, out invalidFuncs));
             Assert.Equal(new object[] { "_A", "_B" }, parameters.Keys.Cast<object>().OrderBy(key => key));
+            Assert.True(Check("_A+_AB", out parameters, out invalidFuncs));
+            Assert.Equal(new object[] { "_A", "_AB" }, parameters.Keys.Cast<object>().OrderBy(key => key));
+            Assert.True(Check("_MAXV+MAX(_X1)", out parameters, out invalidFuncs));
+            Assert.Equal(new object[] { "_MAXV", "_X1" }, parameters.Keys.Cast<object>().OrderBy(key => key));
 
             Assert.False(Check("_A+", out parameters, out invalidFuncs));
             Assert.False(Check("(_A", out parameters, out invalidFuncs));
@@ -75,17 +79,19 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
         {
             AddGui(1, "_B", EnumGuiDimensionType.emWork);
             AddGui(2, "_X1", EnumGuiDimensionType.emSecLane);
+            AddGui(3, "_X12", EnumGuiDimensionType.emWork);
             QunGuiInfo gui = new QunGuiInfo
             {
                 GuiChName = "汇总", GuiEnName = "_C", GuiPurposeType = EnumGuiPurposeType.WorkProgress, GuiDimensionType = EnumGuiDimensionType.emWork, DefPerson = "u1"
             };
-            gui.SetGuiProcessProperty("_B+MAX(_X1)", true);
+            gui.SetGuiProcessProperty("_B+_X12+MAX(_X1)", true);
             Assert.True(gui.SaveToDB());
 
             var functions = QunGuiInfo.GetParamConvertFuncSet(new QunGuiInfo("_C"));
             Assert.Equal("", functions["_B"]);
+            Assert.Equal("", functions["_X12"]);
             Assert.Equal("MAX", functions["_X1"]);
-            Assert.Equal(2, functions.Count);
+            Assert.Equal(3, functions.Count);
             QunGuiInfo abs = new QunGuiInfo
             {
                 GuiChName = "绝对值", GuiEnName = "_D", GuiPurposeType = EnumGuiPurposeType.WorkProgress, GuiDimensionType = EnumGuiDimensionType.emWork, DefPerson = "u1"
