@@ -19,8 +19,8 @@ namespace IXVOTEC.MSRP.WFPCommon
     public class QunGuiValueDependInfo
     {
         /// <summary>
-        /// -1 means no ID has been assigned; new rules take one from the table in the parameterless
-        /// constructor.
+        /// -1 means no ID has been assigned; new rules take one from the table when SaveToDB
+        /// inserts them.
         /// </summary>
         private int m_DependRefID = -1;
 
@@ -65,8 +65,8 @@ namespace IXVOTEC.MSRP.WFPCommon
             m_IsNewRef = true;
             m_IsUpdated = false;
 
-            // The ID is fetched here at construction, not at save time, so the value in
-            // DependRefID is the one that SaveToDB inserts.
+            // A first ID is fetched here; SaveToDB takes the next free one again when it inserts,
+            // so rules created before either is saved, or built with -1, do not share one.
             m_DependRefID = IXVOTEC.MSRP.WFPCommon.DatabaseUtil.GetMaxRecordID( EnumLayerName.WFPQunGuiDependsQulGui, "DependRefID");
         }
 
@@ -663,6 +663,8 @@ namespace IXVOTEC.MSRP.WFPCommon
 
             if (this.ValidateInputData() == false)
                 return false;
+            if (m_IsNewRef == true)
+                m_DependRefID = IXVOTEC.MSRP.WFPCommon.DatabaseUtil.GetMaxRecordID(EnumLayerName.WFPQunGuiDependsQulGui, "DependRefID");
 
             // Each branch sets the other kind's columns to null on update, so a row that switches
             // kind keeps no leftover values.
@@ -695,14 +697,15 @@ namespace IXVOTEC.MSRP.WFPCommon
             {
                 Conn.Open();
 
-                // A new rule is always inserted. An existing rule is written only when something
-                // marked it changed; otherwise the method still returns true without touching the
-                // database.
+                // A new rule is inserted once and then counts as existing. An existing rule is
+                // written only when something marked it changed; otherwise the method still returns
+                // true without touching the database.
                 if ( m_IsNewRef== true)
                 {
                     SqlCmd = new  SqlCommand( sqlNew,Conn);
                     AddTextParameters(SqlCmd);
                     SqlCmd.ExecuteNonQuery();
+                    m_IsNewRef = false;
                 }
                 else
                 {

@@ -74,8 +74,8 @@ namespace IXVOTEC.MSRP.WFPCommon
             // DefTime is fixed at construction and has no setter, so a saved record keeps the time
             // the object was created.
             this.m_DefTime = DateTime.Now;
-            // A new object takes its ID from the table when it is created, before anything is
-            // saved, so two objects created before either is saved can receive the same QunID.
+            // A new object takes a first ID from the table here; SaveToDB takes the next free one
+            // again when it inserts, so two objects created before either is saved do not share it.
             this.m_ValueID = DatabaseUtil.GetMaxRecordID(EnumLayerName.QunGuiValueInfo, "QunID");
         }
         /// <summary>
@@ -327,6 +327,8 @@ namespace IXVOTEC.MSRP.WFPCommon
             if (!this.ValidateInputData()) return false;
 
             string strInsertSql, strUpdateSql;
+            if (m_IsNewGuiValue)
+                m_ValueID = DatabaseUtil.GetMaxRecordID(EnumLayerName.QunGuiValueInfo, "QunID");
             // The non-dependent update writes DependRefID=null so a value that stops depending on
             // another indicator loses the stored link.
             if (!m_IsDependOtherGui)
@@ -364,6 +366,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     pCommad.Parameters.AddWithValue("@DefPerson", m_DefPerson ?? "");
                     pCommad.Parameters.AddWithValue("@Remark", m_Remark ?? "");
                     pCommad.ExecuteNonQuery();
+                    this.m_IsNewGuiValue = false;
                 }
                 else
                 {

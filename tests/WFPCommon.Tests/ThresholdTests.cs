@@ -15,12 +15,15 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             AddGui(2, "_B", EnumGuiDimensionType.emWork);
             AddGui(3, "_Q", EnumGuiDimensionType.emWork, EnumGuiPropertyType.定性指标);
             QunGuiInfo gui = new QunGuiInfo(1);
-            QunGuiValueInfo plain = new QunGuiValueInfo { ToQunGuiInfo = gui, QunValue = 6, CompSign = "<", IsUsing = true, DefPerson = "u1" };
-            Assert.True(plain.SaveToDB());
             QunGuiValueDependInfo depend = new QunGuiValueDependInfo();
+            QunGuiValueInfo plain = new QunGuiValueInfo { ToQunGuiInfo = gui, QunValue = 6, CompSign = "<", IsUsing = true, DefPerson = "u1" };
+            QunGuiValueInfo dependent = new QunGuiValueInfo { ToQunGuiInfo = gui, QunValue = 3, CompSign = "<", ValueDependInfo = depend, DefPerson = "u1" };
+            Assert.True(plain.SaveToDB());
+            Assert.True(plain.SaveToDB());
             Assert.True(depend.SetDependQunGui(new QunGuiInfo(2), 2, 10, ">=", "<", "u1"));
             Assert.True(depend.SaveToDB());
-            QunGuiValueInfo dependent = new QunGuiValueInfo { ToQunGuiInfo = gui, QunValue = 3, CompSign = "<", ValueDependInfo = depend, DefPerson = "u1" };
+            Assert.True(depend.SaveToDB());
+            Assert.Equal(new[] { 1L, 1L }, new[] { "WFP_WorkFaceCommonParam", "WFPQunGuiDependsQulGui" }.Select(table => Convert.ToInt64(Scalar("SELECT COUNT(*) FROM " + table))));
             Assert.True(dependent.SaveToDB());
 
             QunGuiValueInfo back = new QunGuiValueInfo(dependent.ValueID, gui);
@@ -55,14 +58,19 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             AddGui(2, "_Q", EnumGuiDimensionType.emWork, EnumGuiPropertyType.定性指标);
             Sql("INSERT INTO T_SaftyEva_QulGuiValueInfo (QulID, GuiID, QulName, QulValue, IsUsed) VALUES (1, 2, '复杂', 2, 1)");
             QunGuiValueDependInfo range = new QunGuiValueDependInfo();
+            QunGuiValueDependInfo grade = new QunGuiValueDependInfo();
             range.SetDependQunGui(new QunGuiInfo(1), 2, 10, ">=", "<", "u1");
             range.Remark = "备注";
             Assert.True(range.SaveToDB());
-            QunGuiValueDependInfo grade = new QunGuiValueDependInfo();
             Assert.False(grade.SetDependQulGui(new QunGuiInfo(1), "=", 2, "u1"));
             Assert.True(grade.SetDependQulGui(new QulGuiInfo(2), "=", 2, "u1"));
             Assert.True(grade.SaveToDB());
             Assert.Equal(EnumGuiPropertyType.Qulitative, new QunGuiValueDependInfo(true, 9, new QulGuiInfo(2), "<>", 1, "u1", DateTime.Now).GuiPropertyType);
+            QunGuiValueDependInfo newRange = new QunGuiValueDependInfo(-1, new QunGuiInfo(1), 3, 8, ">", "<=", "u1", DateTime.Now, true);
+            QunGuiValueDependInfo newGrade = new QunGuiValueDependInfo(true, -1, new QulGuiInfo(2), "=", 2, "u1", DateTime.Now);
+            Assert.True(newRange.SaveToDB());
+            Assert.True(newGrade.SaveToDB());
+            Assert.Equal(4L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM WFPQunGuiDependsQulGui WHERE DependRefID>=0")));
 
             QunGuiValueDependInfo loaded = new QunGuiValueDependInfo(range.DependRefID);
             Assert.Equal(EnumGuiPropertyType.Qunitative, loaded.GuiPropertyType);
