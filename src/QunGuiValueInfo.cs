@@ -622,19 +622,17 @@ namespace IXVOTEC.MSRP.WFPCommon
                                 //如果存在一个区间值
                             else
                             {
-                                // A range dependency builds text such as "12.5>=10 AND 12.5<20".
-                                // If only the upper bound is set, StrLower stays empty and the
-                                // expression starts with " AND ", so at least the lower comparison
-                                // sign is expected to be present.
+                                // A range dependency builds text such as "12.5>=10 AND 12.5<20";
+                                // AND joins the two only when both bounds are set.
                                 string StrLower = "", StrUpper = "";
                                 if (!string.IsNullOrEmpty(pDependInfo.QunGuiLowComp))
                                     StrLower = dRealValue.ToString() + pDependInfo.QunGuiLowComp + pDependInfo.QunGuiLowValue.ToString();
                                 if (!string.IsNullOrEmpty(pDependInfo.QunGuiUpComp))
                                     StrUpper = dRealValue.ToString() + pDependInfo.QunGuiUpComp + pDependInfo.QunGuiUpValue.ToString();
                                 string StrCompareExp = "";
-                                StrCompareExp = StrLower + (StrUpper == "" ? "" : " AND " + StrUpper);
-                                // Both bounds are joined with AND and evaluated as one expression
-                                // by QunGuiInfo.EvalBoolByDataTable; the threshold applies only
+                                StrCompareExp = StrLower + (StrUpper == "" || StrLower == "" ? "" : " AND ") + StrUpper;
+                                // The bounds that are set are evaluated as one expression by
+                                // QunGuiInfo.EvalBoolByDataTable; the threshold applies only
                                 // when the dependency value falls inside the range.
                                 if (QunGuiInfo.EvalBoolByDataTable(StrCompareExp))
                                     IsUseValue = true;
@@ -662,9 +660,9 @@ namespace IXVOTEC.MSRP.WFPCommon
             }
             catch (Exception)
             {
-                // Any exception while evaluating, including a malformed expression or a null list,
-                // is reported as "not over the threshold".
-                return false;
+                // An exception, such as a null list or dependency, reaches the caller rather than
+                // being reported as "not over the threshold".
+                throw;
             }
         }
 	}

@@ -49,6 +49,12 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             Assert.True(QunGuiValueInfo.CheckQunGuiValueOverflow(all, 4, new Dictionary<int, double> { { rule, 5 } }));
             Assert.True(QunGuiValueInfo.CheckQunGuiValueOverflow(all, 7, new Dictionary<int, double> { { rule, 20 } }));
             Assert.True(QunGuiValueInfo.CheckQunGuiValueOverflow(all, 4, new Dictionary<int, double>()));
+            QunGuiValueDependInfo below = new QunGuiValueDependInfo(-1, new QunGuiInfo(2), 0, 10, "", "<", "u1", DateTime.Now, true);
+            List<QunGuiValueInfo> upperOnly = new List<QunGuiValueInfo> { new QunGuiValueInfo(true, -1, gui, 3, "<", true, below, true, "u1", DateTime.Now, "") };
+            Assert.True(QunGuiValueInfo.CheckQunGuiValueOverflow(upperOnly, 4, new Dictionary<int, double> { { -1, 5 } }));
+            Assert.False(QunGuiValueInfo.CheckQunGuiValueOverflow(upperOnly, 4, new Dictionary<int, double> { { -1, 20 } }));
+            List<QunGuiValueInfo> noRule = new List<QunGuiValueInfo> { new QunGuiValueInfo(false, 9, gui, 3, "<", true, null, true, "u1", DateTime.Now, "") };
+            Assert.Throws<NullReferenceException>(() => QunGuiValueInfo.CheckQunGuiValueOverflow(noRule, 4, new Dictionary<int, double>()));
         }
 
         [Fact]
