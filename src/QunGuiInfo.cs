@@ -567,13 +567,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                     m_ExpressionParamGuis = m_ExpressionParamGuis.Substring(1, m_ExpressionParamGuis.Length - 1);
                 }
 
-                // On failure this returns false and the previously held priority is saved
-                // unchanged.
-                AdjustProcessPRI();
+                // On failure this returns false, and the save stops after validation.
+                bool pri = AdjustProcessPRI();
                 // ValidateGui returns true or throws. Validation problems therefore reach the
                 // caller as exceptions.
                 bool validate = ValidateGui();
-                if (validate == false)
+                if (validate == false || pri == false)
                 {
                     return false;
                 }

@@ -85,7 +85,7 @@ namespace IXVOTEC.MSRP.WFPCommon
             SqlCommand SqlCmd;
             SqlDataReader Dr;
 
-            strSql = "SELECT DependRefID,DependGuiID,GuiPropertyType,QunGuiLowValue,QunGuiUpValue,QunGuiLowComp,QunGuiUpComp,QulGuiComp,QulGuiValue,Remark FROM " + ZipClassName.GetLayerFullName( EnumLayerName.WFPQunGuiDependsQulGui )+" Where DependRefID="+DependRefID;
+            strSql = "SELECT DependRefID,DependGuiID,GuiPropertyType,QunGuiLowValue,QunGuiUpValue,QunGuiLowComp,QunGuiUpComp,QulGuiComp,QulGuiValue,Remark,DefPerson FROM " + ZipClassName.GetLayerFullName( EnumLayerName.WFPQunGuiDependsQulGui )+" Where DependRefID="+DependRefID;
             
             Conn = new SqlConnection(MSRPBaseConfig.Instance.MSRPSdeDBConnString);
             try
@@ -127,6 +127,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     // If no row matches the ID, every field keeps its default and IsNewRef stays
                     // false, so a later save would run an UPDATE that matches no row.
                     m_Remark = Dr["ReMark"].ToString();
+                    m_DefPerson = Dr["DefPerson"].ToString();
                 }
             }
             finally

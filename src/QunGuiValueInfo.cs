@@ -340,7 +340,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                                 + m_DefTime + "',@Remark)";
                 strUpdateSql = "Update " + EnumLayerName.QunGuiValueInfo.GetLayerFullName() + " Set GuiID=" + m_ToQunGuiInfo.GuiID + ",QunValue=" + m_QunValue + ",CompSign=@CompSign,DependRefID=null" +
                                ",IsUsed=" + Convert.ToInt32(IsUsing) + ",DefPerson=@DefPerson,DefTime='" + DefTime
-                               + "' Where QunID=" + m_ValueID;
+                               + "',Remark=@Remark Where QunID=" + m_ValueID;
 
             }
             else
@@ -349,11 +349,9 @@ namespace IXVOTEC.MSRP.WFPCommon
                                 m_ValueID + "," + m_ToQunGuiInfo.GuiID + "," + m_QunValue + ",@CompSign," +
                                 m_ValueDependInfo.DependRefID + "," + Convert.ToInt32(m_IsUsing) + ",@DefPerson,'"
                                 + m_DefTime + "',@Remark)";
-                // The update statement does not write Remark, so a changed remark is saved only
-                // when the record is inserted.
                 strUpdateSql = "Update " + EnumLayerName.QunGuiValueInfo.GetLayerFullName() + " Set GuiID=" + m_ToQunGuiInfo.GuiID + ",QunValue=" + m_QunValue + ",CompSign=@CompSign,DependRefID=" + m_ValueDependInfo.DependRefID +
                               ",IsUsed=" + Convert.ToInt32(IsUsing) + ",DefPerson=@DefPerson,DefTime='" + DefTime
-                              + "' Where QunID=" + m_ValueID;
+                              + "',Remark=@Remark Where QunID=" + m_ValueID;
             }
 
             using (SqlConnection pSmallConn = new SqlConnection(MSRPBaseConfig.Instance.MSRPSdeDBConnString))
@@ -377,6 +375,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         SqlCommand pCommad = new SqlCommand(strUpdateSql, pSmallConn);
                         pCommad.Parameters.AddWithValue("@CompSign", m_CompSign ?? "");
                         pCommad.Parameters.AddWithValue("@DefPerson", m_DefPerson ?? "");
+                        pCommad.Parameters.AddWithValue("@Remark", m_Remark ?? "");
                         pCommad.ExecuteNonQuery();
                     }
                 }
