@@ -74,8 +74,8 @@ namespace IXVOTEC.MSRP.WFPCommon
             // DefTime is fixed at construction and has no setter, so a saved record keeps the time
             // the object was created.
             this.m_DefTime = DateTime.Now;
-            // A new object takes its ID from the table when it is created, before anything is
-            // saved, so two objects created before either is saved can receive the same QunID.
+            // A new object takes a first ID from the table here; SaveToDB takes the next free one
+            // again when it inserts, so two objects created before either is saved do not share it.
             this.m_ValueID = DatabaseUtil.GetMaxRecordID(EnumLayerName.QunGuiValueInfo, "QunID");
         }
         /// <summary>
@@ -327,6 +327,8 @@ namespace IXVOTEC.MSRP.WFPCommon
             if (!this.ValidateInputData()) return false;
 
             string strInsertSql, strUpdateSql;
+            if (m_IsNewGuiValue)
+                m_ValueID = DatabaseUtil.GetMaxRecordID(EnumLayerName.QunGuiValueInfo, "QunID");
             // The non-dependent update writes DependRefID=null so a value that stops depending on
             // another indicator loses the stored link.
             if (!m_IsDependOtherGui)
@@ -338,7 +340,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                                 + m_DefTime + "',@Remark)";
                 strUpdateSql = "Update " + EnumLayerName.QunGuiValueInfo.GetLayerFullName() + " Set GuiID=" + m_ToQunGuiInfo.GuiID + ",QunValue=" + m_QunValue + ",CompSign=@CompSign,DependRefID=null" +
                                ",IsUsed=" + Convert.ToInt32(IsUsing) + ",DefPerson=@DefPerson,DefTime='" + DefTime
-                               + "' Where QunID=" + m_ValueID;
+                               + "',Remark=@Remark Where QunID=" + m_ValueID;
 
             }
             else
@@ -347,11 +349,9 @@ namespace IXVOTEC.MSRP.WFPCommon
                                 m_ValueID + "," + m_ToQunGuiInfo.GuiID + "," + m_QunValue + ",@CompSign," +
                                 m_ValueDependInfo.DependRefID + "," + Convert.ToInt32(m_IsUsing) + ",@DefPerson,'"
                                 + m_DefTime + "',@Remark)";
-                // The update statement does not write Remark, so a changed remark is saved only
-                // when the record is inserted.
                 strUpdateSql = "Update " + EnumLayerName.QunGuiValueInfo.GetLayerFullName() + " Set GuiID=" + m_ToQunGuiInfo.GuiID + ",QunValue=" + m_QunValue + ",CompSign=@CompSign,DependRefID=" + m_ValueDependInfo.DependRefID +
                               ",IsUsed=" + Convert.ToInt32(IsUsing) + ",DefPerson=@DefPerson,DefTime='" + DefTime
-                              + "' Where QunID=" + m_ValueID;
+                              + "',Remark=@Remark Where QunID=" + m_ValueID;
             }
 
             using (SqlConnection pSmallConn = new SqlConnection(MSRPBaseConfig.Instance.MSRPSdeDBConnString))
@@ -364,6 +364,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     pCommad.Parameters.AddWithValue("@DefPerson", m_DefPerson ?? "");
                     pCommad.Parameters.AddWithValue("@Remark", m_Remark ?? "");
                     pCommad.ExecuteNonQuery();
+                    this.m_IsNewGuiValue = false;
                 }
                 else
                 {
@@ -374,6 +375,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         SqlCommand pCommad = new SqlCommand(strUpdateSql, pSmallConn);
                         pCommad.Parameters.AddWithValue("@CompSign", m_CompSign ?? "");
                         pCommad.Parameters.AddWithValue("@DefPerson", m_DefPerson ?? "");
+                        pCommad.Parameters.AddWithValue("@Remark", m_Remark ?? "");
                         pCommad.ExecuteNonQuery();
                     }
                 }
@@ -619,19 +621,17 @@ namespace IXVOTEC.MSRP.WFPCommon
                                 //如果存在一个区间值
                             else
                             {
-                                // A range dependency builds text such as "12.5>=10 AND 12.5<20".
-                                // If only the upper bound is set, StrLower stays empty and the
-                                // expression starts with " AND ", so at least the lower comparison
-                                // sign is expected to be present.
+                                // A range dependency builds text such as "12.5>=10 AND 12.5<20";
+                                // AND joins the two only when both bounds are set.
                                 string StrLower = "", StrUpper = "";
                                 if (!string.IsNullOrEmpty(pDependInfo.QunGuiLowComp))
                                     StrLower = dRealValue.ToString() + pDependInfo.QunGuiLowComp + pDependInfo.QunGuiLowValue.ToString();
                                 if (!string.IsNullOrEmpty(pDependInfo.QunGuiUpComp))
                                     StrUpper = dRealValue.ToString() + pDependInfo.QunGuiUpComp + pDependInfo.QunGuiUpValue.ToString();
                                 string StrCompareExp = "";
-                                StrCompareExp = StrLower + (StrUpper == "" ? "" : " AND " + StrUpper);
-                                // Both bounds are joined with AND and evaluated as one expression
-                                // by QunGuiInfo.EvalBoolByDataTable; the threshold applies only
+                                StrCompareExp = StrLower + (StrUpper == "" || StrLower == "" ? "" : " AND ") + StrUpper;
+                                // The bounds that are set are evaluated as one expression by
+                                // QunGuiInfo.EvalBoolByDataTable; the threshold applies only
                                 // when the dependency value falls inside the range.
                                 if (QunGuiInfo.EvalBoolByDataTable(StrCompareExp))
                                     IsUseValue = true;
@@ -659,9 +659,9 @@ namespace IXVOTEC.MSRP.WFPCommon
             }
             catch (Exception)
             {
-                // Any exception while evaluating, including a malformed expression or a null list,
-                // is reported as "not over the threshold".
-                return false;
+                // An exception, such as a null list or dependency, reaches the caller rather than
+                // being reported as "not over the threshold".
+                throw;
             }
         }
 	}
