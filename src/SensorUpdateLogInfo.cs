@@ -99,9 +99,10 @@ namespace IXVOTEC.MSRP.WFPCommon
                         String UpdateSql = "UPDATE "
                             + UpdateLogTableName
                             +" SET Address=@Address,Lx=@Lx,Dw=@Dw,Lc=@Lc,Upddz=@Upddz,Downddz=@Downddz,Updfz=@Updfz,Downdfz=@Downdfz,UpAlarm=@UpAlarm,UpAlarmNo=@UpAlarmNo,DownAlarm=@DownAlarm,DownAlarmNo=@DownAlarmNo,T0=@T0,T1=@T1,T2=@T2,Ref=@Ref,Remark=@Remark,Flag=@Flag,RcdTime=GETDATE(),UpdateReason=@UpdateReason,SensorOID=@SensorOID  " +
-                            "WHERE Point=@Point AND ToMineCode=@ToMineCode AND IsProcess=0; " +
+                            "WHERE LogID=@LogID; " +
                             "SELECT TOP 1 LogID FROM " + UpdateLogTableName + " WHERE LogID=" + this.m_LogID.ToString();
                         sqlcmd = new SqlCommand(UpdateSql, oSqlconn);
+                        sqlcmd.Parameters.Add("@LogID", SqlDbType.Int).Value = this.m_LogID;
                     }
                     else//-新的记录需要添加
                     {
@@ -112,7 +113,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                    
                     // Each branch builds a new SqlCommand, so the full parameter set is added here
                     // once for whichever statement was chosen. The INSERT uses every parameter;
-                    // the UPDATE has no column for ToMineCode but still filters on it.
+                    // the UPDATE rewrites the pending row found above and keeps its ToMineCode.
                     sqlcmd.Parameters.Add("@Point", SqlDbType.VarChar).Value = this.m_Code.Trim();
                     sqlcmd.Parameters.Add("@Address", SqlDbType.VarChar).Value = this.m_Address.Trim();
                     sqlcmd.Parameters.Add("@ToMineCode", SqlDbType.VarChar).Value = this.m_ToMineCode;
