@@ -107,7 +107,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     else//-新的记录需要添加
                     {
                         String AddSql = "INSERT INTO " + UpdateLogTableName + " (Point,Address,ToMineCode,Lx,Dw,Lc,Upddz,Downddz,Updfz,Downdfz,UpAlarm,UpAlarmNo,DownAlarm,DownAlarmNo,T0,T1,T2,Ref,Remark,Flag,RcdTime,UpdateReason,IsProcess,SensorOID"
-                            + ") VALUES(@Point,@Address,@ToMineCode,@Lx,@Dw,@Lc,@Upddz,@Downddz,@Updfz,@Downdfz,@UpAlarm,@UpAlarmNo,@DownAlarm,@DownAlarmNo,@T0,@T1,@T2,@Ref,@Remark,@Flag,GETDATE(),@UpdateReason,0,@SensorOID);SELECT MAX(LogID) FROM " + UpdateLogTableName;
+                            + ") VALUES(@Point,@Address,@ToMineCode,@Lx,@Dw,@Lc,@Upddz,@Downddz,@Updfz,@Downdfz,@UpAlarm,@UpAlarmNo,@DownAlarm,@DownAlarmNo,@T0,@T1,@T2,@Ref,@Remark,@Flag,GETDATE(),@UpdateReason,0,@SensorOID);SELECT CAST(SCOPE_IDENTITY() AS int)";
                         sqlcmd = new SqlCommand(AddSql, oSqlconn);
                     }                   
                    

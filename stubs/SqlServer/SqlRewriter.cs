@@ -1,6 +1,6 @@
 // Stands in for Microsoft SQL Server: splits a T-SQL batch into statements and rewrites the T-SQL
-// that the project sends and SQLite lacks (TOP n, RIGHT, ISNULL, [brackets], N'..', date literals,
-// CREATE TABLE types and IDENTITY), and gives SQLite the T-SQL functions GETDATE and LEN.
+// that the project sends and SQLite lacks (TOP n, RIGHT, ISNULL, SCOPE_IDENTITY, [brackets], N'..', date
+// literals, CREATE TABLE types and IDENTITY), and gives SQLite the T-SQL functions GETDATE and LEN.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -235,6 +235,7 @@ namespace SqlServer
                     case TokenKind.Word:
                         string upper = token.Upper;
                         if (upper == "ISNULL" && isCall) token.Text = "IFNULL";
+                        else if (upper == "SCOPE_IDENTITY" && isCall) token.Text = "last_insert_rowid";
                         else if (upper == "RIGHT" && isCall) token.Text = "TSQL_RIGHT";
                         else if (upper == "TOP" && IsSelectHead(tokens, i)) RewriteTop(tokens, i);
                         else if (isCreateTable) RewriteColumnType(tokens, i);
