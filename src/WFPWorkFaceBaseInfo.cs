@@ -175,7 +175,7 @@ namespace IXVOTEC.MSRP.WFPCommon
             try
             {
                 // The result is the sum of the codes for matched names, compared
-                // case-insensitively: K1 adds 1, Δh2 adds 2 and S adds 3. For example, if K1 and
+                // case-insensitively: K1 adds 1, Δh2 adds 2 and S adds 4. For example, if K1 and
                 // Δh2 both use sheet input, the result is 1 + 2 = 3. Zero means no match, and it
                 // is also what any error returns.
                 int nRet = 0;
@@ -199,7 +199,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         if (GuiInfo.GuiEnName.ToUpper() == "Δh2".ToUpper())
                             nRet += 0x02;
                         if (GuiInfo.GuiEnName.ToUpper() == "S".ToUpper())
-                            nRet += 0x03;
+                            nRet += 0x04;
                     }
                     DataRdr.Close();
                 }

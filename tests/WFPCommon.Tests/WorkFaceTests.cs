@@ -63,6 +63,9 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             Assert.Equal(new[] { 2, 4 }, face.GetAllGuiInfo(false).Select(gui => gui.GuiID));
             // K1 and Δh2 are used and input by sheet; S is not used.
             Assert.Equal(3, face.Get2DefaultValueSetting());
+            // On F2, K1 and S are used and input by sheet: S has a bit of its own.
+            Sql("INSERT INTO E_T_QUNYAJOINTABLE (FaceID, GuiID, IsUsed, IsSheetInput) VALUES ('F2', 3, 1, 1), ('F2', 4, 1, 1)");
+            Assert.Equal(5, new WFPWorkFaceBaseInfo("F2", EnumWorkFaceType.CoalFace, "", "M01", DateTime.Now, "", "", EnumWorkFaceState.Working, "", DateTime.Now).Get2DefaultValueSetting());
         }
 
         [Fact]
