@@ -141,7 +141,7 @@ namespace IXVOTEC.MSRP.WFPCommon
         /// <summary>
         /// Before adding the reading, drops same-type rows at or older than RecieveTime minus the
         /// window. With 1800 s, a reading at 10:30:00 removes rows at or before 10:00:00. Errors
-        /// are swallowed and the reading is lost.
+        /// reach the caller.
         /// </summary>
         public void AddCH4SensorValue(EnumCoalFaceSensorType CH4SensorType, DateTime RecieveTime, double SensorValue)
         {
@@ -168,7 +168,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 m_CH4SensorValueTable.Rows.Add(myNewRow);
             }
             catch (Exception)
-            { }
+            { throw; }
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 }
             }
             catch (Exception)
-            { }
+            { throw; }
         }
 
         /// <summary>

@@ -113,8 +113,8 @@ namespace IXVOTEC.MSRP.WFPCommon
         /// <param name="SensorValue"></param>
         public void AddCH4SensorValue(EnumDugFaceSensorType CH4SensorType, DateTime RecieveTime, double SensorValue)
         {
-            // Every failure is swallowed, so a reading that cannot be stored is dropped without
-            // any signal to the caller.
+            // Every failure reaches the caller, so a reading that cannot be stored is not taken
+            // for stored.
             try
             {
                 //监控值数据清理（清理 指定监控传感器类型 的数据）
@@ -153,6 +153,7 @@ namespace IXVOTEC.MSRP.WFPCommon
             }
             catch (Exception CurE)
             {
+                throw;
             }
         }
 
@@ -162,8 +163,8 @@ namespace IXVOTEC.MSRP.WFPCommon
         /// <param name="HistoryValueList"></param>
         public void AddCH4SensorValue(SortedList<EnumDugFaceSensorType, SortedList<DateTime, double>> HistoryValueList)
         {
-            // Like the single-value overload, any exception ends the whole batch silently, and
-            // readings already added stay in the table.
+            // Like the single-value overload, any exception ends the whole batch and reaches the
+            // caller; readings already added stay in the table.
             try
             {
                 foreach (EnumDugFaceSensorType CurSensorType in HistoryValueList.Keys)
@@ -210,6 +211,7 @@ namespace IXVOTEC.MSRP.WFPCommon
             }
             catch (Exception CurE)
             {
+                throw;
             }
         }
 
