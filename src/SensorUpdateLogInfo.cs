@@ -644,7 +644,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     {
                         // The code, address and all numeric columns are read without a null check,
                         // so a NULL in any of them throws and the method returns false with the
-                        // object partly filled in.
+                        // object partly filled in and LogID -1.
                         m_Code = sqlreader.GetString(0);
                         m_ToMineCode = sqlreader.IsDBNull(1) ? string.Empty: sqlreader.GetString(1);
                         m_Address = sqlreader.GetString(2);
@@ -674,12 +674,14 @@ namespace IXVOTEC.MSRP.WFPCommon
                         // reason can no longer be changed.
                         m_IsNewLog = false;
                     }
+                    else this.m_LogID = -1;
                     sqlreader.Close();
                 }
                 return true;
             }
             catch (Exception ex)
             {
+                this.m_LogID = -1;
                 EventLoggerFactory.GetLoggerFactory().FirstEventLogger.LogEvent(ex);
                 return false;
             }
