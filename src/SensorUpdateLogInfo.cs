@@ -568,8 +568,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 // The source feature's OID is kept so the log can be traced back to the map
                 // feature it was built from.
                 oSensorUpdateLogInfo.RefSensorOID = pSensorFeature.OID;                //-绑定传感器的OID
-                // The log is tagged with this host's mine code. SaveToDB's UPDATE matches pending
-                // rows on this value as well as the sensor code.
+                // The log is tagged with this host's mine code.
                 oSensorUpdateLogInfo.ToMineCode = ZipClassName.MineCode;               //-设置上传井下矿井主机信息
 
                 return oSensorUpdateLogInfo;                
