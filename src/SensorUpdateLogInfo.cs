@@ -99,20 +99,21 @@ namespace IXVOTEC.MSRP.WFPCommon
                         String UpdateSql = "UPDATE "
                             + UpdateLogTableName
                             +" SET Address=@Address,Lx=@Lx,Dw=@Dw,Lc=@Lc,Upddz=@Upddz,Downddz=@Downddz,Updfz=@Updfz,Downdfz=@Downdfz,UpAlarm=@UpAlarm,UpAlarmNo=@UpAlarmNo,DownAlarm=@DownAlarm,DownAlarmNo=@DownAlarmNo,T0=@T0,T1=@T1,T2=@T2,Ref=@Ref,Remark=@Remark,Flag=@Flag,RcdTime=GETDATE(),UpdateReason=@UpdateReason,SensorOID=@SensorOID  " +
-                            "WHERE Point=@Point AND ToMineCode=@ToMineCode AND IsProcess=0; " +
+                            "WHERE LogID=@LogID; " +
                             "SELECT TOP 1 LogID FROM " + UpdateLogTableName + " WHERE LogID=" + this.m_LogID.ToString();
                         sqlcmd = new SqlCommand(UpdateSql, oSqlconn);
+                        sqlcmd.Parameters.Add("@LogID", SqlDbType.Int).Value = this.m_LogID;
                     }
                     else//-新的记录需要添加
                     {
                         String AddSql = "INSERT INTO " + UpdateLogTableName + " (Point,Address,ToMineCode,Lx,Dw,Lc,Upddz,Downddz,Updfz,Downdfz,UpAlarm,UpAlarmNo,DownAlarm,DownAlarmNo,T0,T1,T2,Ref,Remark,Flag,RcdTime,UpdateReason,IsProcess,SensorOID"
-                            + ") VALUES(@Point,@Address,@ToMineCode,@Lx,@Dw,@Lc,@Upddz,@Downddz,@Updfz,@Downdfz,@UpAlarm,@UpAlarmNo,@DownAlarm,@DownAlarmNo,@T0,@T1,@T2,@Ref,@Remark,@Flag,GETDATE(),@UpdateReason,0,@SensorOID);SELECT MAX(LogID) FROM " + UpdateLogTableName;
+                            + ") VALUES(@Point,@Address,@ToMineCode,@Lx,@Dw,@Lc,@Upddz,@Downddz,@Updfz,@Downdfz,@UpAlarm,@UpAlarmNo,@DownAlarm,@DownAlarmNo,@T0,@T1,@T2,@Ref,@Remark,@Flag,GETDATE(),@UpdateReason,0,@SensorOID);SELECT CAST(SCOPE_IDENTITY() AS int)";
                         sqlcmd = new SqlCommand(AddSql, oSqlconn);
                     }                   
                    
                     // Each branch builds a new SqlCommand, so the full parameter set is added here
                     // once for whichever statement was chosen. The INSERT uses every parameter;
-                    // the UPDATE has no column for ToMineCode but still filters on it.
+                    // the UPDATE rewrites the pending row found above and keeps its ToMineCode.
                     sqlcmd.Parameters.Add("@Point", SqlDbType.VarChar).Value = this.m_Code.Trim();
                     sqlcmd.Parameters.Add("@Address", SqlDbType.VarChar).Value = this.m_Address.Trim();
                     sqlcmd.Parameters.Add("@ToMineCode", SqlDbType.VarChar).Value = this.m_ToMineCode;
@@ -567,8 +568,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 // The source feature's OID is kept so the log can be traced back to the map
                 // feature it was built from.
                 oSensorUpdateLogInfo.RefSensorOID = pSensorFeature.OID;                //-绑定传感器的OID
-                // The log is tagged with this host's mine code. SaveToDB's UPDATE matches pending
-                // rows on this value as well as the sensor code.
+                // The log is tagged with this host's mine code.
                 oSensorUpdateLogInfo.ToMineCode = ZipClassName.MineCode;               //-设置上传井下矿井主机信息
 
                 return oSensorUpdateLogInfo;                
@@ -643,7 +643,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     {
                         // The code, address and all numeric columns are read without a null check,
                         // so a NULL in any of them throws and the method returns false with the
-                        // object partly filled in.
+                        // object partly filled in and LogID -1.
                         m_Code = sqlreader.GetString(0);
                         m_ToMineCode = sqlreader.IsDBNull(1) ? string.Empty: sqlreader.GetString(1);
                         m_Address = sqlreader.GetString(2);
@@ -673,12 +673,14 @@ namespace IXVOTEC.MSRP.WFPCommon
                         // reason can no longer be changed.
                         m_IsNewLog = false;
                     }
+                    else this.m_LogID = -1;
                     sqlreader.Close();
                 }
                 return true;
             }
             catch (Exception ex)
             {
+                this.m_LogID = -1;
                 EventLoggerFactory.GetLoggerFactory().FirstEventLogger.LogEvent(ex);
                 return false;
             }
