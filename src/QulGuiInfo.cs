@@ -465,8 +465,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                 else
                 {
                     // Enabling is always allowed. Disabling is refused while any work face has
-                    // this indicator enabled. A null result means none were found or the lookup
-                    // failed.
+                    // this indicator enabled, or when the lookup fails. A null result means none
+                    // were found.
                     ArrayList wfaceusing = WorkFaceUsingCurrentGui();
                     if (!value && wfaceusing != null)
                         throw new Exception("已经有工作面使用了当前指标,当前指标不能停用。如果要停用当前指标,请先在工作面指标中进行停用");
@@ -746,7 +746,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     while (dr.Read())
                     {
                         // FaceID is read as a string, so a non-text FaceID column would throw here
-                        // and the method would return null.
+                        // and the error would reach the caller.
                         FaceIDList.Add(dr.GetString(0));
                     }
                     if (FaceIDList.Count > 0)
@@ -757,7 +757,7 @@ namespace IXVOTEC.MSRP.WFPCommon
             }
             catch (Exception)
             {
-                return null;
+                throw;
             }
         }
 

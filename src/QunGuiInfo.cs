@@ -446,8 +446,8 @@ namespace IXVOTEC.MSRP.WFPCommon
             set
             {
                 // For an existing indicator, switching it off is refused while a work face uses it
-                // with IsUsed=1. WorkFaceUsingCurrentGui also returns null when its query fails,
-                // and that lets the change through.
+                // with IsUsed=1. When its query fails, WorkFaceUsingCurrentGui throws, and the
+                // change is refused.
                 if (m_IsNewGui == true)
                 {
                     m_IsUsing = value;
@@ -803,7 +803,7 @@ namespace IXVOTEC.MSRP.WFPCommon
         public ArrayList WorkFaceUsingCurrentGui()
         {
             // This returns the distinct FaceIDs of enabled rows. It returns null when there are
-            // none or the query fails, never an empty list.
+            // none, never an empty list; a failed query throws.
             try
             {
                 string WorkFaceGuiTable = ZipClassName.GetLayerFullName(EnumLayerName.emWorkFaceGuiAttrTable);
@@ -828,7 +828,7 @@ namespace IXVOTEC.MSRP.WFPCommon
             }
             catch (Exception e)
             {
-                return null;
+                throw;
             }
         }
 

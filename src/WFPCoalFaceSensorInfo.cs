@@ -178,6 +178,8 @@ namespace IXVOTEC.MSRP.WFPCommon
         /// </summary>
         public void AddCH4SensorValue(SortedList<EnumCoalFaceSensorType, SortedList<DateTime, double>> HistoryValueList)
         {
+            // A failed batch puts the table back as it was before the batch.
+            m_CH4SensorValueTable.AcceptChanges();
             try
             {
                 foreach (EnumCoalFaceSensorType CH4SensorType in HistoryValueList.Keys)
@@ -208,7 +210,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 }
             }
             catch (Exception)
-            { throw; }
+            { m_CH4SensorValueTable.RejectChanges(); throw; }
         }
 
         /// <summary>

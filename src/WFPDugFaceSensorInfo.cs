@@ -164,7 +164,8 @@ namespace IXVOTEC.MSRP.WFPCommon
         public void AddCH4SensorValue(SortedList<EnumDugFaceSensorType, SortedList<DateTime, double>> HistoryValueList)
         {
             // Like the single-value overload, any exception ends the whole batch and reaches the
-            // caller; readings already added stay in the table.
+            // caller; the table is then put back as it was before the batch.
+            m_CH4SensorValueTable.AcceptChanges();
             try
             {
                 foreach (EnumDugFaceSensorType CurSensorType in HistoryValueList.Keys)
@@ -211,6 +212,7 @@ namespace IXVOTEC.MSRP.WFPCommon
             }
             catch (Exception CurE)
             {
+                m_CH4SensorValueTable.RejectChanges();
                 throw;
             }
         }

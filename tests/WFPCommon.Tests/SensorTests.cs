@@ -78,6 +78,12 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             Assert.Equal(0.3, dug.GetMinSensorValue(EnumDugFaceSensorType.T1CH4, out minutes));
             Assert.Equal(3, minutes);
             Assert.Equal(1.5, dug.GetMaxSensorValue(EnumDugFaceSensorType.T2CH4));
+
+            // A batch that fails on a later type (an unset reading time) stores none of its readings.
+            Assert.ThrowsAny<Exception>(() => dug.AddCH4SensorValue(new SortedList<EnumDugFaceSensorType, SortedList<DateTime, double>> {
+                { EnumDugFaceSensorType.T1CH4, new SortedList<DateTime, double> { { s_Start.AddMinutes(66), 0.9 } } },
+                { EnumDugFaceSensorType.Breaker, new SortedList<DateTime, double> { { DateTime.MinValue, 0 } } } }));
+            Assert.Equal(new[] { 0.6, 32767 }, new[] { dug.GetLatelySensorValue(EnumDugFaceSensorType.T1CH4), dug.GetMaxSensorValue(EnumDugFaceSensorType.Breaker) });
         }
     }
 }
