@@ -1278,13 +1278,13 @@ namespace IXVOTEC.MSRP.WFPCommon
             try
             {
                 Hashtable ParamTable = null;
-                ArrayList arrList = null;
+                ArrayList InvalidFuncArray = null;
                 strErrorMsg = "";
 
                 //校验表达式的合法性
                 string[] ConvergeFunc = new string[WFPDataType.CAllowConvergeFunc.Keys.Count];
                 WFPDataType.CAllowConvergeFunc.Keys.CopyTo(ConvergeFunc, 0);
-                bool ifValidate = ValidateAndCheckExpression(Expression, ConvergeFunc, out ParamTable, out arrList);
+                bool ifValidate = ValidateAndCheckExpression(Expression, ConvergeFunc, out ParamTable, out InvalidFuncArray);
                 if (ifValidate == false)
                 {
                     strErrorMsg = "函数表达式不能求值";
@@ -1545,12 +1545,11 @@ namespace IXVOTEC.MSRP.WFPCommon
 
                 foreach (string strConverge in ConvergeFunc)
                 {
-                    string strCustom = strConverge;
-                    string strSearchReg = strCustom + "\\((?!" + WFPDataType.CASBFunc + "\\()";   //检验函数中是否包含了ABS函数,因为ABS函数不用凑齐
+                    string strSearchReg = strConverge + "\\((?!" + WFPDataType.CASBFunc + "\\()";   //检验函数中是否包含了ABS函数,因为ABS函数不用凑齐
                     if (Regex.IsMatch(strSrcExpress, strSearchReg, RegexOptions.IgnoreCase))
                     {
                         // Only the function calls lose their name, not a parameter such as "_MAXV".
-                        strTestFormula = Regex.Replace(strTestFormula, "\\b" + strCustom + "(?=\\()", "", RegexOptions.IgnoreCase);
+                        strTestFormula = Regex.Replace(strTestFormula, "\\b" + strConverge + "(?=\\()", "", RegexOptions.IgnoreCase);
 
                         //在公式中搜索所有类似MAX(_T20101_STK)的参数信息,Max为函数名称,Tch2101_1_Stk为函数指标
                         //最后将找到的样式全部从strTestFormual中移除,如果最后strTestFormual还有其它它东西就说明strSrcExpress是错误的,不能进行实例化测试
@@ -1599,8 +1598,7 @@ namespace IXVOTEC.MSRP.WFPCommon
 
                 bool brABSFind = false;
                 //下面这个正则表达式用于分析公式中的指标原型的独立出现情况
-                string strReg = strDigital;
-                MatchCollection myCollection1 = Regex.Matches(strTestFormula, strReg, RegexOptions.IgnoreCase); 
+                MatchCollection myCollection1 = Regex.Matches(strTestFormula, strDigital, RegexOptions.IgnoreCase); 
                 for (int i = 0; i < myCollection1.Count; i++)
                 {
                     if (myCollection1[i].Success)
@@ -1688,8 +1686,8 @@ namespace IXVOTEC.MSRP.WFPCommon
             // Example: ABS(1.5-4.2) becomes IIF((1.5-4.2)>0,(1.5-4.2),-(1.5-4.2)). The pattern
             // admits only numbers and arithmetic operators inside the brackets, so parameters must
             // already be replaced by numbers.
-            string strc = "[+-]?\\d*\\.?\\d*";
-            string strABSExpressionCheck = "(" + strc + ")+([\\+\\-\\*/" + "\\]" + strc + ")*";
+            string strNumberPattern = "[+-]?\\d*\\.?\\d*";
+            string strABSExpressionCheck = "(" + strNumberPattern + ")+([\\+\\-\\*/" + "\\]" + strNumberPattern + ")*";
             string strABSMatchPattern  = WFPDataType.CASBFunc + "\\(" + strABSExpressionCheck + "\\)";
 
             // The whole formula is upper-cased, so the returned text is upper case throughout.
@@ -1799,7 +1797,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                             {
                                 break;
                             }
-                            strFuncName = (char)strCalclateExpression[k] + strFuncName;
+                            strFuncName = strCalclateExpression[k] + strFuncName;
                         }
                         if (strFuncName == "")
                         {
