@@ -649,11 +649,11 @@ namespace IXVOTEC.MSRP.WFPCommon
         {
             // The text fields are sent as parameters, with null sent as an empty string. The
             // numeric values and IDs are joined straight into the SQL text.
-            SqlCmd.Parameters.AddWithValue("@QulGuiComp", (object)m_QulGuiComp ?? "");
-            SqlCmd.Parameters.AddWithValue("@QunGuiLowComp", (object)m_QunGuiLowComp ?? "");
-            SqlCmd.Parameters.AddWithValue("@QunGuiUpComp", (object)m_QunGuiUpComp ?? "");
-            SqlCmd.Parameters.AddWithValue("@DefPerson", (object)m_DefPerson ?? "");
-            SqlCmd.Parameters.AddWithValue("@ReMark", (object)m_Remark ?? "");
+            SqlCmd.Parameters.AddWithValue("@QulGuiComp", m_QulGuiComp ?? "");
+            SqlCmd.Parameters.AddWithValue("@QunGuiLowComp", m_QunGuiLowComp ?? "");
+            SqlCmd.Parameters.AddWithValue("@QunGuiUpComp", m_QunGuiUpComp ?? "");
+            SqlCmd.Parameters.AddWithValue("@DefPerson", m_DefPerson ?? "");
+            SqlCmd.Parameters.AddWithValue("@ReMark", m_Remark ?? "");
         }
 
         public bool SaveToDB()

@@ -83,11 +83,10 @@ namespace IXVOTEC.MSRP.WFPCommon
                         System.Data.DataRow[] pRows = pDataTable.Select(pFindStr);
                         if (pRows.Length > 0)
                         {
-                            EnumKJDynamicGui pEnumKJDynamicGui = CKJDynamicMethodType[i];
                             // Only the first row per function name is used. If two function names
                             // share a GuiID, Add throws on the duplicate key, and the catch
                             // returns only the entries added so far.
-                            pKJDynamicGuilst.Add((int)pRows[0]["GuiID"], pEnumKJDynamicGui);
+                            pKJDynamicGuilst.Add((int)pRows[0]["GuiID"], CKJDynamicMethodType[i]);
                         }
                     }
                     myConnection.Close();
