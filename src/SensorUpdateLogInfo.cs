@@ -183,14 +183,14 @@ namespace IXVOTEC.MSRP.WFPCommon
                 {
                     string UpdateLogTableName = ZipClassName.GetLayerFullName(EnumLayerName.K5_传感器变更日志);
                     String UpdateLogSql = "UPDATE " + UpdateLogTableName + " SET IsProcess=1 WHERE LogID=" + this.m_LogID.ToString();
-                    SqlCommand sqlconn = new SqlCommand(UpdateLogSql, oSqlconn);
+                    SqlCommand sqlcmd = new SqlCommand(UpdateLogSql, oSqlconn);
                     oSqlconn.Open();
-                    int nEffectID = sqlconn.ExecuteNonQuery();
+                    int nEffectRows = sqlcmd.ExecuteNonQuery();
                     oSqlconn.Close();
                     // The in-memory flag is set even when no row matched. The return value, rows
                     // affected > 0, is the only sign that the database row exists.
                     this.m_IsProcess = true;
-                    return nEffectID>0;
+                    return nEffectRows>0;
                 }                
             }
             catch (Exception ex)
@@ -214,13 +214,13 @@ namespace IXVOTEC.MSRP.WFPCommon
                     // Marks the row processed and also records which map feature OID the change
                     // was applied to, so a later load returns that OID as RefSensorOID.
                     String UpdateLogSql = "UPDATE " + UpdateLogTableName + " SET IsProcess=1,SensorOID=" + RefSensorOID.ToString() + " WHERE LogID=" + this.m_LogID.ToString();
-                    SqlCommand sqlconn = new SqlCommand(UpdateLogSql, oSqlconn);
+                    SqlCommand sqlcmd = new SqlCommand(UpdateLogSql, oSqlconn);
                     oSqlconn.Open();
-                    int nEffectID = sqlconn.ExecuteNonQuery();
+                    int nEffectRows = sqlcmd.ExecuteNonQuery();
                     oSqlconn.Close();
                     this.m_IsProcess = true;
                     this.m_RefSensorOID = RefSensorOID;
-                    return nEffectID > 0;
+                    return nEffectRows > 0;
                 }
             }
             catch (Exception ex)
@@ -245,12 +245,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                 {
                     string UpdateLogTableName = ZipClassName.GetLayerFullName(EnumLayerName.K5_传感器变更日志);
                     String UpdateLogSql = "UPDATE " + UpdateLogTableName + " SET IsProcess=0 WHERE LogID=" + this.m_LogID.ToString();
-                    SqlCommand sqlconn = new SqlCommand(UpdateLogSql, oSqlconn);
+                    SqlCommand sqlcmd = new SqlCommand(UpdateLogSql, oSqlconn);
                     oSqlconn.Open();
-                    int nEffectID = sqlconn.ExecuteNonQuery();
+                    int nEffectRows = sqlcmd.ExecuteNonQuery();
                     oSqlconn.Close();
                     this.m_IsProcess = false;
-                    return nEffectID > 0;
+                    return nEffectRows > 0;
                 }
             }
             catch (Exception ex)
