@@ -836,11 +836,11 @@ namespace IXVOTEC.MSRP.WFPCommon
                             // from the left part and the first two from the right. For example,
                             // "0.8>=x>=0.5" gives A=0.8 and B=0.5, and both ends are inclusive, so
                             // inputs 0.5 through 0.8 match.
-                            double dblOutPutNumberSmall = Convert.ToDouble(strSplitGui[0].Substring(0, strSplitGui[0].Length - 2));
-                            double dblOutPutNumberBig = Convert.ToDouble(strSplitGui[1].Substring(2));
+                            double dblOutPutNumberBig = Convert.ToDouble(strSplitGui[0].Substring(0, strSplitGui[0].Length - 2));
+                            double dblOutPutNumberSmall = Convert.ToDouble(strSplitGui[1].Substring(2));
                             // The larger bound must come first in the expression. Written the
                             // other way round, as "0.5>=x>=0.8", the row matches no input.
-                            if (dblOutPutNumberSmall >= dblInputNum && dblInputNum >= dblOutPutNumberBig)
+                            if (dblOutPutNumberBig >= dblInputNum && dblInputNum >= dblOutPutNumberSmall)
                             {
                                 return Convert.ToInt32(readerQulVal[1]);
                             }
