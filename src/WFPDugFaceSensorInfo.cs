@@ -170,7 +170,7 @@ namespace IXVOTEC.MSRP.WFPCommon
             {
                 foreach (EnumDugFaceSensorType CurSensorType in HistoryValueList.Keys)
                 {
-                    SortedList<DateTime, double> CurSensorValueList = HistoryValueList[CurSensorType] as SortedList<DateTime, double>;
+                    SortedList<DateTime, double> CurSensorValueList = HistoryValueList[CurSensorType];
                     // An empty or null list for a sensor type is skipped, so that type's existing
                     // readings are left untouched.
                     if (CurSensorValueList == null || CurSensorValueList.Count == 0)
@@ -261,10 +261,10 @@ namespace IXVOTEC.MSRP.WFPCommon
             try
             {
                 string FilterStr = WFPDugFaceSensorInfo.CSensorTypeFieldName + "=" + Convert.ToInt32(CH4SensorType).ToString();
-                string MaxStr = WFPDugFaceSensorInfo.CReceiveTimeFieldName + " DESC";
+                string SortStr = WFPDugFaceSensorInfo.CReceiveTimeFieldName + " DESC";
                 // Sorting by receive time descending puts the newest reading first. Rows marked
                 // deleted are excluded from Select.
-                DataRow[] LatelyValues = m_CH4SensorValueTable.Select(FilterStr, MaxStr);
+                DataRow[] LatelyValues = m_CH4SensorValueTable.Select(FilterStr, SortStr);
                 if (LatelyValues.Length > 0)
                 {
                     object LatelyValue = LatelyValues[0][WFPDugFaceSensorInfo.CSensorValueFieldName];
