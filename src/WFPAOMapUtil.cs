@@ -55,9 +55,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     strShortName = ZipClassName.GetLayerShortName(LayerEnName);
                     strFullName = LayerEnName;
                 }
-                IFeatureLayer retLayer = FindFeatureLayerByNameFromMap(pMainMap, strFullName);
-
-                return retLayer;
+                return FindFeatureLayerByNameFromMap(pMainMap, strFullName);
             }
             catch
             {
@@ -85,13 +83,12 @@ namespace IXVOTEC.MSRP.WFPCommon
         {
             try
             {
-                ICurve pCurve = pSrcLine as ICurve;
                 double pDistance = 0;
                 double pDistanceFromStart = 0;
                 Boolean pLeft = true;
                 // Distance goes to the nearest point on the line itself (no extension past its
                 // ends); the side and along-line outputs are ignored.
-                pCurve.QueryPointAndDistance(
+                pSrcLine.QueryPointAndDistance(
                     esriSegmentExtension.esriNoExtension,
                     pPoint, false, new PointClass(), ref pDistanceFromStart, ref pDistance, ref pLeft);
                 return pDistance;
@@ -128,7 +125,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 if (!pRelationalOperator.Disjoint(pToLine)) return 0;
 
                 IProximityOperator pProximityOperator = pFromLine as IProximityOperator;
-                return pProximityOperator.ReturnDistance(pToLine as IGeometry);
+                return pProximityOperator.ReturnDistance(pToLine);
             }
             catch
             {
