@@ -533,11 +533,11 @@ namespace IXVOTEC.MSRP.WFPCommon
                 IFeature pFeature = pCursor.NextFeature();
                 if (pFeature != null)
                 {
-                    int nTunnWidthFieldIndex = pFeature.Fields.FindField("TUNNWITH");
+                    int nFieldIndex = pFeature.Fields.FindField("TUNNWITH");
                     object pValueObj = null;
-                    if (nTunnWidthFieldIndex != -1)
+                    if (nFieldIndex != -1)
                     {
-                        pValueObj = pFeature.get_Value(nTunnWidthFieldIndex);
+                        pValueObj = pFeature.get_Value(nFieldIndex);
                         if (pValueObj != null && !string.IsNullOrEmpty(pValueObj.ToString()))
                             pDugFaceInfo.TunnWidth = Convert.ToSingle(pValueObj);
                         else
@@ -547,10 +547,10 @@ namespace IXVOTEC.MSRP.WFPCommon
                     {
                         pDugFaceInfo.TunnWidth = 0;
                     }
-                    nTunnWidthFieldIndex = pFeature.Fields.FindField("TUNNHIGH");
-                    if (nTunnWidthFieldIndex != -1)
+                    nFieldIndex = pFeature.Fields.FindField("TUNNHIGH");
+                    if (nFieldIndex != -1)
                     {
-                        pValueObj = pFeature.get_Value(nTunnWidthFieldIndex);
+                        pValueObj = pFeature.get_Value(nFieldIndex);
                         if (pValueObj != null && !string.IsNullOrEmpty(pValueObj.ToString()))
                             pDugFaceInfo.TunnHeight = Convert.ToSingle(pValueObj);
                         else
@@ -560,10 +560,10 @@ namespace IXVOTEC.MSRP.WFPCommon
                     {
                         pDugFaceInfo.TunnHeight = 0;
                     }
-                    nTunnWidthFieldIndex = pFeature.Fields.FindField("CROSHAPE");
-                    if (nTunnWidthFieldIndex != -1)
+                    nFieldIndex = pFeature.Fields.FindField("CROSHAPE");
+                    if (nFieldIndex != -1)
                     {
-                        pValueObj = pFeature.get_Value(nTunnWidthFieldIndex);
+                        pValueObj = pFeature.get_Value(nFieldIndex);
                         // An empty shape value falls back to rectangle. A missing field or a
                         // missing feature gives Error, which blocks drawing.
                         enumCroshape pEnumCroshape = enumCroshape.Rectangle;
@@ -665,8 +665,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                     {
                         float wz3 = myReader.IsDBNull(2) ? 0 : (float)myReader.GetDouble(2);
                         float wz4 = myReader.IsDBNull(3) ? 0 : (float)myReader.GetDouble(3);
-                        float wz5 = myReader.IsDBNull(4) ? 0 : (float)myReader.GetDouble(4);
-                        float drawStartPosWZ3 = 0;
+                        float boreSpace = myReader.IsDBNull(4) ? 0 : (float)myReader.GetDouble(4);
+                        float drawStartPosX = 0;
                         // Depth along the face height is scaled by map height / FaceHeight.
                         // Example: a map height of 207.75 and a FaceHeight of 5 give 41.55 px per
                         // unit, so BoreWZ3 = 2 puts the bore 83.1 px up.
@@ -694,8 +694,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                                     // The first bore sits BoreWZ4 from the starting side. Example:
                                     // a map width of 635 and a FaceWidth of 200 give 3.175 px per
                                     // unit, so BoreWZ4 = 10 puts it at 31.75 px.
-                                    drawStartPosWZ3 = (float)((m_dblCoalCrossMapWidth) / faceWidth * wz4);
-                                    xdist = drawStartPosWZ3;
+                                    drawStartPosX = (float)((m_dblCoalCrossMapWidth) / faceWidth * wz4);
+                                    xdist = drawStartPosX;
                                 }
                                 else
                                 {
@@ -703,7 +703,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                                     // mirrored from the right edge, but xdist still keeps the
                                     // unmirrored distance. Later bores add to that distance and
                                     // mirror again. Example: 635 - 31.75 = 603.25.
-                                    drawStartPosWZ3 =
+                                    drawStartPosX =
                                         (float)((m_dblCoalCrossMapWidth) - (m_dblCoalCrossMapWidth) /
                                                 faceWidth * wz4);
                                     xdist = (float)((m_dblCoalCrossMapWidth) / faceWidth * wz4);
@@ -717,15 +717,15 @@ namespace IXVOTEC.MSRP.WFPCommon
                                 p2 = new PointF(0, (float)m_dblCoalCrossMapHeight / -2 );
                                 if (nCoalBoreDirection == 0)
                                 {
-                                    drawStartPosWZ3 =
+                                    drawStartPosX =
                                         (float)((m_dblCoalCrossMapWidth) - (m_dblCoalCrossMapWidth) /
                                                 faceWidth * wz4);
                                     xdist = (float)(m_dblCoalCrossMapWidth) / faceWidth * wz4;
                                 }
                                 else
                                 {
-                                    drawStartPosWZ3 = (float)(m_dblCoalCrossMapWidth) / faceWidth * wz4;
-                                    xdist = drawStartPosWZ3;
+                                    drawStartPosX = (float)(m_dblCoalCrossMapWidth) / faceWidth * wz4;
+                                    xdist = drawStartPosX;
                                 }
                             }
                             //绘制运巷回风巷标示
@@ -752,39 +752,39 @@ namespace IXVOTEC.MSRP.WFPCommon
                                 {
                                     // Example: xdist = 31.75 and BoreSpace = 5 at 3.175 px per
                                     // unit give the next bore at 47.625 px.
-                                    drawStartPosWZ3 = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * wz5);
-                                    xdist = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * wz5);
+                                    drawStartPosX = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * boreSpace);
+                                    xdist = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * boreSpace);
                                 }
                                     //布孔位置与运巷类型不同
                                 else
                                 {
                                     // This is the mirrored form of the running position. Example:
                                     // 635 - (31.75 + 15.875) = 587.375.
-                                    drawStartPosWZ3 =
+                                    drawStartPosX =
                                         (float)((m_dblCoalCrossMapWidth) -
-                                                (xdist + (m_dblCoalCrossMapWidth) / faceWidth * wz5));
-                                    xdist = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * wz5);
+                                                (xdist + (m_dblCoalCrossMapWidth) / faceWidth * boreSpace));
+                                    xdist = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * boreSpace);
                                 }
                             }
                             else
                             {
                                 if (nCoalBoreDirection == 0)
                                 {
-                                    drawStartPosWZ3 =
+                                    drawStartPosX =
                                         (float)((m_dblCoalCrossMapWidth) -
-                                                (xdist + (m_dblCoalCrossMapWidth) / faceWidth * wz5));
-                                    xdist = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * wz5);
+                                                (xdist + (m_dblCoalCrossMapWidth) / faceWidth * boreSpace));
+                                    xdist = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * boreSpace);
                                 }
                                 else
                                 {
-                                    drawStartPosWZ3 =
-                                        (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * wz5);
-                                    xdist = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * wz5);
+                                    drawStartPosX =
+                                        (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * boreSpace);
+                                    xdist = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * boreSpace);
                                 }
                             }
                         }
                         //绘制铁锚孔
-                        g.DrawEllipse(pen, drawStartPosWZ3 - (float)(m_dblCoalCrossMapWidth *
+                        g.DrawEllipse(pen, drawStartPosX - (float)(m_dblCoalCrossMapWidth *
                             CCoalCrossMapBoreDWidthRatio) / 2, mapPosWZ3 - (float)(m_dblCoalCrossMapWidth *
                             CCoalCrossMapBoreDWidthRatio) / 2, (float)(m_dblCoalCrossMapWidth *
                             CCoalCrossMapBoreDWidthRatio), (float)(m_dblCoalCrossMapWidth *
@@ -796,7 +796,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         // matrix. After the flip the text lands back at the bore's height,
                         // upright.
                         mapPosWZ3 = -1 * mapPosWZ3;
-                        PointF pf = new PointF(drawStartPosWZ3, mapPosWZ3);                  
+                        PointF pf = new PointF(drawStartPosX, mapPosWZ3);                  
                         path.AddString(strName, fontFamily, Convert.ToInt32(FontStyle.Regular), 10.0F, pf, new StringFormat());
                         mtrx = new System.Drawing.Drawing2D.Matrix(1.0F, 0.0F, 0.0F, -1.0F, 0.0F, 0.0F);
                         path.Transform(mtrx);
@@ -858,8 +858,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                     WorkFaceBoreInfo pWorkFaceBoreInfo = pair.Value;
                     float wz3 = (float)pWorkFaceBoreInfo.BoreWZ3;
                     float wz4 = (float)pWorkFaceBoreInfo.BoreWZ4;
-                    float wz5 = (float)pWorkFaceBoreInfo.BoreSpace;
-                    float drawStartPosWZ3 = 0;
+                    float boreSpace = (float)pWorkFaceBoreInfo.BoreSpace;
+                    float drawStartPosX = 0;
                     float mapPosWZ3 = (float)m_dblCoalCrossMapHeight / faceHeight * wz3;
 
                     // The layout and direction come from the first list entry only; later entries'
@@ -880,13 +880,13 @@ namespace IXVOTEC.MSRP.WFPCommon
                             if (nCoalBoreDirection == 0)
                             {
                                 //钻孔开口位置也是的左边
-                                drawStartPosWZ3 = (float)((m_dblCoalCrossMapWidth) / faceWidth * wz4);
-                                xdist = drawStartPosWZ3;
+                                drawStartPosX = (float)((m_dblCoalCrossMapWidth) / faceWidth * wz4);
+                                xdist = drawStartPosX;
                             }
                             else
                             {
                                 //钻孔开口位置在右边
-                                drawStartPosWZ3 = (float)((m_dblCoalCrossMapWidth) - (m_dblCoalCrossMapWidth) / faceWidth * wz4);
+                                drawStartPosX = (float)((m_dblCoalCrossMapWidth) - (m_dblCoalCrossMapWidth) / faceWidth * wz4);
                                 xdist = (float)((m_dblCoalCrossMapWidth) / faceWidth * wz4);
                             }
                         }
@@ -898,15 +898,15 @@ namespace IXVOTEC.MSRP.WFPCommon
                             if (nCoalBoreDirection == 0)
                             {
                                 //钻孔开口位置在右边
-                                drawStartPosWZ3 = (float)((m_dblCoalCrossMapWidth) - (m_dblCoalCrossMapWidth) / faceWidth * wz4);
+                                drawStartPosX = (float)((m_dblCoalCrossMapWidth) - (m_dblCoalCrossMapWidth) / faceWidth * wz4);
                                 xdist = (float)(m_dblCoalCrossMapWidth) / faceWidth * wz4;
 
                             }
                             else
                             {
                                 //钻孔开口位置在左边
-                                drawStartPosWZ3 = (float)(m_dblCoalCrossMapWidth) / faceWidth * wz4;
-                                xdist = drawStartPosWZ3;
+                                drawStartPosX = (float)(m_dblCoalCrossMapWidth) / faceWidth * wz4;
+                                xdist = drawStartPosX;
                             }
                         }
 
@@ -934,14 +934,14 @@ namespace IXVOTEC.MSRP.WFPCommon
                             if (nCoalBoreDirection == 0)
                             {
                                 //钻孔开口位置也是的左边
-                                drawStartPosWZ3 = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * wz5);
-                                xdist = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * wz5);
+                                drawStartPosX = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * boreSpace);
+                                xdist = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * boreSpace);
                             }
                             else
                             {
                                 //布孔位置与运巷类型不同
-                                drawStartPosWZ3 = (float)((m_dblCoalCrossMapWidth) - (xdist + (m_dblCoalCrossMapWidth) / faceWidth * wz5));
-                                xdist = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * wz5);
+                                drawStartPosX = (float)((m_dblCoalCrossMapWidth) - (xdist + (m_dblCoalCrossMapWidth) / faceWidth * boreSpace));
+                                xdist = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * boreSpace);
                             }
                         }
                         else
@@ -950,19 +950,19 @@ namespace IXVOTEC.MSRP.WFPCommon
                             if (nCoalBoreDirection == 0)
                             {
                                 //钻孔开口位置在右边
-                                drawStartPosWZ3 = (float)((m_dblCoalCrossMapWidth) - (xdist + (m_dblCoalCrossMapWidth) / faceWidth * wz5));
-                                xdist = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * wz5);
+                                drawStartPosX = (float)((m_dblCoalCrossMapWidth) - (xdist + (m_dblCoalCrossMapWidth) / faceWidth * boreSpace));
+                                xdist = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * boreSpace);
 
                             }
                             else
                             {
-                                drawStartPosWZ3 = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * wz5);
-                                xdist = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * wz5);
+                                drawStartPosX = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * boreSpace);
+                                xdist = (float)(xdist + (m_dblCoalCrossMapWidth) / faceWidth * boreSpace);
                             }
                         }
                     }
                     //绘制铁锚孔
-                    g.DrawEllipse(pen, drawStartPosWZ3 - (float)(m_dblCoalCrossMapWidth *
+                    g.DrawEllipse(pen, drawStartPosX - (float)(m_dblCoalCrossMapWidth *
                         CCoalCrossMapBoreDWidthRatio) / 2, mapPosWZ3 - (float)(m_dblCoalCrossMapWidth *
                         CCoalCrossMapBoreDWidthRatio) / 2, (float)(m_dblCoalCrossMapWidth *CCoalCrossMapBoreDWidthRatio),
                         (float)(m_dblCoalCrossMapWidth * CCoalCrossMapBoreDWidthRatio));
@@ -970,7 +970,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     string strName = pWorkFaceBoreInfo.BoreName ;
                     GraphicsPath path = new GraphicsPath();
                     mapPosWZ3 = -1 * mapPosWZ3;
-                    PointF pf = new PointF(drawStartPosWZ3, mapPosWZ3);
+                    PointF pf = new PointF(drawStartPosX, mapPosWZ3);
                     path.AddString(strName, fontFamily, Convert.ToInt32(FontStyle.Regular), 10.0F, pf, new StringFormat());
                     mtrx = new System.Drawing.Drawing2D.Matrix(1.0F, 0.0F, 0.0F, -1.0F, 0.0F, 0.0F);
                     path.Transform(mtrx);
@@ -1010,8 +1010,6 @@ namespace IXVOTEC.MSRP.WFPCommon
             g.Transform = mtrx;
 
             Pen pen = new Pen(Color.Black);
-            double dblHeight = pDugFaceInfo.TunnHeight;
-            double dblWidth = pDugFaceInfo.TunnWidth;
             // The section height keeps the roadway's real height/width ratio at the fixed pixel
             // width. Example: 4.5 wide, 3 high and a width of 196.67 px give 131.1 px. A zero
             // width gives 0 here, which avoids dividing by zero.
@@ -1173,8 +1171,6 @@ namespace IXVOTEC.MSRP.WFPCommon
             
             Pen pen = new Pen(Color.Black);
             Brush brush = null;
-            double dblHeight = pDugFaceInfo.TunnHeight;
-            double dblWidth = pDugFaceInfo.TunnWidth;
             double dblCrossMapHeight = pDugFaceInfo.TunnWidth == 0 ? 0 : m_dblCrossMapWidth / pDugFaceInfo.TunnWidth * pDugFaceInfo.TunnHeight;
             
             g.TranslateTransform((float)((bm.Width - m_dblCrossMapWidth ) / 2), -1 * (float)(bm.Height - (bm.Height - dblCrossMapHeight) / 2));
@@ -1352,9 +1348,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                         float tempFirstPointX = (float)(wqxddk - m_dblPlanarMapHeight / pDugFaceInfo.TunnWidth * xfd);
                         float tempY = (float)(m_dblPlanarMapHeight / pDugFaceInfo.TunnWidth * wz + m_dblPlanarMapHeight / 2);
 
-                        float tempFirstPointY = tempY;
                         float tempSecondPointX = (float)wqxddk;
-                        double tempj = Convert.ToDouble(jj / 180 * Math.PI);
+                        double tempj = jj / 180 * Math.PI;
                         // The hole end is its depth projected along the angle. Example: depth 10
                         // and 30° at 30.8 px per unit give an end 266.7 px ahead of the face and
                         // 154 px sideways, plus the bore's own offset.
@@ -1367,7 +1362,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         {
                             tempSecondPointDy = -1 * tempSecondPointDy;
                         }
-                        tempSecondPointDy = (float)m_dblPlanarMapHeight / 2 + (float)tempSecondPointDy;
+                        tempSecondPointDy = (float)m_dblPlanarMapHeight / 2 + tempSecondPointDy;
                         g.DrawEllipse(pen, tempSecondPointX - (float)(CPlanarMapBoreDHeightRatio * m_dblPlanarMapHeight) / 2,
                             tempY - (float)(CPlanarMapBoreDHeightRatio * m_dblPlanarMapHeight) / 2, (float)(CPlanarMapBoreDHeightRatio
                             * m_dblPlanarMapHeight), (float)(CPlanarMapBoreDHeightRatio * m_dblPlanarMapHeight));
@@ -1469,9 +1464,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                     float xfd = (float)pWorkFaceBoreInfo.ViewPoint;
                     float tempFirstPointX = (float)(wqxdks - m_dblPlanarMapHeight / pDugFaceInfo.TunnWidth * xfd);
                     float tempY = (float)(m_dblPlanarMapHeight / pDugFaceInfo.TunnWidth * wz + m_dblPlanarMapHeight / 2);
-                    float tempFirstPointY = tempY;
                     float tempSecondPointX = (float)wqxdks;
-                    double tempj = Convert.ToDouble(jj / 180 * Math.PI);
+                    double tempj = jj / 180 * Math.PI;
                     float tempSecondPointDx = (float)(cdz * Math.Cos(tempj) * m_dblPlanarMapHeight / pDugFaceInfo.TunnWidth
                         + wqxdks);
                     float tempSecondPointDy = (float)(cdz * Math.Sin(tempj) * m_dblPlanarMapHeight / pDugFaceInfo.TunnWidth
@@ -1480,7 +1474,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     {
                         tempSecondPointDy = -1 * tempSecondPointDy;
                     }
-                    tempSecondPointDy = (float)m_dblPlanarMapHeight / 2 + (float)tempSecondPointDy;
+                    tempSecondPointDy = (float)m_dblPlanarMapHeight / 2 + tempSecondPointDy;
                     g.DrawEllipse(pen, tempSecondPointX - (float)(CPlanarMapBoreDHeightRatio * m_dblPlanarMapHeight) / 2,
                         tempY - (float)(CPlanarMapBoreDHeightRatio * m_dblPlanarMapHeight) / 2, (float)(CPlanarMapBoreDHeightRatio * m_dblPlanarMapHeight)
                         , (float)(CPlanarMapBoreDHeightRatio * m_dblPlanarMapHeight));
