@@ -451,7 +451,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                             if (intMTunnDirection == 0)//运输巷建在左边（这个是按实际比例尺绘制的画板上的距离，而不是实际距离，下面的计算一样）
                             {
                                 PointF pStartPoint = new PointF(0, -25);
-                                PointF pEndPoint = new PointF(450, -25);
+                                PointF pEndPoint = new PointF(constCoalFaceWidth, -25);
 
                                 //左边的面，以及左边的文子
                                 if (intCoalBoreDirection == 0)//迎面的钻孔是从左边施工的
@@ -460,7 +460,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                                     // outline. For example, FaceWidth 150 and BoreWZ4 30 give X
                                     // 90. fFaceDis always holds the distance from the starting
                                     // side, which here is also X.
-                                    fSketchXCoor = 450 / fSketchFaceWidth * fDisCoalTop;
+                                    fSketchXCoor = constCoalFaceWidth / fSketchFaceWidth * fDisCoalTop;
                                     fFaceDis = fSketchXCoor;
                                 }
                                 else
@@ -468,8 +468,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                                     // When holes start from the other side, X is mirrored. With
                                     // the same numbers X is 360, but fFaceDis stays at 90 so the
                                     // following spacings still add up from the starting side.
-                                    fSketchXCoor = 450 - 450 / fSketchFaceWidth * fDisCoalTop;
-                                    fFaceDis = 450 / fSketchFaceWidth * fDisCoalTop;
+                                    fSketchXCoor = constCoalFaceWidth - constCoalFaceWidth / fSketchFaceWidth * fDisCoalTop;
+                                    fFaceDis = constCoalFaceWidth / fSketchFaceWidth * fDisCoalTop;
                                 }
 
                                 //将左边绘制“运输巷”，右边绘制“回风巷”的文子；
@@ -492,7 +492,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                             }
                             else//运输巷建在右边
                             {
-                                PointF pStartPoint = new PointF(450, -25);
+                                PointF pStartPoint = new PointF(constCoalFaceWidth, -25);
                                 PointF pEndPoint = new PointF(0, -25);
 
                                 //左边的面，以及左边的文子
@@ -501,12 +501,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                                     // With the transport tunnel on the right, the mirroring is the
                                     // reverse of the left-tunnel case. Direction 0 is mirrored and
                                     // direction 1 is not.
-                                    fSketchXCoor = 450 - 450 / fSketchFaceWidth * fDisCoalTop;
-                                    fFaceDis = 450 / fSketchFaceWidth * fDisCoalTop;
+                                    fSketchXCoor = constCoalFaceWidth - constCoalFaceWidth / fSketchFaceWidth * fDisCoalTop;
+                                    fFaceDis = constCoalFaceWidth / fSketchFaceWidth * fDisCoalTop;
                                 }
                                 else
                                 {
-                                    fSketchXCoor = 450 / fSketchFaceWidth * fDisCoalTop;
+                                    fSketchXCoor = constCoalFaceWidth / fSketchFaceWidth * fDisCoalTop;
                                     fFaceDis = fSketchXCoor;
                                 }
 
@@ -537,16 +537,16 @@ namespace IXVOTEC.MSRP.WFPCommon
                                     // Each later hole is one BoreSpace further from the starting
                                     // side than the previous one. For example, with FaceWidth 150,
                                     // fFaceDis 90 and BoreSpace 15, the new fFaceDis is 135.
-                                    fSketchXCoor = fFaceDis + 450 / fSketchFaceWidth * fBoreSpace;
-                                    fFaceDis = fFaceDis + 450 / fSketchFaceWidth * fBoreSpace;
+                                    fSketchXCoor = fFaceDis + constCoalFaceWidth / fSketchFaceWidth * fBoreSpace;
+                                    fFaceDis = fFaceDis + constCoalFaceWidth / fSketchFaceWidth * fBoreSpace;
                                 }
                                 else
                                 {
                                     // This is the mirrored placement. It uses the same running
                                     // distance, measured from the right edge, so for 135 the X is
                                     // 315.
-                                    fSketchXCoor = 450 - (fFaceDis + 450 / fSketchFaceWidth * fBoreSpace);
-                                    fFaceDis = fFaceDis + 450 / fSketchFaceWidth * fBoreSpace;
+                                    fSketchXCoor = constCoalFaceWidth - (fFaceDis + constCoalFaceWidth / fSketchFaceWidth * fBoreSpace);
+                                    fFaceDis = fFaceDis + constCoalFaceWidth / fSketchFaceWidth * fBoreSpace;
                                 }
                             }
                             else//运输巷建在右边
@@ -554,13 +554,13 @@ namespace IXVOTEC.MSRP.WFPCommon
                                 //读取附加信息中有没有表明变化的参数
                                 if (intCoalBoreDirection == 0)//迎面的钻孔是从左边施工的
                                 {
-                                    fSketchXCoor = 450 - (fFaceDis + 450 / fSketchFaceWidth * fBoreSpace);
-                                    fFaceDis = fFaceDis + 450 / fSketchFaceWidth * fBoreSpace;
+                                    fSketchXCoor = constCoalFaceWidth - (fFaceDis + constCoalFaceWidth / fSketchFaceWidth * fBoreSpace);
+                                    fFaceDis = fFaceDis + constCoalFaceWidth / fSketchFaceWidth * fBoreSpace;
                                 }
                                 else
                                 {
-                                    fSketchXCoor = fFaceDis + 450 / fSketchFaceWidth * fBoreSpace;
-                                    fFaceDis = fFaceDis + 450 / fSketchFaceWidth * fBoreSpace;
+                                    fSketchXCoor = fFaceDis + constCoalFaceWidth / fSketchFaceWidth * fBoreSpace;
+                                    fFaceDis = fFaceDis + constCoalFaceWidth / fSketchFaceWidth * fBoreSpace;
                                 }
                             }
 
@@ -594,7 +594,7 @@ namespace IXVOTEC.MSRP.WFPCommon
             }
 
 
-            picBoreSketch.Image = (System.Drawing.Image)pSketchImg;
+            picBoreSketch.Image = pSketchImg;
         }
 
         /// <summary>
@@ -616,9 +616,7 @@ namespace IXVOTEC.MSRP.WFPCommon
             pGraphic.Transform = delta;
 
             //计算草图中巷道断面尺寸（等比例缩放系数）
-            float fWidthRate,pTunnHigh, pTunnWidth;
-            pTunnHigh = pDugFaceInfo.TunnHeight;
-            pTunnWidth = pDugFaceInfo.TunnWidth;
+            float fWidthRate;
 
             if (pDugFaceInfo.TunnWidth == 0)
             {
@@ -813,7 +811,7 @@ namespace IXVOTEC.MSRP.WFPCommon
             }
 
 
-            picBoreSketch.Image = (System.Drawing.Image)pSketchImg;
+            picBoreSketch.Image = pSketchImg;
         }
 
         /// <summary>
@@ -852,7 +850,7 @@ namespace IXVOTEC.MSRP.WFPCommon
 
             // The image is assigned before the holes are drawn. The graphics keeps drawing into
             // this same bitmap, so later strokes still show up in picAngle.
-            picAngle.Image = (System.Drawing.Image)pSketchImg;//下面的内容在picAngle上面绘制；
+            picAngle.Image = pSketchImg;//下面的内容在picAngle上面绘制；
             //绘制辅助线
             pPen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
             pGraphic.DrawLine(pPen, -200, fWidthRate / 2, 400, fWidthRate / 2);
@@ -909,11 +907,11 @@ namespace IXVOTEC.MSRP.WFPCommon
                         float fSketchXCoor = -1.0F * fBoreSketchDepth / 15.0F * fBoreLen;
 
                         //计算钻孔所在草图的Y位置对应的长度；草图是70，坐标是35；所以要作altering
-                        float fSketchYCoor = -70.0F / pDugFaceInfo.TunnWidth * fDistanceYZ + 35;
+                        float fSketchYCoor = -constAngleSketchWidth / pDugFaceInfo.TunnWidth * fDistanceYZ + 35;
                         float fEndXCoor = 0;
 
                         //计算钻孔俯视角度对应的终点坐标
-                        double dCoalBoreJJ = System.Convert.ToDouble(fJJangleXZ / 180 * Math.PI);
+                        double dCoalBoreJJ = fJJangleXZ / 180 * Math.PI;
                         // The end point uses the along-hole component times 20 units per metre for
                         // X. The sideways component below is scaled by the band factor instead, so
                         // the two axes use different scales.
@@ -951,7 +949,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         {
                             pDistanceLine = new GraphicsPath();
                             PointF pLablePosition = new PointF(fSketchXCoor, -1.0F * fWidthRate / 4);
-                            pDistanceLine.AddString(Convert.ToString(fBoreLen + "米"), fontfamily, Convert.ToInt32(System.Drawing.FontStyle.Regular),
+                            pDistanceLine.AddString(fBoreLen + "米", fontfamily, Convert.ToInt32(System.Drawing.FontStyle.Regular),
                                 12, pLablePosition, new StringFormat());
                             pDistanceLine.Transform(mtNew);
                             pGraphic.DrawPath(pPen, pDistanceLine);
@@ -1201,14 +1199,14 @@ namespace IXVOTEC.MSRP.WFPCommon
                         // stored for bored holes is used, as above.
                         pReader.Close();
                         pCmd.CommandText = strSql2;
-                        int intCount = Convert.ToInt32(pCmd.ExecuteScalar());
+                        int intGroupNum = Convert.ToInt32(pCmd.ExecuteScalar());
                         if (IsNewGroup)
                         {
                             BoreUseType = EnumBoreUseType.enumBored;
-                            return intCount + 1;
+                            return intGroupNum + 1;
                         }
                         BoreUseType = EnumBoreUseType.enumBored;
-                        return intCount;
+                        return intGroupNum;
                     }
                 }
                 // This is also reached when there are no hole rows, or when the GroupNum query
