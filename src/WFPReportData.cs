@@ -193,7 +193,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                          " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                          " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
                          " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.动态类指标) +
-                         " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                         " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                          " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                          " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                          " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
@@ -206,7 +206,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                          " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                          " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
                          " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.动态类指标) +
-                         " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                         " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                          " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                          " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                          " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
@@ -217,12 +217,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                 strSql = "Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_CalcValueForMSingleSet) +
                          " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                          " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                          " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.动态类指标) +
-                         " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                         " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                          " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                          " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                          " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.动态类指标);
             }
             else
@@ -324,7 +324,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.静态类指标) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
@@ -337,7 +337,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                     " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.静态类指标) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                     " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
@@ -348,12 +348,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                 strSql = "Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_CalcValueForMSingleSet) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.静态类指标) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.静态类指标);
             }
             else
@@ -440,7 +440,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.通用防突区域类) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
@@ -453,7 +453,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                     " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.通用防突区域类) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                     " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
@@ -464,12 +464,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                 strSql = "Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_CalcValueForMSingleSet) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.通用防突区域类) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.通用防突区域类);
             }
             else
@@ -579,7 +579,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.钻孔动态指标) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
@@ -592,7 +592,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                     " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.钻孔动态指标) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
@@ -603,12 +603,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                     strSql = "Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_CalcValueForMSingleSet) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.钻孔动态指标) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.钻孔动态指标);
                 }
                 else
@@ -717,7 +717,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                                            " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                                            " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.钻屑动态类指标) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                                            " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
@@ -730,7 +730,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                     " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.钻屑动态类指标) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                     " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
@@ -741,12 +741,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                             strSql = "Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_CalcValueForMSingleSet) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                                            " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                                           " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                                           " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                                            " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.钻屑动态类指标) +
-                                           " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                                           " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                                            " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                                           " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                                           " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                                            " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.钻屑动态类指标);
                         }
                         else
@@ -1015,7 +1015,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                              " As A ," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                              " As B Where A.PreMasterID In (Select Top 3 PreMasterID From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_WorkFaceMasterPrewarningResult) +
                              " Where PreUseType=1 And PreStepType=0 And PreBurstType=" + Convert.ToInt32(EnumWorkFaceAdvanceType.本工作面封孔前) + " And PreMasterID<" + m_PreMasterID + " And FaceID=@FaceID ORDER  BY GuiGatherTime Desc) And (A.DimensionType=1 Or A.DimensionType=2) And A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                             " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ")";
+                             " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ")";
                 }
                 else
                 {
