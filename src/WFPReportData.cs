@@ -90,7 +90,7 @@ namespace IXVOTEC.MSRP.WFPCommon
         {
             // This stays empty when no mine row matches, so the result is then just the work face
             // name.
-            string strTemp = "";
+            string strMineName = "";
 
             using (SqlConnection CMconnection = new SqlConnection(MSRPBaseConfig.Instance.MSRPSdeDBConnString))
             {
@@ -105,17 +105,17 @@ namespace IXVOTEC.MSRP.WFPCommon
                 // MineCode.
                 if (pReader.Read())
                 {
-                    strTemp = pReader[0].ToString();
+                    strMineName = pReader[0].ToString();
                 }
                 else
                 {
-                    strTemp = "";
+                    strMineName = "";
                 }
             }
 
             // The mine name is used as a plain prefix with no separator. For example, mine "A矿"
             // and face "1201" give "A矿1201".
-            return strTemp + m_pWorkFaceBaseInfo.WorkFaceName;
+            return strMineName + m_pWorkFaceBaseInfo.WorkFaceName;
         }
 
         /// <summary>
@@ -269,7 +269,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 // GuiID is not in the table built above are skipped, and so are the excluded
                 // monitoring GUIs.
                 strSql = "Select distinct( GuiID) ,GuiSrcValue From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_PreMasterGuicalcValueSet) + " Where DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " and PreMasterID=" + m_PreMasterID;
-                string _ValueWFTunnPara = "";
+                string _GuiValue = "";
                 myCommand.CommandText = strSql;
                 pReader = myCommand.ExecuteReader();
                 while (pReader.Read())//GuiID，GuiSrcValue
@@ -284,17 +284,17 @@ namespace IXVOTEC.MSRP.WFPCommon
                             // text for display.
                             if (_BaseGuiInfo.GuiDateInpuType == EnumGuiDateInpuType.TextBox)
                             {
-                                _ValueWFTunnPara = pReader["GuiSrcValue"].ToString();
+                                _GuiValue = pReader["GuiSrcValue"].ToString();
                             }
                             else
                             {
                                 // This path needs GuiSrcValue to be an integer string;
                                 // Convert.ToInt32 throws on anything else.
-                                _ValueWFTunnPara = _BaseGuiInfo.GetCboItemStringFromValue(Convert.ToInt32(pReader["GuiSrcValue"]));
+                                _GuiValue = _BaseGuiInfo.GetCboItemStringFromValue(Convert.ToInt32(pReader["GuiSrcValue"]));
                             }
                             // Rows are added in the order the value query returns them, not in the
                             // order of the indicator definitions.
-                            object[] _Temp = { _BaseGuiInfo.GuiChName, _ValueWFTunnPara };
+                            object[] _Temp = { _BaseGuiInfo.GuiChName, _GuiValue };
                             ReportDataTable.Rows.Add(_Temp);
                         }
                     }
@@ -390,7 +390,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 pReader.Close();
 
                 strSql = "Select distinct( GuiID) ,GuiSrcValue From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_PreMasterGuicalcValueSet) + " Where DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " and PreMasterID=" + m_PreMasterID;
-                string _ValueWFTunnPara = "";
+                string _GuiValue = "";
                 myCommand.CommandText = strSql;
                 pReader = myCommand.ExecuteReader();
                 while (pReader.Read())//GuiID，GuiSrcValue
@@ -402,13 +402,13 @@ namespace IXVOTEC.MSRP.WFPCommon
                         {
                             if (_BaseGuiInfo.GuiDateInpuType == EnumGuiDateInpuType.TextBox)
                             {
-                                _ValueWFTunnPara = pReader["GuiSrcValue"].ToString();
+                                _GuiValue = pReader["GuiSrcValue"].ToString();
                             }
                             else
                             {
-                                _ValueWFTunnPara = _BaseGuiInfo.GetCboItemStringFromValue(Convert.ToInt32(pReader["GuiSrcValue"]));
+                                _GuiValue = _BaseGuiInfo.GetCboItemStringFromValue(Convert.ToInt32(pReader["GuiSrcValue"]));
                             }
-                            object[] _Temp = { _BaseGuiInfo.GuiChName, _ValueWFTunnPara };
+                            object[] _Temp = { _BaseGuiInfo.GuiChName, _GuiValue };
                             ReportDataTable.Rows.Add(_Temp);
                         }
                     }
@@ -505,7 +505,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 pReader.Close();
 
                 strSql = "Select distinct( GuiID) ,GuiSrcValue From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_PreMasterGuicalcValueSet) + " Where DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " and PreMasterID=" + m_PreMasterID;
-                string _ValueWFTunnPara = "";
+                string _GuiValue = "";
                 myCommand.CommandText = strSql;
                 pReader = myCommand.ExecuteReader();
                 while (pReader.Read())//GuiID，GuiSrcValue
@@ -517,13 +517,13 @@ namespace IXVOTEC.MSRP.WFPCommon
                         {
                             if (_BaseGuiInfo.GuiDateInpuType == EnumGuiDateInpuType.TextBox)
                             {
-                                _ValueWFTunnPara = pReader["GuiSrcValue"].ToString();
+                                _GuiValue = pReader["GuiSrcValue"].ToString();
                             }
                             else
                             {
-                                _ValueWFTunnPara = _BaseGuiInfo.GetCboItemStringFromValue(Convert.ToInt32(pReader["GuiSrcValue"]));
+                                _GuiValue = _BaseGuiInfo.GetCboItemStringFromValue(Convert.ToInt32(pReader["GuiSrcValue"]));
                             }
-                            object[] _Temp = { _BaseGuiInfo.GuiChName, _ValueWFTunnPara };
+                            object[] _Temp = { _BaseGuiInfo.GuiChName, _GuiValue };
                             ReportDataTable.Rows.Add(_Temp);
                         }
                     }
@@ -1072,7 +1072,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     //连接测试工作面值
                     strSql = "Select distinct GuiID,Max(GuiSrcValue) From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_PreMasterGuicalcValueSet) + " Where PreMasterID=" + Convert.ToInt32(_PreMMasterIDAndtimeSortedListEnumerator.Current.Key) +
                                 " And (DimensionType=1 Or DimensionType=2) Group By GuiID";
-                    string _ValueWorkFaceAdvanceType = "";
+                    string _GuiValue = "";
                     // The previous reader must be closed before the command runs again on the same
                     // connection.
                     pReader.Close();
@@ -1085,19 +1085,19 @@ namespace IXVOTEC.MSRP.WFPCommon
                             BaseGuiInfoForDateInput _BaseGuiInfo = (BaseGuiInfoForDateInput)m_GuiHashTable[pReader[0].ToString()];
                             if (_BaseGuiInfo.GuiID == Convert.ToInt32(pReader["GuiID"]))
                             {
-                                _ValueWorkFaceAdvanceType = "";
+                                _GuiValue = "";
                                 if (_BaseGuiInfo.GuiDateInpuType == EnumGuiDateInpuType.TextBox)
                                 {
-                                    _ValueWorkFaceAdvanceType = pReader[1].ToString();
+                                    _GuiValue = pReader[1].ToString();
                                 }
                                 else
                                 {
-                                    _ValueWorkFaceAdvanceType = _BaseGuiInfo.GetCboItemStringFromValue(Convert.ToInt32(pReader[1]));
+                                    _GuiValue = _BaseGuiInfo.GetCboItemStringFromValue(Convert.ToInt32(pReader[1]));
                                 }
                                 // The gathering time is written as a date only, for example
                                 // "2020-03-05". Predictions made on the same day share one date
                                 // label.
-                                object[] _Temp = { DateTime.Parse(_PreMMasterIDAndtimeSortedListEnumerator.Current.Value.ToString()).ToString("yyyy-MM-dd"), _BaseGuiInfo.GuiChName, _ValueWorkFaceAdvanceType };
+                                object[] _Temp = { DateTime.Parse(_PreMMasterIDAndtimeSortedListEnumerator.Current.Value.ToString()).ToString("yyyy-MM-dd"), _BaseGuiInfo.GuiChName, _GuiValue };
                                 ReportDataTable.Rows.Add(_Temp);
                             }
                         }

@@ -727,7 +727,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     objCommand.Parameters.AddWithValue("@OperationLogID", this.m_OperationLogID);
                     objCommand.Parameters.AddWithValue("@GroupNum", this.m_GroupNum);
                     objCommand.Parameters.AddWithValue("@BoreUseType", Convert.ToInt32(this.m_UseType));
-                    int LI_iClearances = objCommand.ExecuteNonQuery();
+                    int LI_AffectedRows = objCommand.ExecuteNonQuery();
                     objConn.Close();
                     // Both flags are cleared once the statement has run, even if it affected no
                     // rows. A second save of the same object then takes the UPDATE path.
@@ -735,7 +735,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     this.m_IsUpdated = false;
 
                     // The result is true only when the database reports at least one affected row.
-                    return LI_iClearances > 0;
+                    return LI_AffectedRows > 0;
                 }
             }
             catch (Exception)
@@ -885,17 +885,17 @@ namespace IXVOTEC.MSRP.WFPCommon
                             // new group, otherwise 3.
                             sqlReader.Close();
                             LO_objComd.CommandText = strSelectBoreNumSql;
-                            int LI_Num1 = Convert.ToInt32(LO_objComd.ExecuteScalar());
+                            int LI_MaxGroupNum = Convert.ToInt32(LO_objComd.ExecuteScalar());
 
                             if (IsNewGroup)
                             {
                                 BoreUseType = EnumBoreUseType.EnmuBoreTypeRepair;
-                                return LI_Num1 + 1;
+                                return LI_MaxGroupNum + 1;
                             }
                             else
                             {
                                 BoreUseType = EnumBoreUseType.EnmuBoreTypeRepair;
-                                return LI_Num1;
+                                return LI_MaxGroupNum;
                             }
                         }
                     }
@@ -1171,7 +1171,7 @@ namespace IXVOTEC.MSRP.WFPCommon
             {
                 using (SqlConnection LO_Conn = new SqlConnection(MSRPBaseConfig.Instance.MSRPSdeDBConnString))
                 {
-                    int LO_LatestBoreID = 0;
+                    int LI_MinBoreID = 0;
                     string LS_LayerName = ZipClassName.GetLayerFullName(EnumLayerName.enumWorkFaceBore);
                     string LS_WorkFaceCode = CurWorkFaceInfo.WorkFaceCode;
                     string LS_Sql = "SELECT BoreID,BoreNum FROM " + LS_LayerName + " WHERE FaceID=@FaceID AND OperationLogID=" + LatelyWorkLogID + " AND GroupNum=" + BoreGroupNum + " ORDER BY BoreNum ASC";
@@ -1186,12 +1186,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                         int LI_BoreNum = LO_Reader.GetInt32(1);
                         // The lowest BoreID in the group is tracked. It is used below to find the
                         // bore saved just before this group.
-                        if (LO_LatestBoreID == 0)
-                            LO_LatestBoreID = LI_BoreID;
+                        if (LI_MinBoreID == 0)
+                            LI_MinBoreID = LI_BoreID;
                         else
                         {
-                            if (LO_LatestBoreID > LI_BoreID)
-                                LO_LatestBoreID = LI_BoreID;
+                            if (LI_MinBoreID > LI_BoreID)
+                                LI_MinBoreID = LI_BoreID;
                         }
                         // Each entry loads its full row through a separate connection and query,
                         // one per bore.
@@ -1203,7 +1203,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     // The date comes from the highest BoreID below the group's lowest ID, on the
                     // same face, in any log. If the group is empty, the bound is 0 and normally
                     // nothing is found.
-                    LS_Sql = "SELECT TOP 1 BoreDate FROM " + LS_LayerName + " WHERE FaceID=@FaceID AND BoreID<" + LO_LatestBoreID + " ORDER BY BoreID DESC";
+                    LS_Sql = "SELECT TOP 1 BoreDate FROM " + LS_LayerName + " WHERE FaceID=@FaceID AND BoreID<" + LI_MinBoreID + " ORDER BY BoreID DESC";
                     LO_Command.CommandText = LS_Sql;
                     object LO_Result = LO_Command.ExecuteScalar();
                     if ((LO_Result != null) && (!string.IsNullOrEmpty(LO_Result.ToString())))
