@@ -90,7 +90,7 @@ namespace IXVOTEC.MSRP.WFPCommon
         {
             // This stays empty when no mine row matches, so the result is then just the work face
             // name.
-            string strTemp = "";
+            string strMineName = "";
 
             using (SqlConnection CMconnection = new SqlConnection(MSRPBaseConfig.Instance.MSRPSdeDBConnString))
             {
@@ -105,17 +105,17 @@ namespace IXVOTEC.MSRP.WFPCommon
                 // MineCode.
                 if (pReader.Read())
                 {
-                    strTemp = pReader[0].ToString();
+                    strMineName = pReader[0].ToString();
                 }
                 else
                 {
-                    strTemp = "";
+                    strMineName = "";
                 }
             }
 
             // The mine name is used as a plain prefix with no separator. For example, mine "A矿"
             // and face "1201" give "A矿1201".
-            return strTemp + m_pWorkFaceBaseInfo.WorkFaceName;
+            return strMineName + m_pWorkFaceBaseInfo.WorkFaceName;
         }
 
         /// <summary>
@@ -193,7 +193,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                          " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                          " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
                          " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.动态类指标) +
-                         " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                         " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                          " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                          " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                          " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
@@ -206,7 +206,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                          " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                          " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
                          " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.动态类指标) +
-                         " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                         " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                          " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                          " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                          " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
@@ -217,12 +217,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                 strSql = "Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_CalcValueForMSingleSet) +
                          " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                          " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                          " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.动态类指标) +
-                         " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                         " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                          " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                          " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                          " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.动态类指标);
             }
             else
@@ -269,7 +269,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 // GuiID is not in the table built above are skipped, and so are the excluded
                 // monitoring GUIs.
                 strSql = "Select distinct( GuiID) ,GuiSrcValue From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_PreMasterGuicalcValueSet) + " Where DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " and PreMasterID=" + m_PreMasterID;
-                string _ValueWFTunnPara = "";
+                string _GuiValue = "";
                 myCommand.CommandText = strSql;
                 pReader = myCommand.ExecuteReader();
                 while (pReader.Read())//GuiID，GuiSrcValue
@@ -284,17 +284,17 @@ namespace IXVOTEC.MSRP.WFPCommon
                             // text for display.
                             if (_BaseGuiInfo.GuiDateInpuType == EnumGuiDateInpuType.TextBox)
                             {
-                                _ValueWFTunnPara = pReader["GuiSrcValue"].ToString();
+                                _GuiValue = pReader["GuiSrcValue"].ToString();
                             }
                             else
                             {
                                 // This path needs GuiSrcValue to be an integer string;
                                 // Convert.ToInt32 throws on anything else.
-                                _ValueWFTunnPara = _BaseGuiInfo.GetCboItemStringFromValue(Convert.ToInt32(pReader["GuiSrcValue"]));
+                                _GuiValue = _BaseGuiInfo.GetCboItemStringFromValue(Convert.ToInt32(pReader["GuiSrcValue"]));
                             }
                             // Rows are added in the order the value query returns them, not in the
                             // order of the indicator definitions.
-                            object[] _Temp = { _BaseGuiInfo.GuiChName, _ValueWFTunnPara };
+                            object[] _Temp = { _BaseGuiInfo.GuiChName, _GuiValue };
                             ReportDataTable.Rows.Add(_Temp);
                         }
                     }
@@ -324,7 +324,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.静态类指标) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
@@ -337,7 +337,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                     " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.静态类指标) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                     " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
@@ -348,12 +348,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                 strSql = "Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_CalcValueForMSingleSet) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.静态类指标) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.静态类指标);
             }
             else
@@ -390,7 +390,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 pReader.Close();
 
                 strSql = "Select distinct( GuiID) ,GuiSrcValue From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_PreMasterGuicalcValueSet) + " Where DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " and PreMasterID=" + m_PreMasterID;
-                string _ValueWFTunnPara = "";
+                string _GuiValue = "";
                 myCommand.CommandText = strSql;
                 pReader = myCommand.ExecuteReader();
                 while (pReader.Read())//GuiID，GuiSrcValue
@@ -402,13 +402,13 @@ namespace IXVOTEC.MSRP.WFPCommon
                         {
                             if (_BaseGuiInfo.GuiDateInpuType == EnumGuiDateInpuType.TextBox)
                             {
-                                _ValueWFTunnPara = pReader["GuiSrcValue"].ToString();
+                                _GuiValue = pReader["GuiSrcValue"].ToString();
                             }
                             else
                             {
-                                _ValueWFTunnPara = _BaseGuiInfo.GetCboItemStringFromValue(Convert.ToInt32(pReader["GuiSrcValue"]));
+                                _GuiValue = _BaseGuiInfo.GetCboItemStringFromValue(Convert.ToInt32(pReader["GuiSrcValue"]));
                             }
-                            object[] _Temp = { _BaseGuiInfo.GuiChName, _ValueWFTunnPara };
+                            object[] _Temp = { _BaseGuiInfo.GuiChName, _GuiValue };
                             ReportDataTable.Rows.Add(_Temp);
                         }
                     }
@@ -440,7 +440,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.通用防突区域类) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
@@ -453,7 +453,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                     " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.通用防突区域类) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                     " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
@@ -464,12 +464,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                 strSql = "Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_CalcValueForMSingleSet) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.通用防突区域类) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " And B.PhysicsType=" + Convert.ToInt32(EnumGuiPhysicsType.通用防突区域类);
             }
             else
@@ -505,7 +505,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 pReader.Close();
 
                 strSql = "Select distinct( GuiID) ,GuiSrcValue From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_PreMasterGuicalcValueSet) + " Where DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.单一指标) + " and PreMasterID=" + m_PreMasterID;
-                string _ValueWFTunnPara = "";
+                string _GuiValue = "";
                 myCommand.CommandText = strSql;
                 pReader = myCommand.ExecuteReader();
                 while (pReader.Read())//GuiID，GuiSrcValue
@@ -517,13 +517,13 @@ namespace IXVOTEC.MSRP.WFPCommon
                         {
                             if (_BaseGuiInfo.GuiDateInpuType == EnumGuiDateInpuType.TextBox)
                             {
-                                _ValueWFTunnPara = pReader["GuiSrcValue"].ToString();
+                                _GuiValue = pReader["GuiSrcValue"].ToString();
                             }
                             else
                             {
-                                _ValueWFTunnPara = _BaseGuiInfo.GetCboItemStringFromValue(Convert.ToInt32(pReader["GuiSrcValue"]));
+                                _GuiValue = _BaseGuiInfo.GetCboItemStringFromValue(Convert.ToInt32(pReader["GuiSrcValue"]));
                             }
-                            object[] _Temp = { _BaseGuiInfo.GuiChName, _ValueWFTunnPara };
+                            object[] _Temp = { _BaseGuiInfo.GuiChName, _GuiValue };
                             ReportDataTable.Rows.Add(_Temp);
                         }
                     }
@@ -579,7 +579,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.钻孔动态指标) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
@@ -592,7 +592,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                     " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.钻孔动态指标) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                         " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
@@ -603,12 +603,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                     strSql = "Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_CalcValueForMSingleSet) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.钻孔动态指标) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                        " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.钻孔动态指标);
                 }
                 else
@@ -717,7 +717,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                                            " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                                            " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.钻屑动态类指标) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                                            " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.巷道预测指标集) + ") And A.FaceID=@FaceID" +
@@ -730,7 +730,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                     " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
                         " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.钻屑动态类指标) +
-                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                        " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                         " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) +
                     " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.区域验证指标集) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + ") And A.FaceID=@FaceID" +
@@ -741,12 +741,12 @@ namespace IXVOTEC.MSRP.WFPCommon
                             strSql = "Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_CalcValueForMSingleSet) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                                            " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                                           " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                                           " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                                            " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.钻屑动态类指标) +
-                                           " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName((EnumLayerName)25130) +
+                                           " UNION Select Distinct(A.GuiID) As GuiID ,B.GuiUnit As Unit,B.ChName as ChName,B.EnName As EnName,B.PropertyType As PropertyType,B.InputType As InputType,B.DimensionType as DimensionType From " + ZipClassName.GetLayerFullName(EnumLayerName.WorkFaceQulGuiInfo) +
                         " As A," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                                            " As B  Where A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                                           " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ") And A.FaceID=@FaceID" +
+                                           " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ") And A.FaceID=@FaceID" +
                                            " And B.DimensionType=" + Convert.ToInt32(EnumGuiDimensionType.钻屑动态类指标);
                         }
                         else
@@ -1015,7 +1015,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                              " As A ," + ZipClassName.GetLayerFullName(EnumLayerName.WFP_BaseGuiInfo) +
                              " As B Where A.PreMasterID In (Select Top 3 PreMasterID From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_WorkFaceMasterPrewarningResult) +
                              " Where PreUseType=1 And PreStepType=0 And PreBurstType=" + Convert.ToInt32(EnumWorkFaceAdvanceType.本工作面封孔前) + " And PreMasterID<" + m_PreMasterID + " And FaceID=@FaceID ORDER  BY GuiGatherTime Desc) And (A.DimensionType=1 Or A.DimensionType=2) And A.GuiID=B.GuiID And B.IsOutputVisible=1 And (B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻屑法测试指标) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.接替工作面指标集) +
-                             " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32((EnumGuiPurposeType)4) + ")";
+                             " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.钻孔瓦斯流量) + " Or B.PurposeType=" + Convert.ToInt32(EnumGuiPurposeType.通用防突指标集) + ")";
                 }
                 else
                 {
@@ -1072,7 +1072,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     //连接测试工作面值
                     strSql = "Select distinct GuiID,Max(GuiSrcValue) From " + ZipClassName.GetLayerFullName(EnumLayerName.WFP_PreMasterGuicalcValueSet) + " Where PreMasterID=" + Convert.ToInt32(_PreMMasterIDAndtimeSortedListEnumerator.Current.Key) +
                                 " And (DimensionType=1 Or DimensionType=2) Group By GuiID";
-                    string _ValueWorkFaceAdvanceType = "";
+                    string _GuiValue = "";
                     // The previous reader must be closed before the command runs again on the same
                     // connection.
                     pReader.Close();
@@ -1085,19 +1085,19 @@ namespace IXVOTEC.MSRP.WFPCommon
                             BaseGuiInfoForDateInput _BaseGuiInfo = (BaseGuiInfoForDateInput)m_GuiHashTable[pReader[0].ToString()];
                             if (_BaseGuiInfo.GuiID == Convert.ToInt32(pReader["GuiID"]))
                             {
-                                _ValueWorkFaceAdvanceType = "";
+                                _GuiValue = "";
                                 if (_BaseGuiInfo.GuiDateInpuType == EnumGuiDateInpuType.TextBox)
                                 {
-                                    _ValueWorkFaceAdvanceType = pReader[1].ToString();
+                                    _GuiValue = pReader[1].ToString();
                                 }
                                 else
                                 {
-                                    _ValueWorkFaceAdvanceType = _BaseGuiInfo.GetCboItemStringFromValue(Convert.ToInt32(pReader[1]));
+                                    _GuiValue = _BaseGuiInfo.GetCboItemStringFromValue(Convert.ToInt32(pReader[1]));
                                 }
                                 // The gathering time is written as a date only, for example
                                 // "2020-03-05". Predictions made on the same day share one date
                                 // label.
-                                object[] _Temp = { DateTime.Parse(_PreMMasterIDAndtimeSortedListEnumerator.Current.Value.ToString()).ToString("yyyy-MM-dd"), _BaseGuiInfo.GuiChName, _ValueWorkFaceAdvanceType };
+                                object[] _Temp = { DateTime.Parse(_PreMMasterIDAndtimeSortedListEnumerator.Current.Value.ToString()).ToString("yyyy-MM-dd"), _BaseGuiInfo.GuiChName, _GuiValue };
                                 ReportDataTable.Rows.Add(_Temp);
                             }
                         }
