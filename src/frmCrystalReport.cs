@@ -163,14 +163,14 @@ namespace IXVOTEC.MSRP.WFPCommon
 
             DataTable GuiInfoTable = new DataTable("GuiInfoTable");
             DataTable GuiMaxDataTable = new DataTable("GuiMaxDataTable");
-            DataTable TempTable = new DataTable();
+            DataTable boreDepthValueTable = new DataTable();
             try
             {
                 // On failure GuiMaxDataTable stays the empty table created above, so no max rows
                 // are added.
-                TempTable = m_CurReportData.ExportBoreDepthGuiInfoToDataTable(out GuiInfoTable, out GuiMaxDataTable);
-                TempTable.TableName = CBoreDepthValueTableName;
-                BoreDepthInfoReport.SetDataSource(TempTable);
+                boreDepthValueTable = m_CurReportData.ExportBoreDepthGuiInfoToDataTable(out GuiInfoTable, out GuiMaxDataTable);
+                boreDepthValueTable.TableName = CBoreDepthValueTableName;
+                BoreDepthInfoReport.SetDataSource(boreDepthValueTable);
             }
             catch (Exception) { }
             //导入钻孔文本内容
@@ -222,7 +222,7 @@ namespace IXVOTEC.MSRP.WFPCommon
         private void SetHistoryGuiValueDataInfo(ReportDocument HistoryGuiValueReport, DataSet CurReportFrameDataSet,WFPReoportMain CurMainReport)
         {
             //获取绑定的数据源
-            DataTable HistoryGuiValueDataSet = CurReportFrameDataSet.Tables[CHistoryGuiValueTableName];
+            DataTable HistoryGuiValueTable = CurReportFrameDataSet.Tables[CHistoryGuiValueTableName];
             //历史的动态指标信息数据集
             DataTable HistoryGuiValueInfoTable = new DataTable();
             try
@@ -243,30 +243,30 @@ namespace IXVOTEC.MSRP.WFPCommon
                     // Only when history exists is the bound table replaced; otherwise the empty
                     // frame table, with just its date column, stays bound and one blank line is
                     // shown.
-                    HistoryGuiValueDataSet = ConvertHistoryGuiValueTable2(HistoryGuiValueInfoTable);
+                    HistoryGuiValueTable = ConvertHistoryGuiValueTable2(HistoryGuiValueInfoTable);
                 }
-                HistoryGuiValueReport.SetDataSource(HistoryGuiValueDataSet);
+                HistoryGuiValueReport.SetDataSource(HistoryGuiValueTable);
 
                 //赋值给参数的实际字段指标
-                int RowCount = HistoryGuiValueDataSet.Columns.Count;
-                if (RowCount > 15) RowCount = 15;
+                int ColumnCount = HistoryGuiValueTable.Columns.Count;
+                if (ColumnCount > 15) ColumnCount = 15;
 
                 //设定不显示的参数值标签框
-                for (int i = 1; i < RowCount; i++)
+                for (int i = 1; i < ColumnCount; i++)
                 {
-                    FieldObject reportObject = (FieldObject)HistoryGuiValueReport.ReportDefinition.ReportObjects["ZhiBiao" + i.ToString()];
-                    ((ReportObject)reportObject).ObjectFormat.HorizontalAlignment = Alignment.HorizontalCenterAlign;
+                    FieldObject zhiBiaoObject = (FieldObject)HistoryGuiValueReport.ReportDefinition.ReportObjects["ZhiBiao" + i.ToString()];
+                    zhiBiaoObject.ObjectFormat.HorizontalAlignment = Alignment.HorizontalCenterAlign;
 
-                    FieldObject reportObject2 = (FieldObject)HistoryGuiValueReport.ReportDefinition.ReportObjects["ZhiBiaoName" + i.ToString()];
-                    ((ReportObject)reportObject2).ObjectFormat.HorizontalAlignment = Alignment.HorizontalCenterAlign;
+                    FieldObject zhiBiaoNameObject = (FieldObject)HistoryGuiValueReport.ReportDefinition.ReportObjects["ZhiBiaoName" + i.ToString()];
+                    zhiBiaoNameObject.ObjectFormat.HorizontalAlignment = Alignment.HorizontalCenterAlign;
 
                     BoxObject boxObject = (BoxObject)HistoryGuiValueReport.ReportDefinition.ReportObjects["ZhiBiaoBox" + i.ToString()];
                     BoxObject zhiBiaoNameBox = (BoxObject)HistoryGuiValueReport.ReportDefinition.ReportObjects["ZhiBiaoNameBox" + i.ToString()];
                     zhiBiaoNameBox.LineThickness = 10;
                     boxObject.LineThickness = 10;
 
-                    ((ReportObject)reportObject).ObjectFormat.EnableSuppress = false;
-                    ((ReportObject)reportObject2).ObjectFormat.EnableSuppress = false;
+                    zhiBiaoObject.ObjectFormat.EnableSuppress = false;
+                    zhiBiaoNameObject.ObjectFormat.EnableSuppress = false;
                     boxObject.ObjectFormat.EnableSuppress = false;
                     zhiBiaoNameBox.ObjectFormat.EnableSuppress = false;
 
@@ -295,15 +295,15 @@ namespace IXVOTEC.MSRP.WFPCommon
                         boxObject.Bottom = boxObject.Top + BoxHeight;
                         boxObject.Right = zhiBiaoNameBox.Right;
 
-                        reportObject2.Top = topBase + valueHeight;
-                        reportObject2.Left = widthValue;
-                        reportObject2.Width = valueWidth;
-                        reportObject2.Height = valueStrHeight ;
+                        zhiBiaoNameObject.Top = topBase + valueHeight;
+                        zhiBiaoNameObject.Left = widthValue;
+                        zhiBiaoNameObject.Width = valueWidth;
+                        zhiBiaoNameObject.Height = valueStrHeight ;
 
-                        reportObject.Top = topBase + BoxHeight + valueHeight;
-                        reportObject.Left = reportObject2.Left;
-                        reportObject.Width =reportObject2.Width;
-                        reportObject.Height = reportObject2.Height ;
+                        zhiBiaoObject.Top = topBase + BoxHeight + valueHeight;
+                        zhiBiaoObject.Left = zhiBiaoNameObject.Left;
+                        zhiBiaoObject.Width =zhiBiaoNameObject.Width;
+                        zhiBiaoObject.Height = zhiBiaoNameObject.Height ;
                     }
                     else
                     {
@@ -319,19 +319,19 @@ namespace IXVOTEC.MSRP.WFPCommon
                         boxObject.Bottom = boxObject.Top + BoxHeight;
                         boxObject.Right = zhiBiaoNameBox.Right;
 
-                        reportObject2.Top = topBase + valueHeight;
-                        reportObject2.Left = zhiBiaoNameBox.Left;
-                        reportObject2.Width = valueWidth ;
-                        reportObject2.Height = valueStrHeight ;
+                        zhiBiaoNameObject.Top = topBase + valueHeight;
+                        zhiBiaoNameObject.Left = zhiBiaoNameBox.Left;
+                        zhiBiaoNameObject.Width = valueWidth ;
+                        zhiBiaoNameObject.Height = valueStrHeight ;
 
-                        reportObject.Top = topBase + BoxHeight + valueHeight;
-                        reportObject.Left = reportObject2.Left;
-                        reportObject.Width = reportObject2.Width;
-                        reportObject.Height = reportObject2.Height;
+                        zhiBiaoObject.Top = topBase + BoxHeight + valueHeight;
+                        zhiBiaoObject.Left = zhiBiaoNameObject.Left;
+                        zhiBiaoObject.Width = zhiBiaoNameObject.Width;
+                        zhiBiaoObject.Height = zhiBiaoNameObject.Height;
                     }
                 }
                 //设置实际的值
-                for (int i = 1; i <= (RowCount - 1) / 2; i++)
+                for (int i = 1; i <= (ColumnCount - 1) / 2; i++)
                 {
                     try
                     {
@@ -343,19 +343,19 @@ namespace IXVOTEC.MSRP.WFPCommon
                     catch (Exception) { }
                 }
                 //重新调整 日期显示
-                int CodeNumi =FunGetCodeNum(RowCount - 1);
-                int isNull = 1;
+                int LineCount =FunGetCodeNum(ColumnCount - 1);
+                int MiddleIndex = 1;
                 // The middle row index, rounded up; only that DataTime field is shown, moved to
                 // top 600 minus its height at left 200, and earlier ones are suppressed.
-                if (CodeNumi % 2 == 0) isNull = CodeNumi / 2;
-                else isNull = CodeNumi / 2 + 1;
-                for (int i = 0; i < CodeNumi; i++)
+                if (LineCount % 2 == 0) MiddleIndex = LineCount / 2;
+                else MiddleIndex = LineCount / 2 + 1;
+                for (int i = 0; i < LineCount; i++)
                 {
                     FieldObject DateTimeInfo = (FieldObject)HistoryGuiValueReport.ReportDefinition.ReportObjects["DataTime" + (i + 1)];
                     DateTimeInfo.ObjectFormat.EnableSuppress = true;
-                    if (i + 1 == isNull)
+                    if (i + 1 == MiddleIndex)
                     {
-                        if (CodeNumi % 2 == 0)
+                        if (LineCount % 2 == 0)
                         {
                             DateTimeInfo.Top = 600 - DateTimeInfo.Height;
                             DateTimeInfo.Left = 200;
@@ -373,17 +373,17 @@ namespace IXVOTEC.MSRP.WFPCommon
                 FormulaFieldDefinition DataTimeField = HistoryGuiValueReport.DataDefinition.FormulaFields["DataTime"];
                 // The date formula is pointed at whatever column 0 is called, so the date column
                 // may be renamed without changing the report.
-                if (DataTimeField != null) DataTimeField.Text = "{RoundData." + HistoryGuiValueDataSet.Columns[0].ColumnName + "}";
+                if (DataTimeField != null) DataTimeField.Text = "{RoundData." + HistoryGuiValueTable.Columns[0].ColumnName + "}";
                 ///////////////////////////根据记录列数调整文本框显示高度//////////////////////////
-                TextObject HistoryText = ((ReportDocument)CurMainReport).ReportDefinition.ReportObjects["TextHistory"] as TextObject;
-                int HistoryTopCount = HistoryGuiValueDataSet.Rows.Count - 2;
+                TextObject HistoryText = CurMainReport.ReportDefinition.ReportObjects["TextHistory"] as TextObject;
+                int HistoryTopCount = HistoryGuiValueTable.Rows.Count - 2;
                 if (HistoryTopCount > 0)
                 {
                     // Vertical position of the history caption: (extra rows beyond two × date
                     // groups × 800 + caption height × 2) / 2; e.g. 3 extra rows, 2 groups, height
                     // 300 gives (4800 + 600) / 2 = 2700. Only applied when the history table has
                     // more than two rows.
-                    int TopBase = (HistoryTopCount * CodeNumi * (800) + HistoryText.Height*2)/2;
+                    int TopBase = (HistoryTopCount * LineCount * (800) + HistoryText.Height*2)/2;
                     if (HistoryText != null) HistoryText.Top = TopBase;
                 }
             }
@@ -403,15 +403,14 @@ namespace IXVOTEC.MSRP.WFPCommon
         {
             try
             {
-                DataTable HistoryTable = pTable;
-                DataRow TopRow = HistoryTable.Rows[0];
+                DataRow TopRow = pTable.Rows[0];
                 pNowTable.Columns.Clear();
                 pNowTable.Rows.Clear();
                 pNowTable.Columns.Add("预测时间", Type.GetType("System.String"));
                 // The date is compared as quoted text, so it must match the stored value's string
                 // form exactly.
-                string selectStr = HistoryTable.Columns[0].ColumnName + "='" + TopRow[0].ToString() + "'";
-                DataRow[] pRows= HistoryTable.Select(selectStr);
+                string selectStr = pTable.Columns[0].ColumnName + "='" + TopRow[0].ToString() + "'";
+                DataRow[] pRows= pTable.Select(selectStr);
                 for (int i = 0; i < pRows.Length; i++)
                 {                    
                     try
@@ -425,13 +424,13 @@ namespace IXVOTEC.MSRP.WFPCommon
                 }
                 ///////////////////////////////////////////////////////////////////////////////
                 //实际上在一个时间节点上的信息只有3条 因此需要转换为一条
-                while (HistoryTable.Rows.Count > 0)
+                while (pTable.Rows.Count > 0)
                 {
-                    TopRow = HistoryTable.Rows[0];
-                    selectStr = HistoryTable.Columns[0].ColumnName + "='" + TopRow[0].ToString()+ "'";
+                    TopRow = pTable.Rows[0];
+                    selectStr = pTable.Columns[0].ColumnName + "='" + TopRow[0].ToString()+ "'";
                     // The sort names the column "预测时间", so the source table must have a column
                     // with exactly that name.
-                    pRows = HistoryTable.Select(selectStr,"预测时间 DESC");
+                    pRows = pTable.Select(selectStr,"预测时间 DESC");
                     DataRow newRow = pNowTable.NewRow();
                     for(int i=0;i<pRows.Length;i++)
                     {
@@ -448,7 +447,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                             newRow[fieldIndex.ToString() + "Value"] = TopRow[2].ToString();
                             // Each processed row is removed so the while loop ends; if the removal
                             // fails, the same rows are picked again and the loop does not end.
-                            HistoryTable.Rows.Remove(TopRow);
+                            pTable.Rows.Remove(TopRow);
                         }
                         catch
                         {
@@ -534,7 +533,7 @@ namespace IXVOTEC.MSRP.WFPCommon
             string Operator = "";
             DateTime MeasureTime = System.Convert.ToDateTime("1900-01-01");
             string WFMeasure = "";
-            EnumBoreUseType ubeUseType;
+            EnumBoreUseType BoreUseType;
             //默认工作面预测的标题
             string CaptionName = "工作面突出危险性预测(效果检验)记录报告单";
             //默认钻孔名称
@@ -551,10 +550,10 @@ namespace IXVOTEC.MSRP.WFPCommon
                     MeasureTime = CurWFPGeneralInfo.RcdTime;
                     WFMeasure = CurWFPGeneralInfo.WFMessures;
         
-                    ubeUseType = CurWFPGeneralInfo.EnumBoreUseType;
+                    BoreUseType = CurWFPGeneralInfo.EnumBoreUseType;
                     // Both branches use the same caption; only the bore drawing title differs
                     // between effect-proving bores and prediction bores.
-                    if (ubeUseType == EnumBoreUseType.EffectProve) 
+                    if (BoreUseType == EnumBoreUseType.EffectProve) 
                     {
                         CaptionName = "工作面突出危险性预警结果报告单";
                         BoreName = "效检钻孔布置图";
@@ -677,8 +676,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                     if (i <= RowCount)
                     {
                         string FieldName = "DynamicGuiValue" + System.Convert.ToString(i);
-                        FormulaFieldDefinition DynamicTable = DynamicValueReport.DataDefinition.FormulaFields[FieldName];
-                        DynamicTable.Text = "{DynamicGuiValue.DynamicValue" + i.ToString() + "}";
+                        FormulaFieldDefinition DynamicFormulaField = DynamicValueReport.DataDefinition.FormulaFields[FieldName];
+                        DynamicFormulaField.Text = "{DynamicGuiValue.DynamicValue" + i.ToString() + "}";
                         FieldObject zhiBiaoName = (FieldObject)DynamicValueReport.ReportDefinition.ReportObjects[FieldName];
                         zhiBiaoName.ObjectFormat.EnableSuppress = false;
                         // Entries are placed side by side, each CTextFieldWidth wide; e.g. the
@@ -728,12 +727,12 @@ namespace IXVOTEC.MSRP.WFPCommon
         private int FunGetCodeNum(int pCount)
         {
             // Ceiling of pCount / 3: e.g. 7 gives 3, 6 gives 2, 0 gives 0.
-            int CurIndex=0;
+            int LineCount=0;
             if(pCount%3!=0)
-                CurIndex = pCount / 3 + 1;
+                LineCount = pCount / 3 + 1;
             else 
-                CurIndex = pCount / 3 ;
-            return CurIndex;
+                LineCount = pCount / 3 ;
+            return LineCount;
         }
 
         /// <summary>
