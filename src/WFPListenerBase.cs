@@ -204,11 +204,11 @@ namespace IXVOTEC.MSRP.WFPCommon
                 if (DestClientInfo.ClientName == this.ClientName && DestClientInfo.ClientIP == this.ClientIP)
                     return;
                 args = new SimpleNotifyEventArgs(EnumNotifyType.ChatNotify, NotifyMessage);
-                SimpleNotifyEventHandler NotifyHandler2 = new SimpleNotifyEventHandler(DestClientInfo.ClientNotifyEventHandler);
+                SimpleNotifyEventHandler NotifyHandler = new SimpleNotifyEventHandler(DestClientInfo.ClientNotifyEventHandler);
                 // Fire and forget. BeginInvoke returns at once, so errors inside the remote
                 // handler do not reach the catch below; only failures while building the delegate
                 // or queuing the call do.
-                NotifyHandler2.BeginInvoke(this, args, null, null);
+                NotifyHandler.BeginInvoke(this, args, null, null);
             }
             catch
             {
@@ -238,8 +238,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                 // away; every other type is sent asynchronously.
                 if (NotifyType != EnumNotifyType.OtherWillLogout)
                 {
-                    SimpleNotifyEventHandler NotifyHandler2 = new SimpleNotifyEventHandler(DestClientInfo.ClientNotifyEventHandler);
-                    NotifyHandler2.BeginInvoke(this, args, null, null);
+                    SimpleNotifyEventHandler NotifyHandler = new SimpleNotifyEventHandler(DestClientInfo.ClientNotifyEventHandler);
+                    NotifyHandler.BeginInvoke(this, args, null, null);
                 }
                 else
                 {
@@ -275,8 +275,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                 args = new SimpleNotifyEventArgs(NotifyType, NotifyMessage, NotifyTag);
                 if (NotifyType != EnumNotifyType.OtherWillLogout)
                 {
-                    SimpleNotifyEventHandler NotifyHandler2 = new SimpleNotifyEventHandler(DestClientInfo.ClientNotifyEventHandler);
-                    NotifyHandler2.BeginInvoke(this, args, null, null);
+                    SimpleNotifyEventHandler NotifyHandler = new SimpleNotifyEventHandler(DestClientInfo.ClientNotifyEventHandler);
+                    NotifyHandler.BeginInvoke(this, args, null, null);
                 }
                 else
                 {
@@ -312,8 +312,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                 args = new SimpleNotifyEventArgs(NotifyType, NotifyMessage,AttachmentList);
                 if (NotifyType != EnumNotifyType.OtherWillLogout)
                 {
-                    SimpleNotifyEventHandler NotifyHandler2 = new SimpleNotifyEventHandler(DestClientInfo.ClientNotifyEventHandler);
-                    NotifyHandler2.BeginInvoke(this, args, null, null);
+                    SimpleNotifyEventHandler NotifyHandler = new SimpleNotifyEventHandler(DestClientInfo.ClientNotifyEventHandler);
+                    NotifyHandler.BeginInvoke(this, args, null, null);
                 }
                 else
                 {
@@ -350,8 +350,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                 args = new SimpleNotifyEventArgs(NotifyType, NotifyMessage, NotifyTag,AttachmentList);
                 if (NotifyType != EnumNotifyType.OtherWillLogout)
                 {
-                    SimpleNotifyEventHandler NotifyHandler2 = new SimpleNotifyEventHandler(DestClientInfo.ClientNotifyEventHandler);
-                    NotifyHandler2.BeginInvoke(this, args, null, null);
+                    SimpleNotifyEventHandler NotifyHandler = new SimpleNotifyEventHandler(DestClientInfo.ClientNotifyEventHandler);
+                    NotifyHandler.BeginInvoke(this, args, null, null);
                 }
                 else
                 {
