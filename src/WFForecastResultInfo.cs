@@ -172,7 +172,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     System.Data.SqlClient.SqlCommand sqlSDECommand = new System.Data.SqlClient.SqlCommand(strTempSQL, sqlSDEConn, sdeTransaction);
                     // A null WorkFaceCode is sent as an empty string so the parameter is never
                     // null.
-                    sqlSDECommand.Parameters.Add("@FaceID", SqlDbType.VarChar).Value = (object)this.CurWorkFaceInfo.WorkFaceCode ?? string.Empty;
+                    sqlSDECommand.Parameters.Add("@FaceID", SqlDbType.VarChar).Value = this.CurWorkFaceInfo.WorkFaceCode ?? string.Empty;
                     sqlSDECommand.Parameters.Add("@PreDescript", SqlDbType.VarChar).Value = m_ResultDescription;
                     object objMasterID = sqlSDECommand.ExecuteScalar();
                     if (objMasterID == null || objMasterID.ToString() == "")

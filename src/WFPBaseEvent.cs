@@ -272,12 +272,11 @@ namespace IXVOTEC.MSRP.WFPCommon
             // instead of throwing.
             set
             {
-                string strFilePath=value;
                 try
                 {
-                    if (File.Exists(strFilePath))
+                    if (File.Exists(value))
                     {
-                        m_ReportFile = File.ReadAllBytes(strFilePath);
+                        m_ReportFile = File.ReadAllBytes(value);
                     }
                     else
                     {
@@ -403,15 +402,15 @@ namespace IXVOTEC.MSRP.WFPCommon
 
                     // Null string fields are sent as empty strings, so those columns receive ''
                     // and never NULL.
-                    Cmd.Parameters.AddWithValue("@FaceID", (object)m_FaceID ?? string.Empty);
+                    Cmd.Parameters.AddWithValue("@FaceID", m_FaceID ?? string.Empty);
                     Cmd.Parameters.AddWithValue("@BuildDateTime", m_BuildDateTime);
                     Cmd.Parameters.AddWithValue("@InDateTime", m_InDateTime);
-                    Cmd.Parameters.AddWithValue("@MPersonID", (object)m_MPersonID ?? string.Empty);
-                    Cmd.Parameters.AddWithValue("@TechMasterID", (object)m_TechMasterID ?? string.Empty);
-                    Cmd.Parameters.AddWithValue("@DepMaster", (object)m_DepMasterID ?? string.Empty);
-                    Cmd.Parameters.AddWithValue("@KJMaster", (object)m_KJMasterID ?? string.Empty);
-                    Cmd.Parameters.AddWithValue("@PreMPersonID", (object)m_PreMPersonID ?? string.Empty);
-                    Cmd.Parameters.AddWithValue("@PRemark", (object)m_PRemark ?? string.Empty);
+                    Cmd.Parameters.AddWithValue("@MPersonID", m_MPersonID ?? string.Empty);
+                    Cmd.Parameters.AddWithValue("@TechMasterID", m_TechMasterID ?? string.Empty);
+                    Cmd.Parameters.AddWithValue("@DepMaster", m_DepMasterID ?? string.Empty);
+                    Cmd.Parameters.AddWithValue("@KJMaster", m_KJMasterID ?? string.Empty);
+                    Cmd.Parameters.AddWithValue("@PreMPersonID", m_PreMPersonID ?? string.Empty);
+                    Cmd.Parameters.AddWithValue("@PRemark", m_PRemark ?? string.Empty);
                     Cmd.Parameters.Add("@ReportFile", SqlDbType.Image);
                     Cmd.Parameters["@ReportFile"].Value = m_ReportFile;
 

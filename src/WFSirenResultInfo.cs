@@ -170,7 +170,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     // connection.
                     if (oleCon != null)
                     {
-                        ((IDisposable)oleCon).Dispose();
+                        oleCon.Dispose();
                     }
                 }
             }
@@ -228,7 +228,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                                         m_LatestWorkLogID.ToString() + ",'" + m_SirenTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," +
                                         CurWorkClassID.ToString() + "," +
                                         ((int)m_PrewarningStepType).ToString() + "," +
-                                        1.ToString() + "," +
+                                        ((int)EnumPrewarningUseType.SIREN).ToString() + "," +
                                         ((int)m_PrewarningBurstType).ToString() + ",'" +
                                         m_GuiGatherTime.ToString("yyyy-MM-dd HH:mm:ss") + "',@PreDescript," +
                                         ((int)m_SynGrade).ToString() +
@@ -243,8 +243,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                     System.Data.SqlClient.SqlCommand oleCmd = new System.Data.SqlClient.SqlCommand(InsertStr, oleCon, CliTrans);
                     // Only the face code and the description are passed as parameters. Every other
                     // value is concatenated into the SQL text.
-                    oleCmd.Parameters.AddWithValue("@FaceID", (object)m_CurWorkFaceInfo.WorkFaceCode ?? string.Empty);
-                    oleCmd.Parameters.AddWithValue("@PreDescript", (object)m_ResultDescription ?? string.Empty);
+                    oleCmd.Parameters.AddWithValue("@FaceID", m_CurWorkFaceInfo.WorkFaceCode ?? string.Empty);
+                    oleCmd.Parameters.AddWithValue("@PreDescript", m_ResultDescription ?? string.Empty);
                     //返回预警结果的PreMasterID
                     object CurPreMasterIDObj = oleCmd.ExecuteScalar();
                     oleCmd.Parameters.Clear();
@@ -356,7 +356,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                 {
                     if (oleCon != null)
                     {
-                        ((IDisposable)oleCon).Dispose();
+                        oleCon.Dispose();
                     }
                 }
             }
@@ -468,15 +468,15 @@ namespace IXVOTEC.MSRP.WFPCommon
                 string CurLogUserTableName = ZipClassName.GetLayerFullName(EnumLayerName.CBurstUserViewResult);
                 string CurUserTableName = ZipClassName.GetLayerFullName(EnumLayerName.CLogUser);
 
-                System.Data.SqlClient.SqlConnection maccess = new System.Data.SqlClient.SqlConnection(MSRPBaseConfig.Instance.MSRPSdeDBConnString);
+                System.Data.SqlClient.SqlConnection SdeDBConn = new System.Data.SqlClient.SqlConnection(MSRPBaseConfig.Instance.MSRPSdeDBConnString);
 
                 try
                 {
                     //找到本矿方使用的所有用户（含未指定矿方的用户）
                     List<string> CurLoginIDList = new List<string>();
                     string CurLoginIDQuerStr = "SELECT LoginID FROM " + CurUserTableName;
-                    System.Data.SqlClient.SqlCommand CurLoginIDCmd = new System.Data.SqlClient.SqlCommand(CurLoginIDQuerStr, maccess);
-                    maccess.Open();
+                    System.Data.SqlClient.SqlCommand CurLoginIDCmd = new System.Data.SqlClient.SqlCommand(CurLoginIDQuerStr, SdeDBConn);
+                    SdeDBConn.Open();
                     System.Data.SqlClient.SqlDataReader CurLoginIDReader = CurLoginIDCmd.ExecuteReader();
                     while (CurLoginIDReader.Read())
                     {
@@ -515,13 +515,13 @@ namespace IXVOTEC.MSRP.WFPCommon
                         //执行插入Log
                         CurLoginIDCmd.ExecuteNonQuery();
                     }
-                    maccess.Close();
+                    SdeDBConn.Close();
                 }
                 finally
                 {
-                    if (maccess != null)
+                    if (SdeDBConn != null)
                     {
-                        ((IDisposable)maccess).Dispose();
+                        SdeDBConn.Dispose();
                     }
                 }
 
