@@ -88,22 +88,22 @@ namespace IXVOTEC.MSRP.WFPCommon
                 IPolyline pDugTun = new PolylineClass();
                 IPointCollection pDugTunPoints = (IPointCollection)pDugTun;
                 //添加巷道点
-                object m = System.Reflection.Missing.Value;
-                object n = System.Reflection.Missing.Value;
+                object objBefore = System.Reflection.Missing.Value;
+                object objAfter = System.Reflection.Missing.Value;
                 if (pWFPDugInfo.IsRightDirect)
                 {
                     for (int i = nSplitPartAfterPart; i <= nSplitCurDugeLogCurAfterPart; i++)
                     {
                         IClone pTempClone = (IClone)pDesignTunPoints.get_Point(i);
                         IPoint pPoint2Add = (IPoint)pTempClone.Clone();
-                        pDugTunPoints.AddPoint(pPoint2Add, ref m, ref n);
+                        pDugTunPoints.AddPoint(pPoint2Add, ref objBefore, ref objAfter);
                     }
                     if (bIsOnEnd)
                     {
                         dResiualLength = m_TotalLength;
                         IPoint pPointAtDist = new PointClass();
                         pDugTun.QueryPoint(esriSegmentExtension.esriExtendTangentAtTo, dResiualLength, false, pPointAtDist);
-                        pDugTunPoints.AddPoint(pPointAtDist, ref m, ref n);
+                        pDugTunPoints.AddPoint(pPointAtDist, ref objBefore, ref objAfter);
                     }
                 }
                 else
@@ -114,14 +114,14 @@ namespace IXVOTEC.MSRP.WFPCommon
                     {
                         IClone pTempClone = (IClone)pDesignTunPoints.get_Point(j);
                         IPoint pPoint2Add = (IPoint)pTempClone.Clone();
-                        pDugTunPoints.AddPoint(pPoint2Add, ref m, ref n);
+                        pDugTunPoints.AddPoint(pPoint2Add, ref objBefore, ref objAfter);
                     }
                     if (bIsOnEnd)
                     {
                         dResiualLength = m_TotalLength;
                         IPoint pPointAtDist = new PointClass();
                         pDugTun.QueryPoint(esriSegmentExtension.esriExtendTangentAtTo, dResiualLength, false, pPointAtDist);
-                        pDugTunPoints.AddPoint(pPointAtDist, ref m, ref n);
+                        pDugTunPoints.AddPoint(pPointAtDist, ref objBefore, ref objAfter);
                     }
 
                 }
