@@ -197,17 +197,17 @@ namespace IXVOTEC.MSRP.WFPCommon
                     // the first code becomes J0000000 or S0000000.
                     if (obj != null && obj.ToString() != "")
                         nIden = (Int32)obj;
-                    string sName;
+                    string strNewFaceID;
                     // The prefix letter comes from the face type and the number is padded to seven
                     // digits, so 58 becomes J0000058. Any other face type gets "".
                     if (NeedWorkFaceType == EnumWorkFaceType.DiggingFace)
-                        sName = "J" + nIden.ToString("0000000");
+                        strNewFaceID = "J" + nIden.ToString("0000000");
                     else if (NeedWorkFaceType == EnumWorkFaceType.TunnelFace)
-                        sName = "S" + nIden.ToString("0000000");
+                        strNewFaceID = "S" + nIden.ToString("0000000");
                     else
-                      sName =  "";
+                      strNewFaceID =  "";
                     dataConn.Close();
-                    return sName;
+                    return strNewFaceID;
                 }
             }
             catch (Exception ex)
