@@ -47,7 +47,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     SqlCommand myCommand = new SqlCommand(strSQL, myConnection);
                     // A null type name is sent as an empty string, since a null parameter value
                     // would not be passed.
-                    myCommand.Parameters.AddWithValue("@TypeName", (object)EnumTypeName ?? string.Empty);
+                    myCommand.Parameters.AddWithValue("@TypeName", EnumTypeName ?? string.Empty);
                     SqlDataReader MyDataReader = myCommand.ExecuteReader();
                     while (MyDataReader.Read())
                     {

@@ -75,7 +75,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     SqlCommand Cmd = new SqlCommand(strSQL, Conn);
                     // A null face code is sent as '', which matches no face and yields an empty
                     // list.
-                    Cmd.Parameters.AddWithValue("@FaceID", (object)m_WorkFaceCode ?? string.Empty);
+                    Cmd.Parameters.AddWithValue("@FaceID", m_WorkFaceCode ?? string.Empty);
                     Conn.Open();
                     SqlDataReader DataRdr = Cmd.ExecuteReader();
                     while (DataRdr.Read())
@@ -130,7 +130,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                                     " AND IsUsed=" + Convert.ToInt32(IsUsing).ToString() +
                                     ")  ORDER BY ProcessPRI";
                     SqlCommand Cmd = new SqlCommand(strSQL, Conn);
-                    Cmd.Parameters.AddWithValue("@FaceID", (object)m_WorkFaceCode ?? string.Empty);
+                    Cmd.Parameters.AddWithValue("@FaceID", m_WorkFaceCode ?? string.Empty);
                     Conn.Open();
                     SqlDataReader DataRdr = Cmd.ExecuteReader();
                     while (DataRdr.Read())
@@ -188,7 +188,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                     string strSQL = "SELECT EnName FROM " + strMainTableName + " WHERE GuiID IN ( SELECT GuiID FROM " + strQunyaTableName +
                             " WHERE FaceID=@FaceID AND IsUsed=1 AND IsSheetInput=1)";
                     SqlCommand Cmd = new SqlCommand(strSQL, Conn);
-                    Cmd.Parameters.AddWithValue("@FaceID", (object)m_WorkFaceCode ?? string.Empty);
+                    Cmd.Parameters.AddWithValue("@FaceID", m_WorkFaceCode ?? string.Empty);
                     Conn.Open();
                     SqlDataReader DataRdr = Cmd.ExecuteReader();
                     while (DataRdr.Read())
