@@ -21,8 +21,8 @@ namespace IXVOTEC.MSRP.WFPCommon.Tests
             WFPReportGeneralInfo general = data.ExportWFPGeneralInfo();
 
             Assert.Equal("A矿1201", data.GetCoalAndWFName());
-            Assert.Equal(WFPDataType.GetForecastGradeDescript((EnumForecastSynGrade)1), forecast);
-            Assert.Equal(WFPDataType.GetSirenGradeDescript((EnumSirenSynGrade)2), prewarning);
+            Assert.Equal(WFPDataType.GetForecastGradeDescript(EnumForecastSynGrade.SYN1), forecast);
+            Assert.Equal(WFPDataType.GetSirenGradeDescript(EnumSirenSynGrade.SYN2), prewarning);
             Assert.Equal("预测突出危险", descript);
             Assert.Equal(new DateTime(2024, 3, 10, 8, 30, 0), date);
             Assert.Equal(new object[] { "李四", 12.5, "排放钻孔", EnumBoreUseType.EffectProve },
