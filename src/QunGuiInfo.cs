@@ -84,8 +84,8 @@ namespace IXVOTEC.MSRP.WFPCommon
                         else if (m_GuiProcessType == EnumGuiProcessType.emOuterRefGet)
                         {
                             m_IsInputVisible = false;
-                            // A NULL OuterRefType is stored as the raw value 255 cast to the enum.
-                            m_OuterRefType = (EnumGuiValueOuterRefType)(reader.IsDBNull(16) ? 255 : reader.GetInt32(16));
+                            // A NULL OuterRefType is read as emNoRef.
+                            m_OuterRefType = reader.IsDBNull(16) ? EnumGuiValueOuterRefType.emNoRef : (EnumGuiValueOuterRefType)reader.GetInt32(16);
                             m_OuterRefFieldOrGui = reader.IsDBNull(17) ? "" : reader.GetString(17);
                         }
                         else if (m_GuiProcessType == EnumGuiProcessType.emPredefFunc)
@@ -174,7 +174,7 @@ namespace IXVOTEC.MSRP.WFPCommon
                         else if (m_GuiProcessType == EnumGuiProcessType.emOuterRefGet)
                         {
                             m_IsInputVisible = false;
-                            m_OuterRefType = (EnumGuiValueOuterRefType)(reader.IsDBNull(16) ? 255 : reader.GetInt32(16));
+                            m_OuterRefType = reader.IsDBNull(16) ? EnumGuiValueOuterRefType.emNoRef : (EnumGuiValueOuterRefType)reader.GetInt32(16);
                             m_OuterRefFieldOrGui = reader.IsDBNull(17) ? "" : reader.GetString(17);
                         }
                         else if (m_GuiProcessType == EnumGuiProcessType.emPredefFunc)
